@@ -1,0 +1,5 @@
+using UnityEngine;
+using System;
+[System.Serializable]
+public class RigPivot : MonoBehaviour {
+}

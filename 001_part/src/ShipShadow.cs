@@ -1,0 +1,21 @@
+using UnityEngine;
+using System;
+
+[Serializable]
+public class ShipShadow : MonoBehaviour
+{
+	public  void Update()
+	{
+		// Follows the parent, offset 1.5 along the sun direction and held just below the water at
+		// y -0.1.
+		Vector3 p=transform.parent.position;
+		p+=Weather.sunDir*1.5f;
+		p.y=-0.1f;
+		transform.position=p;
+		float rot=transform.parent.eulerAngles.y;
+		Vector3 e;
+		e=transform.eulerAngles;
+		e.y=rot;
+		transform.eulerAngles=e;
+	}
+}

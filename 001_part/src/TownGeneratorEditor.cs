@@ -1,0 +1,17 @@
+using UnityEngine;
+
+/// <summary>
+/// This behaviour has no fields or logic.
+/// </summary>
+[System.Serializable]
+public class TownGeneratorEditor : MonoBehaviour
+{
+	
+	public TownGeneratorEditor()
+	{
+	}
+
+	public virtual void Main ()
+	{
+	}
+}

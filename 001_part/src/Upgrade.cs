@@ -1,0 +1,89 @@
+using System;
+using Boo.Lang.Runtime;
+using UnityEngine;
+
+[Serializable]
+public class Upgrade
+{
+	public bool[] u;
+
+	public Upgrade()
+	{
+	}
+
+	public virtual void Init()
+	{
+		u = new bool[32];
+		for (int i = 0; i < 32; i++)
+			u[i] = false;
+		Print("Upg init");
+	}
+
+	/// <summary>
+	/// Each true flag i sets bit i of one int, so flag 31 makes the number negative; e.g. flags 0
+	/// and 2 save as "5".
+	/// </summary>
+	public virtual string GetSaveString()
+	{
+		int num = 0;
+		for (int i = 0; i < 32; i++)
+		{
+			if (u[i])
+				num += 1 << (i & 31);
+		}
+		Print((string)RuntimeServices.op_Addition((string)RuntimeServices.op_Addition("Upg save [", num), "] "));
+		return RuntimeServices.op_Addition(string.Empty, num);
+	}
+
+	public virtual void LoadFromString(string str)
+	{
+		if (u == null)
+			Init();
+		// Throws on a non-numeric or out-of-range string.
+		int num = int.Parse(str);
+		for (int i = 0; i < 32; i++)
+			u[i] = ((num >> (i & 31)) & 1) > 0;
+		Print((string)RuntimeServices.op_Addition((string)RuntimeServices.op_Addition("Upg Load [", str), "] "));
+	}
+
+	public virtual bool Has(int i)
+	{
+		// Upgrade 0 always counts as owned, even before Init; other indices above 31 throw.
+		return i == 0 ? true : (u == null || u.Length < 32) ? false : u[i];
+	}
+
+	public virtual void Add(int i)
+	{
+		u[i] = true;
+	}
+
+	public virtual void Remove(int i)
+	{
+		u[i] = false;
+	}
+
+	public virtual void Print(string t)
+	{
+	}
+
+	public static int Num()
+	{
+		return 30 - 1;
+	}
+
+	public static int SkillNum()
+	{
+		return 30 - 1;
+	}
+
+	public virtual int Count()
+	{
+		int count = 0;
+		for (int i = 0; i < 32; i++)
+		{
+			if (u[i])
+				count++;
+		}
+		return count;
+	}
+}

@@ -1,0 +1,32 @@
+using System;
+using UnityEngine;
+
+[Serializable]
+public class WarningSign : MonoBehaviour
+{
+	public WarningSign()
+	{
+	}
+
+	/// <summary>
+	/// Moves the sign to its parent's origin, then raises it 4 world units with no world rotation;
+	/// detaching first makes the offset and rotation world-space regardless of parent scale or
+	/// rotation.
+	/// </summary>
+	public virtual void Init()
+	{
+		transform.localPosition = Vector3.zero;
+		var parent = transform.parent;
+		transform.parent = null;
+		float position = transform.position.y + 4;
+		var vector3 = transform.position;
+		vector3.y = position;
+		transform.position = vector3;
+		transform.rotation = Quaternion.identity;
+		transform.parent = parent;
+	}
+
+	public virtual void Main()
+	{
+	}
+}

@@ -1,0 +1,38 @@
+using System;
+using System.Collections;
+using UnityEngine;
+
+[Serializable]
+public class WaterSpecularMove : MonoBehaviour
+{
+	public WaterSpecularMove()
+	{
+	}
+
+	/// <summary>
+	/// Waits two frames, presumably so SceneBuilder.sunAngle is set before it is read.
+	/// </summary>
+	public virtual IEnumerator Start()
+	{
+		yield return null;
+		yield return null;
+		float y = SceneBuilder.sunAngle;
+		var vector3 = transform.eulerAngles;
+		vector3.y = y;
+		transform.eulerAngles = vector3;
+	}
+
+	/// <summary>
+	/// Follows the camera in the horizontal plane while staying at water height zero.
+	/// </summary>
+	public virtual void Update()
+	{
+		var position = CameraMovement.t.position;
+		position.y = 0;
+		transform.position = position;
+	}
+
+	public virtual void Main()
+	{
+	}
+}
