@@ -115,6 +115,39 @@ public class CannonBattery : MonoBehaviour
 		}
 	}
 	
+	/// <summary>
+	/// Sets up the battery on its ship with the given number of cannons; the others are kept as
+	/// hidden copies that repairs restore. -1 (the catalogue scan) keeps every cannon and loads none.
+	/// </summary>
+	public void Init(Ship s, int guns)
+	{
+		ship = s;
+		if (ammo == null)
+		{
+			ammo = new GameObject[4];
+			for (int i = 0; i < 4; i++)
+				ammo[i] = (GameObject)Resources.Load("Ball_" + (eCargo)i);
+		}
+		if (cannon == null || cannon.Length == 0)
+		{
+			Component[] comps = gameObject.GetComponentsInChildren(typeof(Cannon));
+			cannon = new Cannon[comps.Length];
+			for (int i = 0; i < comps.Length; i++)
+				cannon[i] = (Cannon)comps[i];
+		}
+		cannonsCopy = new Cannon[cannon.Length];
+		cannonsDest = new GameObject[cannon.Length];
+		for (int i = 0; i < cannon.Length; i++)
+			if (guns >= 0 && i >= guns && cannon[i])
+			{
+				cannonsCopy[i] = cannon[i];
+				cannon[i].gameObject.SetActive(false);
+				cannon[i] = null;
+			}
+		if (guns >= 0)
+			Load();
+	}
+	
 	public void HideCannons()
 	{
 		hidden = true;

@@ -391,7 +391,7 @@ public class CargoHold
 		  icon = (GameObject)Resources.Load("cargo/cargo_icon");
 		
 		if (!MUICamera)
-		  MUICamera = GameObject.Find("MUI Camera");
+		  MUICamera = GameObject.Find("MUI_Camera");
 		
 		display = new GameObject();
 		

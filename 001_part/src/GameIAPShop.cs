@@ -93,7 +93,7 @@ public class GameIAPShop: MonoBehaviour
 	
 	public void OnEnable()
 	{
-		GameAnalytics.LogAnalyticsEvent ("IAP", "Screen", "Show");		
+		GameAnalytics.LogAnalyticsEvent ("IAP", "Screen", "Show", 1);		
 		anchorItems.SetActive(true);
 		if(description.group)
 			description.group.SetActive(false);
@@ -568,7 +568,7 @@ public class GameIAPShop: MonoBehaviour
 			return;
 		
 		bool shipDescription = false;
-		if(item.shopItem.purchaseItemCallback == gameCallbacks.PurchaseShip)
+		if(item.shopItem.sku.StartsWith(GameIAPShop_Callbacks.prefix2 + "ship_"))
 			shipDescription = true;
 		
 		IAPItemDescription d = !shipDescription ? description : descriptionShip;
@@ -666,7 +666,7 @@ public class GameIAPShop: MonoBehaviour
 			DevConsole.Log("IAP: Reign.Buy " + sku);
 			
 			requestingPurchase = true;
-			GameAnalytics.LogAnalyticsEvent ("IAP", "CashPurchaseStarted", item.shopItem.sku);
+			GameAnalytics.LogAnalyticsEvent ("IAP", "CashPurchaseStarted", item.shopItem.sku, 1);
 			InAppPurchaseManager.MainInAppAPI.Buy(sku, ReignBuyAppCallback);
 		}
 		else if(item.shopItem.type == IAPItemType.FreeDailyReward)
@@ -684,7 +684,7 @@ public class GameIAPShop: MonoBehaviour
 		else if(item.shopItem.type == IAPItemType.FreeWatchRewardVideoAd)
 		{
 			DevConsole.Log("IAP: Get " + sku);
-			GameAdsController.ShowRewardVideoAd(RewardVideoAdWatchedCallback, sku);				
+			GameAdsController.ShowRewardVideoAd(new Mission_UI.BoolCallable(RewardVideoAdWatchedCallback), sku);				
 		}
 		else if(item.shopItem.type == IAPItemType.GoldPrice)
 		{
@@ -692,7 +692,7 @@ public class GameIAPShop: MonoBehaviour
 			if(val <= Player.gold)
 			{
 				Player.gold -= val;
-				GameAnalytics.LogAnalyticsEvent("IAP", "GoldPurchase", item.shopItem.sku);
+				GameAnalytics.LogAnalyticsEvent("IAP", "GoldPurchase", item.shopItem.sku, 1);
 				OnPurchasedItem(item.shopItem.sku);
 			}
 		}
@@ -1034,7 +1034,7 @@ public class GameIAPShop: MonoBehaviour
 		DevConsole.Log("IAP: ReignAwardInterruptedPurchase: " + inAppID + "\n Success: " + succeeded + "\n Index: " + appIndex);
 		if(succeeded)
 		{
-			GameAnalytics.LogAnalyticsEvent ("IAP", "CashPurchaseFinished", inAppID);
+			GameAnalytics.LogAnalyticsEvent ("IAP", "CashPurchaseFinished", inAppID, 1);
 			
 			OnPurchasedItem(inAppID);
 		}
@@ -1047,7 +1047,7 @@ public class GameIAPShop: MonoBehaviour
 		requestingPurchase = false;
 		if(succeeded)
 		{
-			GameAnalytics.LogAnalyticsEvent ("IAP", "CashPurchaseFinished", inAppID);
+			GameAnalytics.LogAnalyticsEvent ("IAP", "CashPurchaseFinished", inAppID, 1);
 			OnPurchasedItem(inAppID);
 		}
 	}

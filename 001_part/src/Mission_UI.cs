@@ -33,14 +33,18 @@ public class Mission_UI : MonoBehaviour {
 	/// Adapts a bool delegate to ICallable so C# methods can be passed as message box callbacks;
 	/// args[0] must be a bool.
 	/// </summary>
-	private class BoolCallable : ICallable {
+	public class BoolCallable : ICallable {
 		private System.Action<bool> action;
+		private System.Action<string> stringAction;
 
 		public BoolCallable(System.Action<bool> action) {
 			this.action = action;
 		}
 
+		public BoolCallable(System.Action<string> action) { stringAction = action; }
+
 		public object Call(object[] args) {
+			if (stringAction != null) { stringAction((string)args[0]); return null; }
 			action((bool)args[0]);
 			return null;
 		}
@@ -163,7 +167,7 @@ public class Mission_UI : MonoBehaviour {
 		if (!yes) { return; }
 
 		// The sku string is only passed on to the watched callback.
-		GameAdsController.ShowRewardVideoAd(RewardVideoAdWatchedCallback, "sku_fake_from_buttonclick");
+		GameAdsController.ShowRewardVideoAd(new BoolCallable(RewardVideoAdWatchedCallback), "sku_fake_from_buttonclick");
 		return;
 	}
 

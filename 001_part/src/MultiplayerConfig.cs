@@ -47,5 +47,6 @@ public class MultiplayerConfig : MonoBehaviour
 		NetConfig.masterSessionsHost = "203.0.113.10";
 		NetConfig.masterSessionsPort = 19770;
 		NetConfig.defaultLanDiscoveryTimeoutMs = 8000;
+		NetMasterSetting.Apply();	// the master's address comes from the setting HOMENET_MASTER (127.0.0.1 by default)
 	}
 }

@@ -474,7 +474,7 @@ public class MultiplayerGame : MonoBehaviour
 		case SessionDestroyCause.ClientDisconnected:
 		case SessionDestroyCause.ServerQuitByGUI:
 			if (levelLoaded && !IsServer () && !insideShutdown && !Mission_UI.IsVictoryOrDefeatWindowVisible ())
-				Mission_UI.MessageBox (Trl.Get ("tNetDisconnedtedFromServerInGame"), false, OnClosedDisconnectedMessage);
+				Mission_UI.MessageBox (Trl.Get ("tNetDisconnedtedFromServerInGame"), false, new Mission_UI.BoolCallable (OnClosedDisconnectedMessage));
 			break;
 		}
 	}

@@ -419,6 +419,17 @@ public class Player : MonoBehaviour
 		return true;
 	}
 
+	public static bool HasRemovedAds ()
+	{
+		if (special != null)
+			return special.HasRemovedAds ();
+		// Before Init or after a cloud import: read the flag from the Special field that ends the stored save.
+		string ss = PlayerPrefs.GetString (saveGameName);
+		Special s = new Special ();
+		s.LoadFromString (ss.Substring (ss.LastIndexOf (";") + 1));
+		return s.HasRemovedAds ();
+	}
+
 	public static void RaiseChangesCounter()
 	{
 		pseudominute ++;
@@ -488,7 +499,7 @@ public class Player : MonoBehaviour
 		v /= 20;
 		if (0 < v) {
 			Message.Show (Trl.Get ("tReputation") + " +" + v, 10);
-			AddReputation (v / 20, loc.party);
+			AddReputation (v, loc.party);
 		}
 	}
 
@@ -668,7 +679,7 @@ public class Player : MonoBehaviour
 		}
 
 		string mm = Trl.Get ("tExperience") + " +" + res;
-		mm += "\n" + Trl.Get ("tReputation") + " +10";
+		mm += "\n" + Trl.Get ("tReputation") + " +15";
 		
 		gold += i;
 		mm += "\n" + Trl.Get ("tGold") + " +" + i;

@@ -52,6 +52,11 @@ public class Upgrade
 		return i == 0 ? true : (u == null || u.Length < 32) ? false : u[i];
 	}
 
+	public virtual bool Has(eUpgrade i)
+	{
+		return Has((int)i);
+	}
+
 	public virtual void Add(int i)
 	{
 		u[i] = true;

@@ -198,6 +198,8 @@ namespace HomeNet
 		{
 			if(!StepSend())
 				return false;
+			if(destroyed)
+				return false;
 			if(!StepReceive())
 				return false;
 

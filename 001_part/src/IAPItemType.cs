@@ -1,0 +1,2 @@
+// How a shop item is paid for.
+public enum IAPItemType { InAppPurchase, GoldPrice, FreeDailyReward, FreeWatchRewardVideoAd }

@@ -1,0 +1,2 @@
+// Music themes.
+public enum MusicType { menu, exploration, battle }

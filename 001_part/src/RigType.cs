@@ -1,0 +1,2 @@
+// Kinds of rig element.
+public enum RigType { mast, yard, backyard, sail, shrouds, frontsail, flag }

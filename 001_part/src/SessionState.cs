@@ -1,0 +1,6 @@
+// State of the multiplayer session setup.
+public enum SessionState
+{
+	nothing, searchingLanSession, waitingForSessionsListFromMaster, creatingSession, createdSession,
+	joiningToSession, joinedSession, restarting
+}

@@ -1,0 +1,6 @@
+// Screen shown by MultiplayerSession.
+public enum UIState
+{
+	quickStartScreen, waitForStartScreen, failedInfo, failedInfoRegisterServer, failedInfoInvalidMasterServerVersion,
+	infoLanFoundFilteredSession
+}

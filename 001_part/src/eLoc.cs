@@ -1,0 +1,2 @@
+// Kinds of map location.
+public enum eLoc { town, @base, mission, multiplayer }

@@ -1,0 +1,2 @@
+// What a Manifest describes.
+public enum eManifest { ship, building }

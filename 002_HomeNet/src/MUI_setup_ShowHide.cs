@@ -1,0 +1,23 @@
+using UnityEngine;
+
+/// <summary>
+/// Shows one screen of the MUI camera at a time: Show(screen) hides the others,
+/// MUISetupHideAll(true) hides them all (a message box then comes up alone).
+/// </summary>
+public class MUI_setup_ShowHide : MonoBehaviour
+{
+	public GameObject[] screens;
+	
+	public void MUISetupHideAll(bool hide)
+	{
+		if (!hide || screens == null) return;
+		foreach (GameObject s in screens)
+			if (s) s.SetActive(false);
+	}
+	
+	public void Show(GameObject screen)
+	{
+		MUISetupHideAll(true);
+		if (screen) screen.SetActive(true);
+	}
+}

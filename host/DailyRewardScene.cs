@@ -1,0 +1,30 @@
+// Scene "DailyReward": the dice game that sets the reward Player.Init adds to the next game; Close goes back to the menu.
+using UnityEngine;
+
+namespace Host {
+	static class DailyRewardScene {
+		public static void Build() {
+			GameObject ui = Scenes.UICamera();
+			GameObject go = B.Go("DiceGame", ui, typeof(DiceGame));
+			var g = go.GetComponent<DiceGame>();
+			g.dice = new Dice[5];
+			g.button = new GameObject[5];
+			for (int i = 0; i < 5; i++) {
+				g.dice[i] = B.Quad("Dice" + i, go).AddComponent<Dice>();
+				g.button[i] = B.Target(Pos(B.Button("Button_Dice" + i, go), i - 2, -1.5f), go, "HoldDice", i);
+			}
+			g.text = B.Text("Text", go);
+			g.rewardList = B.Text("RewardList", go);
+			g.buttonThrow = B.Target(Pos(B.Button("Button_Throw", go), -1, -3), go, "Throw");
+			g.buttonThrow2 = B.Target(Pos(B.Button("Button_Throw2", go), 0, -3), go, "Throw2");
+			g.buttonClaim = B.Target(Pos(B.Button("Button_Claim", go), 1, -3), go, "Claim");
+			g.buttonClose = Pos(B.Button("Button_Close", go, typeof(MUI_click_LoadScene_Fade)), 2, -3);
+			g.buttonClose.GetComponent<MUI_click_LoadScene_Fade>().sceneName = LoadingLevel.levelMainMenu;
+		}
+
+		static GameObject Pos(GameObject go, float x, float y) {
+			go.transform.localPosition = new Vector3(x * 1.2f, y, 5);
+			return go;
+		}
+	}
+}

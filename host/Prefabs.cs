@@ -1,0 +1,58 @@
+// The prefabs and assets the code loads by path through Resources.Load, as blank placeholders with the components their users expect.
+using System;
+using UnityEngine;
+
+namespace Host {
+	static class Prefabs {
+		public static void Register() {
+			// Areas (Location.StartMission): the player's start points, and the attack start points of bases and towns.
+			EngineHost.Prefab("Area/Area_Mission", go => Starts(go, "Start_Player", 0));
+			EngineHost.Prefab("Area/Area_Town", go => { Starts(go, "Start_Player", 0); Starts(go, "Start_Player_AttackBase", 400); });
+			EngineHost.Prefab("Area/Area_base", go => { Starts(go, "Start_Player", 0); Starts(go, "Start_Player_AttackBase", 400); });
+			EngineHost.Prefab("Area/Area_Multiplayer", go => { });
+
+			EngineHost.Prefab("ShipShadow", go => Art(go));
+			EngineHost.Prefab("Shoot_BigSmoke", go => { });
+			foreach (string fx in new[] { "ExplBarrel", "ExplCannon", "ExplWater", "FireOnWater" })
+				EngineHost.Prefab(fx, go => { });
+			foreach (string b in new[] { "Barrel_Trap", "Barrel_Trap_Extra", "Barrel_Trap_Oil" })
+				EngineHost.Prefab(b, go => { Art(go); Body(go, typeof(BoxCollider)); B.Fill(go.AddComponent<BarrelTrap>()).oil = b.EndsWith("Oil"); });
+			EngineHost.Prefab("FloatingCrate", go => { Art(go); Body(go, typeof(BoxCollider)); B.Fill(go.AddComponent<FloatingCrate>()); });
+			EngineHost.Prefab("Ball_Fort", go => { Body(go, typeof(SphereCollider)); B.Fill(go.AddComponent<CannonBall_Fort>()); });
+			EngineHost.Prefab("Ball_Mortar", go => {
+				Body(go, typeof(SphereCollider));
+				var m = B.Fill(go.AddComponent<CannonBall_Mortar>());
+				m.sc = go.GetComponent<SphereCollider>();
+			});
+			EngineHost.Prefab("cargo/cargo_icon", go => { Art(go); go.AddComponent<BoxCollider>(); B.Text("Text", go); });
+
+			// Materials: ship colours, sails, cargo icons, map icons.
+			for (int i = 0; i < 12; i++)
+				foreach (string m in new[] { "Hull_", "Wood_rig_", "Cabin_" })
+					EngineHost.RegisterResource("Materials/" + m + i, B.Mat());
+			EngineHost.RegisterResource("Materials/sails_damaged", B.Mat());
+			foreach (eCargo c in Enum.GetValues(typeof(eCargo)))
+				EngineHost.RegisterResource("cargo/" + c, B.Mat());
+			EngineHost.RegisterResource("cargo/crew", B.Mat());
+			foreach (string icon in new[] { "mission_cargo", "mission", "mission_fight", "mission_convoy", "mission_smuggler", "mission_help",
+				"mission_pirates", "mission_taxship", "base", "wic", "base_attack", "town_player", "town_british", "town_spanish",
+				"town_french", "town_danish", "town_dutch" })
+				EngineHost.RegisterResource("Area/UI_mapicon_" + icon, B.Mat());
+		}
+
+		static void Starts(GameObject area, string tag, float z) {
+			for (int i = 0; i < 3; i++)
+				B.Tagged(tag, area, tag, new Vector3(60 * i, 0, z));
+		}
+
+		static void Art(GameObject go) {
+			go.AddComponent<MeshFilter>().mesh = new Mesh();
+			go.AddComponent<MeshRenderer>().material = B.Mat();
+		}
+
+		static void Body(GameObject go, Type collider) {
+			go.AddComponent(collider);
+			go.AddComponent<Rigidbody>();
+		}
+	}
+}

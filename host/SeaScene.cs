@@ -1,0 +1,105 @@
+// Scene "sea": the game scene (open sea, mission areas, towns and bases are built in it from Player.area).
+using UnityEngine;
+
+namespace Host {
+	static class SeaScene {
+		public static void Build() {
+			// Party first: its Awake fills the party table that Player.Init writes to.
+			B.Fill(B.Go("Party", (Transform)null, typeof(Party)).GetComponent<Party>());
+
+			// The camera: CameraMovement.t is read by many scripts from their first Update.
+			GameObject cam = B.Go("Main Camera", (Transform)null, typeof(Camera), typeof(CameraMovement));
+			cam.tag = "MainCamera";
+			var cm = cam.GetComponent<CameraMovement>();
+			cm.pointsGO = B.Go("CameraPoints", cam);
+			cm.point = new[] { B.Quad("Point0", cm.pointsGO).transform, B.Quad("Point1", cm.pointsGO).transform };
+			cm.freeCameraRotator = B.Quad("FreeCameraRotator", cm.pointsGO).transform;
+			cm.freeCameraPos = B.Quad("FreeCameraPos", cm.freeCameraRotator.gameObject).transform;
+			B.Fill(cm);
+
+			B.Go("ShipsManager", (Transform)null, typeof(ShipsManager));
+
+			// The 3D UI under its camera.
+			GameObject ui = B.Go("MUI Camera", (Transform)null, typeof(Camera));
+			GameObject hud = B.Go("IngameUI", ui, typeof(IngameUI));
+			B.Text("Gold", hud).gameObject.AddComponent<Gold>();
+			GameObject sc = B.Go("ShipControl", hud, typeof(ShipControl));
+			var ctl = sc.GetComponent<ShipControl>();
+			ctl.rangeIcon = B.Quad("RangeIcon", sc).transform;
+			B.Go("Follow", ctl.rangeIcon);
+			ctl.zoomOnOffScreen = new[] { B.Go("ZoomOn", sc), B.Go("ZoomOff", sc) };
+			B.Fill(ctl);
+			B.Target(B.Button("Button_ExitGame", hud), sc, "ExitGame");
+
+			GameObject msg = B.Quad("Message", ui);
+			var m = msg.AddComponent<Message>();
+			m.text = B.Text("Text", msg);
+			m.bkg = B.Quad("Bkg", msg);
+
+			BuildMissionUI(ui);
+			BuildMap(ui);
+			B.Fill(B.Go("TaskManager", ui, typeof(TaskManager)).GetComponent<TaskManager>(), 1);
+
+			B.Go("Weather", (Transform)null, typeof(AudioSource), typeof(Weather));
+			var q = B.Go("Quality", (Transform)null, typeof(Quality)).GetComponent<Quality>();
+			q.sea = B.Quad("Sea", q.gameObject);
+			B.Fill(q);
+			B.Fill(B.Go("TimeManager", ui, typeof(TimeManager)).GetComponent<TimeManager>());
+			B.Fill(B.Go("MusicManager", (Transform)null, typeof(AudioSource), typeof(MusicManager)).GetComponent<MusicManager>());
+
+			GameObject cube = B.Go("Cubemap", (Transform)null, typeof(fd));
+			cube.GetComponent<fd>().cubeCamera = B.Go("CubeCamera", cube).transform;
+			B.Fill(cube.GetComponent<fd>(), 1);
+			cm.cubemap = cube.transform;
+
+			B.Quad("SeaBottom", null).AddComponent<SeaBottom>();
+			B.Go("SceneFog", (Transform)null, typeof(SceneFogMove));
+			B.Quad("WaterSpecular", null).AddComponent<WaterSpecularMove>();
+
+			// Last, so that everything above has woken before its Start.
+			GameObject sb = B.Go("SceneBuilder", (Transform)null, typeof(SceneBuilder));
+			var s = sb.GetComponent<SceneBuilder>();
+			s.cubemap = cube;
+			s.Map_UI = ui.transform.Find("Map_UI").gameObject;
+			s.sunLight = B.Go("Sun", sb, typeof(Light)).transform;
+			B.Fill(s, 5);
+		}
+
+		static void BuildMissionUI(GameObject ui) {
+			GameObject go = B.Go("Mission_UI", ui, typeof(Mission_UI));
+			var mu = go.GetComponent<Mission_UI>();
+			GameObject box = B.Quad("MessageBoxWindow", go);
+			foreach (string b in new[] { "ButtonClose", "ButtonYes", "ButtonNo" }) B.Button(b, box);
+			B.Text("Text", box);
+			box.SetActive(false);
+			mu.MessageBoxWindow = box;
+			GameObject info = B.Quad("IngameMessageWindow", go);
+			B.Text("Text", B.Go("Anchor Upper_Center", info));
+			info.SetActive(false);
+			mu.IngameMessageWindow = info;
+			mu.windowsToHide = new[] { box, info };
+			B.Fill(mu);
+			mu.noMapButton.SetActive(false);
+		}
+
+		/// <summary>The map window: Map, its scroll, map parts holding the Location icons, and the trip controls Location.Click finds.</summary>
+		static void BuildMap(GameObject ui) {
+			GameObject go = B.Go("Map_UI", ui, typeof(Map));
+			var map = go.GetComponent<Map>();
+			GameObject scroll = B.Go("Scroll", go, typeof(MUI_Scroll));
+			map.scroll = scroll.GetComponent<MUI_Scroll>();
+			map.textLocation = B.Text("TextLocation", go).gameObject;
+			map.mapPart = Catalogue.Locations(scroll);
+			B.Text("LocationName", go);
+			B.Text("LocationDescription", go);
+			foreach (string b in new[] { "Checkbox_SailOptimal", "Button_AttackTown", "Button_NoAttackTown" }) B.Button(b, go);
+			GameObject pivot = B.Go("Button_SetSailPivot", go);
+			GameObject sail = B.Button("Button_SetSail", pivot);
+			B.Target(sail, go, "SetSail");
+			var load = sail.AddComponent<MUI_click_LoadScene_Progress_Fade>();
+			load.sceneName = "sea";
+			B.Fill(map, 3);
+			go.SetActive(false);
+		}
+	}
+}

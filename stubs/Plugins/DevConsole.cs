@@ -1,0 +1,24 @@
+// Stands in for a third-party in-game developer console: keeps the lines and writes them through Debug.Log.
+using System.Collections.Generic;
+using UnityEngine;
+
+public static class DevConsole
+{
+	public static readonly List<string> lines = new List<string>();
+
+	public static bool IsLogging()
+	{
+		return true;
+	}
+
+	public static void Log(string text)
+	{
+		lines.Add(text);
+		Debug.Log(text);
+	}
+
+	public static void Clear()
+	{
+		lines.Clear();
+	}
+}

@@ -1,0 +1,112 @@
+// Localization, scene fade, cloud save and dice: Trl with the shipped English file, hy labels on a language switch,
+// the cloud-save module sending the local save, a die settling on a face.
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+public class LocalizationTests {
+	static string NewFile(string name) {
+		string p = Path.Combine(Path.GetTempPath(), name + "-" + System.Guid.NewGuid().ToString("N") + ".txt");
+		File.WriteAllText(p, "");
+		return p;
+	}
+
+	/// <summary>A fresh world with its own PlayerPrefs; Trl's table is dropped (Test ends that way), so the next lookup loads it as at a start.</summary>
+	static void Fresh() {
+		EngineHost.Reset();
+		EngineHost.PlayerPrefsPath = NewFile("trl-prefs");
+		Trl.Test("EN");
+	}
+
+	[Fact]
+	public void EnglishTextsAndFormattedTextsComeBackThroughTrl() {
+		Fresh();
+		Assert.Equal("EN", Trl.GetLanguage());
+		Assert.Equal("Gold", Trl.Get("tGold"));
+		Assert.True(Trl.Has("tNotEnoughGold"));
+		Assert.Equal("3 vs 2", Trl.GetFormat("tNetPlayerCountFormat", "3", "2"));
+		Assert.Equal("You received 100 gold.", Trl.GetFormat("tMessageRewardForViewAdsReceived", GameIAPShop.GetWatchRewardVideoAdGold().ToString()));
+		// A key the table lacks shows as itself.
+		Assert.Equal("tNoSuchKey", Trl.Get("tNoSuchKey"));
+		Assert.Equal("EN", PlayerPrefs.GetString(GameConfig.languagePlayerProfileKey));
+	}
+
+	[Fact]
+	public void LanguageTextReadsLinesContinuationsAndLaysOverEnglish() {
+		Fresh();
+		Trl.SetLanguageFromText("// comment\ntGold=Oro\r\ntMultiline=one\n two\n\ntSpeed=Velocidad\n", true);
+		Assert.Equal("Oro", Trl.Get("tGold"));
+		Assert.Equal("one\ntwo", Trl.Get("tMultiline"));
+		Assert.Equal("Velocidad", Trl.Get("tSpeed"));
+		// English stays under the keys the new text lacks.
+		Assert.Equal("Hull", Trl.Get("tHull"));
+	}
+
+	[Fact]
+	public void LanguageSwitchRetranslatesTheLabels() {
+		Fresh();
+		EngineHost.RegisterResource(GameConfig.languageFolder + GameConfig.languageFilePrefix + "ES", new TextAsset("tGold=Oro\ntHull=Casco\n"));
+		GameObject label = new GameObject("Label");
+		TextMesh text = label.AddComponent<TextMesh>();
+		text.text = "tGold";
+		label.AddComponent<hy>();
+		GameObject hidden = new GameObject("Hidden");
+		TextMesh hiddenText = hidden.AddComponent<TextMesh>();
+		hiddenText.text = "tHull";
+		hidden.AddComponent<hy>();
+		EngineHost.Step(2);
+		hidden.SetActive(false);
+		Assert.Equal("Gold", text.text);
+		Assert.Equal("Hull", hiddenText.text);
+
+		Trl.SetDownloadedLanguage("ES", true);
+		Assert.Equal("Oro", text.text);
+		Assert.Equal("Casco", hiddenText.text);
+		// A key the new language lacks keeps its English text.
+		Assert.Equal("Crew", Trl.Get("tCrew"));
+
+		// The choice is kept in PlayerPrefs: the table loaded again as at a start reads it.
+		Trl.Test("EN");
+		Assert.Equal("ES", Trl.GetLanguage());
+		Assert.Equal("Oro", Trl.Get("tGold"));
+	}
+
+	[Fact]
+	public void ShipNamesComeFromTheShippedList() {
+		Fresh();
+		NameGenerator.Init();
+		string name = NameGenerator.Get();
+		Assert.False(string.IsNullOrEmpty(name));
+	}
+
+	[Fact]
+	public void CloudSaveSendsTheChangedLocalSaveAtOnceAfterReset() {
+		Fresh();
+		CloudStorage.Path = NewFile("cloud");
+		File.Delete(CloudStorage.Path);
+		PlayerPrefs.SetString("SaveGame", "1;100;0;2;5;0;-1;0;0;10;0");
+		new GameObject("Cloud").AddComponent<CloudSave_Controller>();
+		EngineHost.Step(3);
+		Assert.Equal("1;100;0;2;5;0;-1;0;0;10;0", CloudStorage.Load("ThePirate", "gameplay"));
+
+		// A later change waits for the send interval, unless the player's save asks for it at once.
+		PlayerPrefs.SetString("SaveGame", "1;200;0;2;6;0;-1;0;0;10;0");
+		EngineHost.Step(3);
+		Assert.Equal("1;100;0;2;5;0;-1;0;0;10;0", CloudStorage.Load("ThePirate", "gameplay"));
+		CloudSave_Controller.ResetLastSendTime();
+		EngineHost.Step(1);
+		Assert.Equal("1;200;0;2;6;0;-1;0;0;10;0", CloudStorage.Load("ThePirate", "gameplay"));
+	}
+
+	[Fact]
+	public void ThrownDieSettlesOnAFace() {
+		Fresh();
+		Dice die = new GameObject("Die").AddComponent<Dice>();
+		die.Throw();
+		EngineHost.Step(1);
+		Assert.False(die.IsReady());
+		EngineHost.Wait(3);
+		Assert.True(die.IsReady());
+		Assert.InRange(die.Result(), 1, 6);
+	}
+}

@@ -1,0 +1,81 @@
+// The start (host/): a new game from the main menu, and a docked game saved by one run and loaded by the next.
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class StartTests {
+	/// <summary>A fresh run of the start with the given PlayerPrefs file: what a new process begins with.</summary>
+	static void Run(string prefs) {
+		EngineHost.Reset();
+		Player.ClearAllMembers();
+		EngineHost.PlayerPrefsPath = prefs;
+		Host.Scenes.Start();
+	}
+
+	static string NewPrefs() {
+		string p = Path.Combine(Path.GetTempPath(), "start-test-" + System.Guid.NewGuid().ToString("N") + ".txt");
+		File.WriteAllText(p, "");
+		return p;
+	}
+
+	/// <summary>Main menu → Play → shipyard → sea, then the frames the sea scene needs to spawn and choose the ship.</summary>
+	static void Play() {
+		Assert.Equal("mainmenu", Application.loadedLevelName);
+		Host.Scenes.Click("Button_Play");
+		for (int i = 0; i < 600 && Application.loadedLevelName != "sea"; i++)
+			EngineHost.Step();
+		Assert.Equal("sea", Application.loadedLevelName);
+		EngineHost.Wait(2);
+	}
+
+	[Fact]
+	public void NewGameStartsAtSeaWithTheSloopAndTheFirstMission() {
+		Run(NewPrefs());
+		Play();
+
+		Assert.True(Player.initialized);
+		Assert.Equal(10, Player.gold);
+		Assert.Equal(267, Player.area);
+		Manifest sloop = Assert.Single(Player.manifest);
+		Assert.Equal(101, sloop.typeID);
+		Assert.Equal(Trl.Get("tFirstSloopName"), sloop.myName);
+		Assert.NotNull(sloop.ship);
+		Assert.Same(sloop.ship, ShipControl.GetShip());
+		Mission first = Assert.Single(Player.mis.Where(m => m != null));
+		Assert.Equal(267, first.area);
+		Assert.Equal(eMission.cargo, first.type);
+	}
+
+	[Fact]
+	public void DockedGameSavedInOneRunIsLoadedByTheNext() {
+		string prefs = NewPrefs();
+		Run(prefs);
+		Play();
+		Assert.False(PlayerPrefs.HasKey(Player.saveGameName));
+
+		// Sail to the town: the map, the town's icon, the set-sail button (which saves on docking and loads the game scene).
+		GameObject.Find("IngameUI").transform.parent.Find("Map_UI").gameObject.SetActive(true);
+		Host.Scenes.Click("Location_100");
+		Host.Scenes.Click("Button_SetSail");
+		EngineHost.Wait(3);
+		Assert.Equal(100, Player.area);
+		Assert.True(Player.IsInTown());
+		Assert.True(PlayerPrefs.HasKey(Player.saveGameName));
+		int gold = Player.gold, day = Player.day, hour = Player.hour;
+		string fleet = string.Join(",", Player.manifest.Select(m => m.typeID + ":" + m.myName + ":" + m.area));
+		string missions = string.Join(",", (Player.mis ?? new Mission[0]).Where(m => m != null).Select(m => m.area + ":" + m.type));
+		PlayerPrefs.Save();
+
+		Run(prefs);
+		Assert.False(Player.initialized);
+		Play();
+		Assert.Equal(100, Player.area);
+		Assert.Equal(gold, Player.gold);
+		Assert.Equal(day, Player.day);
+		Assert.Equal(hour, Player.hour);
+		Assert.Equal(fleet, string.Join(",", Player.manifest.Select(m => m.typeID + ":" + m.myName + ":" + m.area)));
+		Assert.Equal(missions, string.Join(",", (Player.mis ?? new Mission[0]).Where(m => m != null).Select(m => m.area + ":" + m.type)));
+		Assert.NotNull(ShipControl.GetShip());
+	}
+}
