@@ -44,12 +44,15 @@ namespace Host {
 
 		/// <summary>Wires a MUI button: a click sends function (with param) to target.</summary>
 		public static GameObject Target(GameObject button, GameObject target, string function, object param = null) {
-			// TODO: the MUI kit's button component
+			var b = button.GetComponent<MUI_Button>() ?? button.AddComponent<MUI_Button>();
+			b.target = target;
+			b.function = function;
+			if (param != null) b.MUI_SetParam(param);
 			return button;
 		}
 
 		public static TextMesh Text(string name, GameObject parent, string text = "") {
-			var go = Go(name, parent, typeof(MeshRenderer), typeof(TextMesh));
+			var go = Go(name, parent, typeof(MeshRenderer), typeof(TextMesh), typeof(MUI_setup_TextArea));
 			var tm = go.GetComponent<TextMesh>();
 			tm.text = text;
 			return tm;

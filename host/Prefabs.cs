@@ -18,6 +18,12 @@ namespace Host {
 			foreach (string b in new[] { "Barrel_Trap", "Barrel_Trap_Extra", "Barrel_Trap_Oil" })
 				EngineHost.Prefab(b, go => { Art(go); Body(go, typeof(BoxCollider)); B.Fill(go.AddComponent<BarrelTrap>()).oil = b.EndsWith("Oil"); });
 			EngineHost.Prefab("FloatingCrate", go => { Art(go); Body(go, typeof(BoxCollider)); B.Fill(go.AddComponent<FloatingCrate>()); });
+			// Cannon balls by ammo type (CannonBattery.Init): ball and explosive hit the hull, chain the sails, grape the crew.
+			hpType[] hits = { hpType.hull, hpType.sail, hpType.crew, hpType.hull };
+			for (int i = 0; i < 4; i++) {
+				hpType hit = hits[i];
+				EngineHost.Prefab("Ball_" + (eCargo)i, go => { Art(go); Body(go, typeof(SphereCollider)); B.Fill(go.AddComponent<CannonBall>()).type = hit; });
+			}
 			EngineHost.Prefab("Ball_Fort", go => { Body(go, typeof(SphereCollider)); B.Fill(go.AddComponent<CannonBall_Fort>()); });
 			EngineHost.Prefab("Ball_Mortar", go => {
 				Body(go, typeof(SphereCollider));

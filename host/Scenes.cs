@@ -17,6 +17,10 @@ namespace Host {
 
 		/// <summary>Registers everything and loads the main menu (the game has no boot scene of its own).</summary>
 		public static void Start() {
+			// The language texts and name lists: beside the program in Resources, or where the build put 001_part/Resources.
+			string res = Path.Combine(AppContext.BaseDirectory, "001_part", "Resources");
+			if (Environment.GetEnvironmentVariable("UNITY_RESOURCES") == null && !Directory.Exists(EngineHost.ResourcesPath) && Directory.Exists(res))
+				EngineHost.ResourcesPath = res;
 			Register();
 			EngineHost.LoadScene(LoadingLevel.levelMainMenu);
 		}

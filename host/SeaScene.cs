@@ -20,7 +20,9 @@ namespace Host {
 			B.Go("ShipsManager", (Transform)null, typeof(ShipsManager));
 
 			// The 3D UI under its camera.
-			GameObject ui = B.Go("MUI Camera", (Transform)null, typeof(Camera));
+			// CargoHold finds the sea scene's UI camera as "MUI Camera".
+			GameObject ui = Scenes.UICamera();
+			ui.name = "MUI Camera";
 			GameObject hud = B.Go("IngameUI", ui, typeof(IngameUI));
 			B.Text("Gold", hud).gameObject.AddComponent<Gold>();
 			GameObject sc = B.Go("ShipControl", hud, typeof(ShipControl));
@@ -29,22 +31,25 @@ namespace Host {
 			B.Go("Follow", ctl.rangeIcon);
 			ctl.zoomOnOffScreen = new[] { B.Go("ZoomOn", sc), B.Go("ZoomOff", sc) };
 			B.Fill(ctl);
-			B.Target(B.Button("Button_ExitGame", hud), sc, "ExitGame");
+			B.Target(B.Button("Button_ExitGame", hud), sc, "ExitGame").transform.localPosition = new Vector3(-3.3f, 2.5f, 5);
 
 			GameObject msg = B.Quad("Message", ui);
 			var m = msg.AddComponent<Message>();
 			m.text = B.Text("Text", msg);
 			m.bkg = B.Quad("Bkg", msg);
+			m.bkg.AddComponent<MUI_setup_Background>();
 
-			BuildMissionUI(ui);
-			BuildMap(ui);
+			GameObject map = BuildMap(ui);
+			BuildMissionUI(ui, map);
 			B.Fill(B.Go("TaskManager", ui, typeof(TaskManager)).GetComponent<TaskManager>(), 1);
 
 			B.Go("Weather", (Transform)null, typeof(AudioSource), typeof(Weather));
 			var q = B.Go("Quality", (Transform)null, typeof(Quality)).GetComponent<Quality>();
 			q.sea = B.Quad("Sea", q.gameObject);
 			B.Fill(q);
-			B.Fill(B.Go("TimeManager", ui, typeof(TimeManager)).GetComponent<TimeManager>());
+			GameObject time = B.Target(B.Button("Button_Time", hud), null, "ChangeTime");
+			time.transform.localPosition = new Vector3(3.3f, 1.5f, 5);
+			B.Fill(time.AddComponent<TimeManager>());
 			B.Fill(B.Go("MusicManager", (Transform)null, typeof(AudioSource), typeof(MusicManager)).GetComponent<MusicManager>());
 
 			GameObject cube = B.Go("Cubemap", (Transform)null, typeof(fd));
@@ -63,11 +68,19 @@ namespace Host {
 			s.Map_UI = ui.transform.Find("Map_UI").gameObject;
 			s.sunLight = B.Go("Sun", sb, typeof(Light)).transform;
 			B.Fill(s, 5);
+
+			// The place's name on the HUD; its Start reads the map, so it comes after SceneBuilder.
+			var port = B.Go("PortName", hud, typeof(PortName)).GetComponent<PortName>();
+			port.text = B.Text("Text", port.gameObject);
+			port.bkg = B.Quad("Bkg", port.gameObject).transform;
 		}
 
-		static void BuildMissionUI(GameObject ui) {
+		static void BuildMissionUI(GameObject ui, GameObject map) {
 			GameObject go = B.Go("Mission_UI", ui, typeof(Mission_UI));
 			var mu = go.GetComponent<Mission_UI>();
+			mu.mapButton = B.Button("Button_Map", go, typeof(MUI_Button));
+			mu.mapButton.transform.localPosition = new Vector3(3.3f, 2.5f, 5);
+			mu.mapButton.GetComponent<MUI_Button>().show = map;
 			GameObject box = B.Quad("MessageBoxWindow", go);
 			foreach (string b in new[] { "ButtonClose", "ButtonYes", "ButtonNo" }) B.Button(b, box);
 			B.Text("Text", box);
@@ -83,23 +96,33 @@ namespace Host {
 		}
 
 		/// <summary>The map window: Map, its scroll, map parts holding the Location icons, and the trip controls Location.Click finds.</summary>
-		static void BuildMap(GameObject ui) {
+		static GameObject BuildMap(GameObject ui) {
 			GameObject go = B.Go("Map_UI", ui, typeof(Map));
+			go.transform.localPosition = new Vector3(0, 0, 6);
 			var map = go.GetComponent<Map>();
 			GameObject scroll = B.Go("Scroll", go, typeof(MUI_Scroll));
 			map.scroll = scroll.GetComponent<MUI_Scroll>();
+			map.scroll.startOffset = Vector2.zero;
+			map.scroll.size = new Vector2(20, 20);
 			map.textLocation = B.Text("TextLocation", go).gameObject;
 			map.mapPart = Catalogue.Locations(scroll);
 			B.Text("LocationName", go);
 			B.Text("LocationDescription", go);
-			foreach (string b in new[] { "Checkbox_SailOptimal", "Button_AttackTown", "Button_NoAttackTown" }) B.Button(b, go);
+			string[] buttons = { "Checkbox_SailOptimal", "Button_AttackTown", "Button_NoAttackTown" };
+			for (int i = 0; i < buttons.Length; i++) B.Button(buttons[i], go).transform.localPosition = new Vector3(i - 3, -2.5f, 0);
+			GameObject close = B.Button("Button_CloseMap", go, typeof(MUI_Button));
+			close.transform.localPosition = new Vector3(-3.5f, 2.8f, 0);
+			close.GetComponent<MUI_Button>().hide = go;
 			GameObject pivot = B.Go("Button_SetSailPivot", go);
+			pivot.transform.localPosition = new Vector3(3, -2.5f, 0);
 			GameObject sail = B.Button("Button_SetSail", pivot);
 			B.Target(sail, go, "SetSail");
+			B.Text("Text", sail, "SET SAIL");
 			var load = sail.AddComponent<MUI_click_LoadScene_Progress_Fade>();
 			load.sceneName = "sea";
 			B.Fill(map, 3);
 			go.SetActive(false);
+			return go;
 		}
 	}
 }

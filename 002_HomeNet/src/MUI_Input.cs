@@ -4,7 +4,8 @@ using UnityEngine;
 /// Turns the pointer into UI events. Sits on the MUI camera ("MUI_Camera"). A press is raycast
 /// through that camera: the hit object gets Down, and on release without a drag Click; a pressed
 /// MUI_Slider gets MoveSlider while the pointer moves. Movement past a few pixels is a drag (drag,
-/// vDrag in pixels this frame), two touches pinching are a zoom (zoomVal, positive when spreading).
+/// vDrag in pixels this frame); two touches pinching, or the mouse wheel, are a zoom (zoomVal,
+/// positive when spreading).
 /// </summary>
 public class MUI_Input : MonoBehaviour
 {
@@ -81,6 +82,14 @@ public class MUI_Input : MonoBehaviour
 			return;
 		}
 		lastPinch = -1;
+		
+		// The mouse wheel zooms too: a notch (0.1) is a zoomVal of 1.
+		float wheel = Input.GetAxis("Mouse ScrollWheel");
+		if (wheel != 0)
+		{
+			zoom = true;
+			zoomVal = wheel * 10.0f;
+		}
 		
 		Vector3 pos = Input.mousePosition;
 		if (Input.GetMouseButtonDown(0))

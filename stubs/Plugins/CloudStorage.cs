@@ -21,7 +21,10 @@ public static class CloudStorage
 		get
 		{
 			if (saves == null)
-				saves = File.Exists(Path) ? JsonSerializer.Deserialize<Dictionary<string, string>>(File.ReadAllText(Path)) : new Dictionary<string, string>();
+			{
+				string text = File.Exists(Path) ? File.ReadAllText(Path) : string.Empty;
+				saves = text.Trim().Length > 0 ? JsonSerializer.Deserialize<Dictionary<string, string>>(text) : new Dictionary<string, string>();
+			}
 			return saves;
 		}
 	}

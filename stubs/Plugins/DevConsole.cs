@@ -1,4 +1,4 @@
-// Stands in for a third-party in-game developer console: keeps the lines and writes them through Debug.Log.
+// Stands in for a third-party in-game developer console: keeps the last 1000 lines and writes them through Debug.Log.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -13,6 +13,8 @@ public static class DevConsole
 
 	public static void Log(string text)
 	{
+		if (lines.Count >= 1000)
+			lines.RemoveAt(0);
 		lines.Add(text);
 		Debug.Log(text);
 	}

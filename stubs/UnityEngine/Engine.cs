@@ -76,7 +76,7 @@ namespace UnityEngine {
 				MethodInfo m = FindMethod(mb.GetType(), name, hasArg);
 				if (m == null) continue;
 				found = true;
-				Invoke(mb, m, arg, hasArg);
+				if (Invoke(mb, m, arg, hasArg) is IEnumerator r) StartCoroutine(mb, r, m.Name);   // a coroutine method runs as one, as in Unity
 			}
 			if (broadcast) foreach (Transform t in go.m_Transform.m_Children.ToArray()) found |= SendTo(t.m_GO, name, arg, hasArg, true);
 			return found;
@@ -272,7 +272,10 @@ namespace UnityEngine {
 			set { prefsPath = value; PlayerPrefs.Reload(); }
 		}
 		public static string ResourcesPath {
-			get { return resourcesPath ?? (resourcesPath = Environment.GetEnvironmentVariable("UNITY_RESOURCES") ?? System.IO.Path.Combine(AppContext.BaseDirectory, "Resources")); }
+			get {
+				if (resourcesPath != null) return resourcesPath;
+				return resourcesPath = Environment.GetEnvironmentVariable("UNITY_RESOURCES") ?? System.IO.Path.Combine(AppContext.BaseDirectory, "Resources");
+			}
 			set { resourcesPath = value; }
 		}
 		public static Vector3 Acceleration;

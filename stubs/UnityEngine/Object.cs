@@ -175,7 +175,9 @@ namespace UnityEngine {
 				if (type.IsInstanceOfType(g)) r.Add(g);
 				foreach (Component c in g.m_Components) if (!c.destroyed && type.IsInstanceOfType(c)) r.Add(c);
 			}
-			return r.ToArray();
+			Object[] a = (Object[])Array.CreateInstance(type, r.Count);   // typed, as Unity's: callers cast it to T[]
+			r.CopyTo(a);
+			return a;
 		}
 		public static T[] FindObjectsOfType<T>() where T : Object { return Array.ConvertAll(FindObjectsOfType(typeof(T)), o => (T)o); }
 		public static Object FindObjectOfType(Type type) { Object[] a = FindObjectsOfType(type); return a.Length > 0 ? a[0] : null; }

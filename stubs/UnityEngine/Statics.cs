@@ -182,7 +182,7 @@ namespace UnityEngine {
 				if (type.IsInstanceOfType(g)) l.Add(g);
 				foreach (Component c in g.m_Components) if (!c.destroyed && type.IsInstanceOfType(c)) l.Add(c);
 			}
-			return l.ToArray();
+			Object[] r = (Object[])Array.CreateInstance(type, l.Count); l.CopyTo(r); return r;
 		}
 		public static T[] FindObjectsOfTypeAll<T>() where T : Object { return Array.ConvertAll(FindObjectsOfTypeAll(typeof(T)), o => (T)o); }
 		public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation(); }

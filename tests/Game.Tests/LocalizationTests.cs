@@ -34,6 +34,7 @@ public class LocalizationTests {
 	[Fact]
 	public void LanguageTextReadsLinesContinuationsAndLaysOverEnglish() {
 		Fresh();
+		Assert.Equal("Gold", Trl.Get("tGold"));
 		Trl.SetLanguageFromText("// comment\ntGold=Oro\r\ntMultiline=one\n two\n\ntSpeed=Velocidad\n", true);
 		Assert.Equal("Oro", Trl.Get("tGold"));
 		Assert.Equal("one\ntwo", Trl.Get("tMultiline"));
@@ -96,6 +97,34 @@ public class LocalizationTests {
 		CloudSave_Controller.ResetLastSendTime();
 		EngineHost.Step(1);
 		Assert.Equal("1;200;0;2;6;0;-1;0;0;10;0", CloudStorage.Load("ThePirate", "gameplay"));
+	}
+
+	[Fact]
+	public void NewerCloudSaveIsOfferedInTheMainMenuAndImportedWhenTaken() {
+		Fresh();
+		CloudStorage.Path = NewFile("cloud");
+		string local = "1;100;0;2;5;0;-1;0;0;10;0|0|0|0|0|0|";
+		string cloud = "1;900;0;5;7;0;2;0;0;40;0|0|0|0|0|0|";
+		CloudStorage.Save("ThePirate", "gameplay", cloud);
+		PlayerPrefs.SetString("SaveGame", local);
+		EngineHost.RegisterScene("mainmenu", () => {
+			GameObject cam = new GameObject("MUI_Camera");
+			GameObject box = new GameObject("CloudConflictMessage");
+			box.transform.parent = cam.transform;
+			box.SetActive(false);
+			new GameObject("Cloud").AddComponent<CloudSave_Controller>();
+		});
+		EngineHost.LoadScene("mainmenu");
+		EngineHost.Step(3);
+		Assert.True(GameObject.Find("MUI_Camera").transform.Find("CloudConflictMessage").gameObject.activeSelf);
+		// While the player chooses, the older local save does not go over the cloud one.
+		Assert.Equal(cloud, CloudStorage.Load("ThePirate", "gameplay"));
+
+		GameObject.Find("Cloud").SendMessage("UseCloudSave");
+		Assert.Equal(cloud, PlayerPrefs.GetString("SaveGame"));
+		EngineHost.Step(3);
+		Assert.Equal("mainmenu", Application.loadedLevelName);
+		Assert.False(GameObject.Find("MUI_Camera").transform.Find("CloudConflictMessage").gameObject.activeSelf);
 	}
 
 	[Fact]

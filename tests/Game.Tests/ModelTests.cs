@@ -36,7 +36,7 @@ public class ModelTests {
 		Player.gold = 1234;
 		Player.upgrade.Add(5);
 		Player.CreateBoughtShip(304);
-		Player.manifest[0].hold.Add(eCargo.rum, 3);
+		Player.manifest[0].hold.Add(eCargo.explball, 3);
 		Player.manifest[0].AddUpgrade(eUpgrade.quality1);
 		Player.AddManifest(BData.Construct(eBuilding.Warehouse));
 		Assert.NotNull(Player.GenerateMission(eMission.killPirates));
@@ -53,7 +53,7 @@ public class ModelTests {
 		Assert.Equal(100, Player.area);
 		Assert.Equal(upgrades, Player.upgrade.GetSaveString());
 		Assert.Equal(fleet, Fleet());
-		Assert.Equal(3, Player.manifest[0].hold.GetCount(eCargo.rum));
+		Assert.Equal(3, Player.manifest[0].hold.GetCount(eCargo.explball));
 		Assert.Equal(missions, Missions());
 		Assert.Equal(2, Player.mis.Length);
 	}
@@ -68,7 +68,8 @@ public class ModelTests {
 		m.hull -= 3;
 		m.aiType = eAI.escape;
 		m.AddUpgrade(eUpgrade.cannonFront);
-		m.hold.Add(eCargo.gem, 2);
+		m.hold.Clear();
+		m.hold.Add(eCargo.explball, 2);
 		string s = m.GetSaveString();
 		Assert.DoesNotContain(";", s);
 		Assert.DoesNotContain("|", s);
@@ -77,7 +78,7 @@ public class ModelTests {
 		Assert.Equal(s, copy.GetSaveString());
 		Assert.Equal("Lady, of; the|Sea", copy.myName);
 		Assert.True(copy.HasBattery(batteryDirection.front));
-		Assert.Equal(2, copy.hold.GetCount(eCargo.gem));
+		Assert.Equal(2, copy.hold.GetCount(eCargo.explball));
 		Assert.True(copy.IsShipDamaged());
 
 		// A building without a hold, and the warehouse with one.
@@ -138,5 +139,36 @@ public class ModelTests {
 		Assert.Equal(eParty.spain, town.party);
 		town.StartMission();
 		Assert.Equal(before, Object.FindObjectsOfType(typeof(MonoBehaviour)).Length);
+	}
+
+	[Fact]
+	public void SpawnedShipMountsTheManifestGunsAndRepairsTheRest() {
+		NewGameAtSea();
+		Manifest m = new Manifest();
+		m.Init(eManifest.ship, 304);
+		int full = m.GetGunsCount(0);
+		Assert.True(full >= 2);
+		Assert.Equal(full, m.GetGunsCount(1));
+		Assert.False(m.HasBattery(batteryDirection.front));
+		m.SetGuns(0, full - 1);
+		m.SpawnShip(new Vector3(0, 0, 500), 0);
+		Assert.Same(m, m.ship.manifest);
+		EngineHost.Step(3);
+		Assert.Equal(full - 1, m.ship.GetGunsCount(0));
+		Assert.Equal(full, m.ship.GetGunsCount(1));
+		Assert.True(m.IsShipDamaged());
+		// The cannon left out is kept for repair.
+		m.ship.RepairCannons(1);
+		Assert.Equal(full, m.ship.GetGunsCount(0));
+	}
+
+	[Fact]
+	public void ShopTransactionAddsTheReputationItShows() {
+		NewGameAtSea();
+		Player.area = 100;
+		int before = Player.reputation[(int)eParty.spain];
+		// A 1000-gold ship: a third of the price, shown and added as 333 / 20 = 16.
+		Player.AddReputationFromShopTransaction(333);
+		Assert.Equal(before + 16, Player.reputation[(int)eParty.spain]);
 	}
 }

@@ -88,6 +88,33 @@ public class MuiTests {
 	}
 
 	[Fact]
+	public void DragOnASliderSetsItsSetting() {
+		Setup("2");
+		GameObject slider = new GameObject("Slider", typeof(BoxCollider));
+		slider.transform.parent = uiCam.transform;
+		slider.transform.localPosition = new Vector3(-1, 0, 5);
+		slider.transform.localScale = new Vector3(2, 0.5f, 0.001f);
+		slider.SetActive(false);
+		MUI_Slider s = slider.AddComponent<MUI_Slider>();
+		s.square = new GameObject("Square").transform;
+		s.val = eSlider.music;
+		slider.SetActive(true);
+		Camera cam = uiCam.GetComponent<Camera>();
+		Vector3 from = cam.WorldToScreenPoint(slider.transform.position);
+		Vector3 to = cam.WorldToScreenPoint(slider.transform.position + new Vector3(0.6f, 0, 0));
+		EngineHost.SetMouse(from, true);
+		EngineHost.Step();
+		Assert.Equal(0.5f, MUI_data.GetFloat(eSlider.music), 3);
+		EngineHost.SetMouse(to, true);
+		EngineHost.Step();
+		EngineHost.SetMouse(to, false);
+		EngineHost.Step();
+		// Local x 0.3 within the margins of 0.1: (0.3 + 0.4) / 0.8.
+		Assert.Equal(0.875f, MUI_data.GetFloat(eSlider.music), 3);
+		Assert.False(MUI_Input.drag);
+	}
+
+	[Fact]
 	public void TextAreaBreaksLinesWithinItsWidth() {
 		EngineHost.Reset();
 		GameObject go = new GameObject("Text", typeof(MeshRenderer), typeof(TextMesh), typeof(MUI_setup_TextArea));

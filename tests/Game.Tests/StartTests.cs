@@ -42,7 +42,7 @@ public class StartTests {
 		Assert.Equal(Trl.Get("tFirstSloopName"), sloop.myName);
 		Assert.NotNull(sloop.ship);
 		Assert.Same(sloop.ship, ShipControl.GetShip());
-		Mission first = Assert.Single(Player.mis.Where(m => m != null));
+		Mission first = Assert.Single(Player.mis, m => m != null);
 		Assert.Equal(267, first.area);
 		Assert.Equal(eMission.cargo, first.type);
 	}
@@ -54,8 +54,10 @@ public class StartTests {
 		Play();
 		Assert.False(PlayerPrefs.HasKey(Player.saveGameName));
 
-		// Sail to the town: the map, the town's icon, the set-sail button (which saves on docking and loads the game scene).
-		GameObject.Find("IngameUI").transform.parent.Find("Map_UI").gameObject.SetActive(true);
+		// Sail to the town: the map (its button comes back as at the end of the tutorial), the town's icon, and the set-sail
+		// button, which saves on docking and loads the game scene.
+		Mission_UI.ShowMap();
+		Host.Scenes.Click("Button_Map");
 		Host.Scenes.Click("Location_100");
 		Host.Scenes.Click("Button_SetSail");
 		EngineHost.Wait(3);
