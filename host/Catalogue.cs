@@ -34,7 +34,7 @@ namespace Host {
 			e.sail = 10 + 5 * k;
 			e.Crew = 10 + 8 * k + (suffix >= 50 ? 10 : 0);
 			e.cargo = k == 0 ? 8 : 8 + 4 * k + (suffix < 50 ? 6 : 0);
-			e.speed = new Vector3(1.2f - 0.04f * k, 0.8f + 0.02f * k, 1);
+			e.speed = new Vector3(12.5f - 0.2f * k, 9 - 0.2f * k, 1);	// knots before and close to the wind, and rudder
 			e.upgrade = new eUpgrade[0];
 			e.blockUpgrade = new eUpgrade[0];
 			var ship = go.AddComponent<Ship>();

@@ -5,8 +5,9 @@ using UnityEngine;
 namespace Host {
 	static class Prefabs {
 		public static void Register() {
-			// Areas (Location.StartMission): the player's start points, and the attack start points of bases and towns.
-			EngineHost.Prefab("Area/Area_Mission", go => Starts(go, "Start_Player", 0));
+			// Areas (Location.StartMission): the player's start points, and the attack start points of bases and towns. At a
+			// mission the player starts 200 west of where Mission puts the other ships (0, 0, 300), heading for them.
+			EngineHost.Prefab("Area/Area_Mission", go => B.Tagged("Start_Player", go, "Start_Player", new Vector3(-200, 0, 310)));
 			EngineHost.Prefab("Area/Area_Town", go => { Starts(go, "Start_Player", 0); Starts(go, "Start_Player_AttackBase", 400); });
 			EngineHost.Prefab("Area/Area_base", go => { Starts(go, "Start_Player", 0); Starts(go, "Start_Player_AttackBase", 400); });
 			EngineHost.Prefab("Area/Area_Multiplayer", go => { });

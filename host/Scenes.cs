@@ -46,6 +46,7 @@ namespace Host {
 				case "send": Send(w[1], w[2], w.Length > 3 ? w[3] : null); break;
 				case "click": Click(w[1]); break;
 				case "show": Show(o); break;
+				case "dbg": foreach (Ship sh in UnityEngine.Object.FindObjectsOfType(typeof(Ship))) o.WriteLine(sh.name + " " + sh.party + " " + sh.transform.position + " v=" + sh.rigidbody.velocity + " e=" + sh.transform.eulerAngles + " " + sh.sailState + " wind " + Weather.windDir); break;
 				default: o.WriteLine("unknown command: " + w[0]); break;
 				}
 			} catch (Exception e) {

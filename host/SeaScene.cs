@@ -25,13 +25,20 @@ namespace Host {
 			ui.name = "MUI Camera";
 			GameObject hud = B.Go("IngameUI", ui, typeof(IngameUI));
 			B.Text("Gold", hud).gameObject.AddComponent<Gold>();
-			GameObject sc = B.Go("ShipControl", hud, typeof(ShipControl));
+
+			// The ship's controls: sails (front and back) and the batteries' and ammo's displays.
+			GameObject sc = B.Go("ShipControl", ui, typeof(ShipControl));
 			var ctl = sc.GetComponent<ShipControl>();
 			ctl.rangeIcon = B.Quad("RangeIcon", sc).transform;
 			B.Go("Follow", ctl.rangeIcon);
 			ctl.zoomOnOffScreen = new[] { B.Go("ZoomOn", sc), B.Go("ZoomOff", sc) };
+			ctl.sailOnButton = B.Target(At(B.Button("Button_SailOn", hud), -4.5f, -1), sc, "SetSail", 1f);
+			ctl.sailOffButton = B.Target(At(B.Button("Button_SailOff", hud), -4.5f, -2), sc, "SetSail", -1f);
+			ctl.sailOnBackButton = B.Target(At(B.Button("Button_SailOnBack", hud), -3.5f, -1), sc, "SetSailBack", 1f);
+			ctl.sailOffBackButton = B.Target(At(B.Button("Button_SailOffBack", hud), -3.5f, -2), sc, "SetSailBack", -1f);
 			B.Fill(ctl);
-			B.Target(B.Button("Button_ExitGame", hud), sc, "ExitGame").transform.localPosition = new Vector3(-3.3f, 2.5f, 5);
+			B.Target(At(B.Button("Button_ExitGame", hud), -4.5f, 2.5f), sc, "ExitGame");
+			BuildAbordage(ui, hud);
 
 			GameObject msg = B.Quad("Message", ui);
 			var m = msg.AddComponent<Message>();
@@ -47,8 +54,7 @@ namespace Host {
 			var q = B.Go("Quality", (Transform)null, typeof(Quality)).GetComponent<Quality>();
 			q.sea = B.Quad("Sea", q.gameObject);
 			B.Fill(q);
-			GameObject time = B.Target(B.Button("Button_Time", hud), null, "ChangeTime");
-			time.transform.localPosition = new Vector3(3.3f, 1.5f, 5);
+			GameObject time = B.Target(At(B.Button("Button_Time", hud), 4.5f, 1.5f), null, "ChangeTime");
 			B.Fill(time.AddComponent<TimeManager>());
 			B.Fill(B.Go("MusicManager", (Transform)null, typeof(AudioSource), typeof(MusicManager)).GetComponent<MusicManager>());
 
@@ -75,11 +81,43 @@ namespace Host {
 			port.bkg = B.Quad("Bkg", port.gameObject).transform;
 		}
 
+		/// <summary>A HUD button's place on the MUI camera's screen plane.</summary>
+		static GameObject At(GameObject go, float x, float y) {
+			go.transform.localPosition = new Vector3(x, y, 5);
+			return go;
+		}
+
+		/// <summary>Boarding: the board button, and the screen with both holds and the amount helper; the HUD goes meanwhile.</summary>
+		static void BuildAbordage(GameObject ui, GameObject hud) {
+			GameObject go = B.Go("Ship_UI_Abordage", ui, typeof(Ship_UI_Abordage));
+			var a = go.GetComponent<Ship_UI_Abordage>();
+			a.mainScreen = hud;
+			a.abordageButton = B.Target(At(B.Button("Button_Board", go), 0, -2), go, "StartAbordage");
+			B.Text("Text", a.abordageButton, "BOARD");
+			a.abordageScreen = B.Go("AbordageScreen", go);
+			a.cargo1 = At(B.Go("Cargo1", a.abordageScreen), -2, 1).transform;
+			a.cargo2 = At(B.Go("Cargo2", a.abordageScreen), 2, 1).transform;
+			a.name1 = B.Text("Name1", a.cargo1.gameObject);
+			a.name2 = B.Text("Name2", a.cargo2.gameObject);
+			B.Text("Text", B.Target(At(B.Button("Button_EndAbordage", a.abordageScreen), 4.5f, -2.5f), go, "EndAbordage"), "CLOSE");
+			a.noSpaceWindow = B.Go("NoSpaceWindow", a.abordageScreen);
+			B.Text("Text", a.noSpaceWindow, "tNoSpaceForMoreCargo");
+			B.Target(At(B.Button("Button_CloseNoSpace", a.noSpaceWindow), 0, -1), null, null).GetComponent<MUI_Button>().hide = a.noSpaceWindow;
+			a.noSpaceWindow.SetActive(false);
+			GameObject h = B.Go("CargoHelper", a.abordageScreen, typeof(CargoHelper));
+			var helper = h.GetComponent<CargoHelper>();
+			helper.sliderText = B.Text("SliderText", h);
+			helper.weightText = B.Text("Text", B.Go("Weight", h));
+			helper.icon = B.Quad("Icon", h).GetComponent<MeshRenderer>();
+			B.Text("Text", B.Target(At(B.Button("Button_OK", h), 0, -1), h, "End"), "OK");
+			a.helper = helper;
+		}
+
 		static void BuildMissionUI(GameObject ui, GameObject map) {
 			GameObject go = B.Go("Mission_UI", ui, typeof(Mission_UI));
 			var mu = go.GetComponent<Mission_UI>();
 			mu.mapButton = B.Button("Button_Map", go, typeof(MUI_Button));
-			mu.mapButton.transform.localPosition = new Vector3(3.3f, 2.5f, 5);
+			At(mu.mapButton, 4.5f, 2.5f);
 			mu.mapButton.GetComponent<MUI_Button>().show = map;
 			GameObject box = B.Quad("MessageBoxWindow", go);
 			foreach (string b in new[] { "ButtonClose", "ButtonYes", "ButtonNo" }) B.Button(b, box);

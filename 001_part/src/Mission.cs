@@ -36,8 +36,8 @@ public class Mission
 			case eMission.smuggler: party = eParty.smugglers; break;
 			case eMission.meetPirates: party = Party.GetRandomPirateParty(); break;
 			case eMission.town:
-			case eMission.attackTown:
-			case eMission.fightForBase: party = l ? l.party : eParty.player; break;
+			case eMission.attackTown: party = l ? l.party : eParty.player; break;
+			case eMission.fightForBase: party = l && Party.IsPirate(l.party) ? l.party : Party.GetRandomPirateParty(); break;
 			case eMission.@base:
 			case eMission.multiplayer: party = eParty.player; break;
 			default: party = Party.GetRandomParty(); break;
@@ -137,7 +137,7 @@ public class Mission
 				break;
 			case eMission.fightForBase:
 				behaviour = typeof(Mission_AttackBase);
-				SpawnPirates(Party.IsPirate(party) ? party : Party.GetRandomPirateParty(), pos, 0, 2);
+				SpawnPirates(party, pos, 0, 2);
 				break;
 			case eMission.siege:
 				behaviour = typeof(Mission_Siege);

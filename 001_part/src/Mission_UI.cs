@@ -30,8 +30,8 @@ public class Mission_UI : MonoBehaviour {
 	static Mission_UI inst;
 
 	/// <summary>
-	/// Adapts a bool delegate to ICallable so C# methods can be passed as message box callbacks;
-	/// args[0] must be a bool.
+	/// Adapts a bool (or string) delegate to ICallable so C# methods can be passed as message box
+	/// (or reward video) callbacks; args[0] must be of the delegate's type.
 	/// </summary>
 	public class BoolCallable : ICallable {
 		private System.Action<bool> action;
