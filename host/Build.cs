@@ -51,6 +51,12 @@ namespace Host {
 			return button;
 		}
 
+		/// <summary>A button's caption (placeholder art: the screen shows names where the game has icons).</summary>
+		public static GameObject Label(GameObject button, string caption) {
+			Text("Text", button, caption);
+			return button;
+		}
+
 		public static TextMesh Text(string name, GameObject parent, string text = "") {
 			var go = Go(name, parent, typeof(MeshRenderer), typeof(TextMesh), typeof(MUI_setup_TextArea));
 			var tm = go.GetComponent<TextMesh>();

@@ -33,7 +33,7 @@ namespace Host {
 			e.hull = 15 + 10 * k + (suffix >= 50 ? 5 : 0);
 			e.sail = 10 + 5 * k;
 			e.Crew = 10 + 8 * k + (suffix >= 50 ? 10 : 0);
-			e.cargo = k == 0 ? 8 : 8 + 4 * k + (suffix < 50 ? 6 : 0);
+			e.cargo = k == 0 ? 400 : 100 * k + (suffix < 50 ? 150 : 50);	// goods weigh 30 to 60 a unit, shot 1
 			e.speed = new Vector3(12.5f - 0.2f * k, 9 - 0.2f * k, 1);	// knots before and close to the wind, and rudder
 			e.upgrade = new eUpgrade[0];
 			e.blockUpgrade = new eUpgrade[0];

@@ -15,11 +15,12 @@ namespace Host {
 			}
 			g.text = B.Text("Text", go);
 			g.rewardList = B.Text("RewardList", go);
-			g.buttonThrow = B.Target(Pos(B.Button("Button_Throw", go), -1, -3), go, "Throw");
-			g.buttonThrow2 = B.Target(Pos(B.Button("Button_Throw2", go), 0, -3), go, "Throw2");
-			g.buttonClaim = B.Target(Pos(B.Button("Button_Claim", go), 1, -3), go, "Claim");
+			g.buttonThrow = B.Label(B.Target(Pos(B.Button("Button_Throw", go), -1, -3), go, "Throw"), "THROW");
+			g.buttonThrow2 = B.Label(B.Target(Pos(B.Button("Button_Throw2", go), 0, -3), go, "Throw2"), "THROW");
+			g.buttonClaim = B.Label(B.Target(Pos(B.Button("Button_Claim", go), 1, -3), go, "Claim"), "CLAIM");
 			g.buttonClose = Pos(B.Button("Button_Close", go, typeof(MUI_click_LoadScene_Fade)), 2, -3);
 			g.buttonClose.GetComponent<MUI_click_LoadScene_Fade>().sceneName = LoadingLevel.levelMainMenu;
+			B.Label(g.buttonClose, "CLOSE");
 		}
 
 		static GameObject Pos(GameObject go, float x, float y) {

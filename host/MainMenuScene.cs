@@ -9,7 +9,7 @@ namespace Host {
 			B.Text("Title", screen, "MAIN MENU");
 			GameObject play = B.Button("Button_Play", screen, typeof(MUI_click_LoadScene_Progress_Fade));
 			play.GetComponent<MUI_click_LoadScene_Progress_Fade>().sceneName = "shipyard";
-			B.Text("Text", play, "PLAY");
+			B.Label(play, "PLAY");
 			play.transform.localPosition = new Vector3(0, 0, 5);
 			GameObject daily = B.Button("Button_DailyReward", screen, typeof(DailyReward));
 			daily.transform.localPosition = new Vector3(0, -1.5f, 5);

@@ -31,7 +31,7 @@ namespace Host {
 				var m = B.Fill(go.AddComponent<CannonBall_Mortar>());
 				m.sc = go.GetComponent<SphereCollider>();
 			});
-			EngineHost.Prefab("cargo/cargo_icon", go => { Art(go); go.AddComponent<BoxCollider>(); B.Text("Text", go); });
+			EngineHost.Prefab("cargo/cargo_icon", go => { Art(go); go.AddComponent<BoxCollider>(); go.AddComponent<MUI_Button>(); B.Text("Text", go); });
 
 			// Materials: ship colours, sails, cargo icons, map icons.
 			for (int i = 0; i < 12; i++)

@@ -17,10 +17,6 @@ namespace Host {
 
 		/// <summary>Registers everything and loads the main menu (the game has no boot scene of its own).</summary>
 		public static void Start() {
-			// The language texts and name lists: beside the program in Resources, or where the build put 001_part/Resources.
-			string res = Path.Combine(AppContext.BaseDirectory, "001_part", "Resources");
-			if (Environment.GetEnvironmentVariable("UNITY_RESOURCES") == null && !Directory.Exists(EngineHost.ResourcesPath) && Directory.Exists(res))
-				EngineHost.ResourcesPath = res;
 			Register();
 			EngineHost.LoadScene(LoadingLevel.levelMainMenu);
 		}
@@ -29,6 +25,10 @@ namespace Host {
 		public static GameObject UICamera() {
 			GameObject ui = B.Go("MUI_Camera", (Transform)null, typeof(Camera), typeof(MUI_Input));
 			ui.transform.position = new Vector3(0, -1000, 0);
+			// Orthographic: the screen shows 16 units from bottom to top and about 28 across; screens lie at z 5.
+			Camera cam = ui.GetComponent<Camera>();
+			cam.orthographic = true;
+			cam.orthographicSize = 8;
 			return ui;
 		}
 
@@ -44,9 +44,8 @@ namespace Host {
 				case "wait": EngineHost.Wait(float.Parse(w[1], CultureInfo.InvariantCulture)); break;
 				case "key": EngineHost.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), w[1], true)); EngineHost.Step(); break;
 				case "send": Send(w[1], w[2], w.Length > 3 ? w[3] : null); break;
-				case "click": Click(w[1]); break;
+				case "click": Click(line.Trim().Substring(5).Trim()); break;   // the rest of the line: paths may hold spaces
 				case "show": Show(o); break;
-				case "dbg": foreach (Ship sh in UnityEngine.Object.FindObjectsOfType(typeof(Ship))) o.WriteLine(sh.name + " " + sh.party + " " + sh.transform.position + " v=" + sh.rigidbody.velocity + " e=" + sh.transform.eulerAngles + " " + sh.sailState + " wind " + Weather.windDir); break;
 				default: o.WriteLine("unknown command: " + w[0]); break;
 				}
 			} catch (Exception e) {
@@ -55,8 +54,15 @@ namespace Host {
 			return true;
 		}
 
+		/// <summary>An active object by name or path; "PATH#N" is the N-th of the texts that share a path (as show lists them).</summary>
 		static GameObject Find(string path) {
-			GameObject go = EngineHost.FindByPath(path);
+			int hash = path.LastIndexOf('#');
+			GameObject go = null;
+			if (hash > 0 && int.TryParse(path.Substring(hash + 1), out int n)) {
+				foreach (TextMesh t in EngineHost.ActiveTextMeshes())
+					if (EngineHost.PathOf(t.transform) == path.Substring(0, hash) && --n == 0) { go = t.gameObject; break; }
+			} else
+				go = EngineHost.FindByPath(path);
 			if (!go) throw new ArgumentException("no active object " + path);
 			return go;
 		}
@@ -76,20 +82,33 @@ namespace Host {
 		/// <summary>A tap on the object: the pointer at its screen point through the camera above it, down one frame, up the next.</summary>
 		public static void Click(string path) {
 			GameObject go = Find(path);
-			Camera cam = go.GetComponentInParent<Camera>() ?? Camera.main;
-			Vector3 p = cam.WorldToScreenPoint(go.transform.position);
+			Vector3 p = CameraOf(go).WorldToScreenPoint(go.transform.position);
 			EngineHost.SetMouse(p, true);
 			EngineHost.Step();
 			EngineHost.SetMouse(p, false);
 			EngineHost.Step();
 		}
 
-		/// <summary>The screen: the scene's name, then each active TextMesh that shows some text.</summary>
+		/// <summary>The camera above the object, else the MUI camera if the object is in its view (UI built at its place), else the main one.</summary>
+		static Camera CameraOf(GameObject go) {
+			Camera cam = go.GetComponentInParent<Camera>();
+			if (cam) return cam;
+			var mui = (MUI_Input)UnityEngine.Object.FindObjectOfType(typeof(MUI_Input));
+			cam = mui ? mui.GetComponent<Camera>() : null;
+			Vector3 v = cam ? cam.WorldToViewportPoint(go.transform.position) : Vector3.zero;
+			return cam && v.z > 0 && v.x >= 0 && v.x <= 1 && v.y >= 0 && v.y <= 1 ? cam : Camera.main;
+		}
+
+		/// <summary>The screen: the scene's name, then each active TextMesh that shows some text (#N after a path that several share).</summary>
 		public static void Show(TextWriter o) {
 			o.WriteLine("scene: " + Application.loadedLevelName);
-			foreach (TextMesh t in EngineHost.ActiveTextMeshes())
+			var seen = new System.Collections.Generic.Dictionary<string, int>();
+			foreach (TextMesh t in EngineHost.ActiveTextMeshes()) {
+				string path = EngineHost.PathOf(t.transform);
+				seen[path] = seen.TryGetValue(path, out int n) ? n + 1 : 1;
 				if (!string.IsNullOrEmpty(t.text))
-					o.WriteLine(EngineHost.PathOf(t.transform) + ": " + t.text.Replace("\n", " | "));
+					o.WriteLine(path + (seen[path] > 1 ? "#" + seen[path] : "") + ": " + t.text.Replace("\n", " | "));
+			}
 		}
 	}
 }

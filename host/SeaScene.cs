@@ -20,9 +20,7 @@ namespace Host {
 			B.Go("ShipsManager", (Transform)null, typeof(ShipsManager));
 
 			// The 3D UI under its camera.
-			// CargoHold finds the sea scene's UI camera as "MUI Camera".
 			GameObject ui = Scenes.UICamera();
-			ui.name = "MUI Camera";
 			GameObject hud = B.Go("IngameUI", ui, typeof(IngameUI));
 			B.Text("Gold", hud).gameObject.AddComponent<Gold>();
 
@@ -32,15 +30,15 @@ namespace Host {
 			ctl.rangeIcon = B.Quad("RangeIcon", sc).transform;
 			B.Go("Follow", ctl.rangeIcon);
 			ctl.zoomOnOffScreen = new[] { B.Go("ZoomOn", sc), B.Go("ZoomOff", sc) };
-			ctl.sailOnButton = B.Target(At(B.Button("Button_SailOn", hud), -4.5f, -1), sc, "SetSail", 1f);
-			ctl.sailOffButton = B.Target(At(B.Button("Button_SailOff", hud), -4.5f, -2), sc, "SetSail", -1f);
-			ctl.sailOnBackButton = B.Target(At(B.Button("Button_SailOnBack", hud), -3.5f, -1), sc, "SetSailBack", 1f);
-			ctl.sailOffBackButton = B.Target(At(B.Button("Button_SailOffBack", hud), -3.5f, -2), sc, "SetSailBack", -1f);
+			ctl.sailOnButton = B.Label(B.Target(At(B.Button("Button_SailOn", hud), -13, -4), sc, "SetSail", 1f), "FORE +");
+			ctl.sailOffButton = B.Label(B.Target(At(B.Button("Button_SailOff", hud), -13, -6), sc, "SetSail", -1f), "FORE -");
+			ctl.sailOnBackButton = B.Label(B.Target(At(B.Button("Button_SailOnBack", hud), -11, -4), sc, "SetSailBack", 1f), "AFT +");
+			ctl.sailOffBackButton = B.Label(B.Target(At(B.Button("Button_SailOffBack", hud), -11, -6), sc, "SetSailBack", -1f), "AFT -");
 			B.Fill(ctl);
-			B.Target(At(B.Button("Button_ExitGame", hud), -4.5f, 2.5f), sc, "ExitGame");
+			B.Label(B.Target(At(B.Button("Button_ExitGame", hud), -13, 7), sc, "ExitGame"), "MENU");
 			BuildAbordage(ui, hud);
 
-			GameObject msg = B.Quad("Message", ui);
+			GameObject msg = At(B.Quad("Message", ui), 0, 5);
 			var m = msg.AddComponent<Message>();
 			m.text = B.Text("Text", msg);
 			m.bkg = B.Quad("Bkg", msg);
@@ -54,7 +52,7 @@ namespace Host {
 			var q = B.Go("Quality", (Transform)null, typeof(Quality)).GetComponent<Quality>();
 			q.sea = B.Quad("Sea", q.gameObject);
 			B.Fill(q);
-			GameObject time = B.Target(At(B.Button("Button_Time", hud), 4.5f, 1.5f), null, "ChangeTime");
+			GameObject time = B.Label(B.Target(At(B.Button("Button_Time", hud), 13, 5.5f), null, "ChangeTime"), "TIME");
 			B.Fill(time.AddComponent<TimeManager>());
 			B.Fill(B.Go("MusicManager", (Transform)null, typeof(AudioSource), typeof(MusicManager)).GetComponent<MusicManager>());
 
@@ -92,24 +90,24 @@ namespace Host {
 			GameObject go = B.Go("Ship_UI_Abordage", ui, typeof(Ship_UI_Abordage));
 			var a = go.GetComponent<Ship_UI_Abordage>();
 			a.mainScreen = hud;
-			a.abordageButton = B.Target(At(B.Button("Button_Board", go), 0, -2), go, "StartAbordage");
-			B.Text("Text", a.abordageButton, "BOARD");
+			a.abordageButton = B.Target(At(B.Button("Button_Board", go), 0, -6), go, "StartAbordage");
+			B.Label(a.abordageButton, "BOARD");
 			a.abordageScreen = B.Go("AbordageScreen", go);
-			a.cargo1 = At(B.Go("Cargo1", a.abordageScreen), -2, 1).transform;
-			a.cargo2 = At(B.Go("Cargo2", a.abordageScreen), 2, 1).transform;
+			a.cargo1 = At(B.Go("Cargo1", a.abordageScreen), -12, 3).transform;
+			a.cargo2 = At(B.Go("Cargo2", a.abordageScreen), 2, 3).transform;
 			a.name1 = B.Text("Name1", a.cargo1.gameObject);
 			a.name2 = B.Text("Name2", a.cargo2.gameObject);
-			B.Text("Text", B.Target(At(B.Button("Button_EndAbordage", a.abordageScreen), 4.5f, -2.5f), go, "EndAbordage"), "CLOSE");
+			B.Label(B.Target(At(B.Button("Button_EndAbordage", a.abordageScreen), 13, -7), go, "EndAbordage"), "CLOSE");
 			a.noSpaceWindow = B.Go("NoSpaceWindow", a.abordageScreen);
-			B.Text("Text", a.noSpaceWindow, "tNoSpaceForMoreCargo");
-			B.Target(At(B.Button("Button_CloseNoSpace", a.noSpaceWindow), 0, -1), null, null).GetComponent<MUI_Button>().hide = a.noSpaceWindow;
+			B.Text("Text", a.noSpaceWindow, "tNoSpaceForMoreCargo").gameObject.AddComponent<hy>();
+			B.Target(At(B.Button("Button_CloseNoSpace", a.noSpaceWindow), 0, -4), null, null).GetComponent<MUI_Button>().hide = a.noSpaceWindow;
 			a.noSpaceWindow.SetActive(false);
 			GameObject h = B.Go("CargoHelper", a.abordageScreen, typeof(CargoHelper));
 			var helper = h.GetComponent<CargoHelper>();
 			helper.sliderText = B.Text("SliderText", h);
 			helper.weightText = B.Text("Text", B.Go("Weight", h));
 			helper.icon = B.Quad("Icon", h).GetComponent<MeshRenderer>();
-			B.Text("Text", B.Target(At(B.Button("Button_OK", h), 0, -1), h, "End"), "OK");
+			B.Label(B.Target(At(B.Button("Button_OK", h), 0, -3), h, "End"), "OK");
 			a.helper = helper;
 		}
 
@@ -117,14 +115,20 @@ namespace Host {
 			GameObject go = B.Go("Mission_UI", ui, typeof(Mission_UI));
 			var mu = go.GetComponent<Mission_UI>();
 			mu.mapButton = B.Button("Button_Map", go, typeof(MUI_Button));
-			At(mu.mapButton, 4.5f, 2.5f);
+			At(mu.mapButton, 13, 7);
 			mu.mapButton.GetComponent<MUI_Button>().show = map;
-			GameObject box = B.Quad("MessageBoxWindow", go);
-			foreach (string b in new[] { "ButtonClose", "ButtonYes", "ButtonNo" }) B.Button(b, box);
+			B.Label(mu.mapButton, "MAP");
+			GameObject box = At(B.Quad("MessageBoxWindow", go), 0, 0);
+			string[] buttons = { "ButtonNo", "ButtonClose", "ButtonYes" };
+			for (int i = 0; i < buttons.Length; i++) {
+				GameObject b = B.Label(B.Target(B.Button(buttons[i], box), go, "OnClickMessageBox" + buttons[i].Substring(6)), buttons[i].Substring(6).ToUpper());
+				b.transform.localPosition = new Vector3(3 * i - 3, -3, 0);
+				b.GetComponent<MUI_Button>().hide = box;
+			}
 			B.Text("Text", box);
 			box.SetActive(false);
 			mu.MessageBoxWindow = box;
-			GameObject info = B.Quad("IngameMessageWindow", go);
+			GameObject info = B.Target(At(B.Button("IngameMessageWindow", go), 0, 4), go, "OnClickInfoMessage");
 			B.Text("Text", B.Go("Anchor Upper_Center", info));
 			info.SetActive(false);
 			mu.IngameMessageWindow = info;
@@ -151,11 +155,12 @@ namespace Host {
 			GameObject close = B.Button("Button_CloseMap", go, typeof(MUI_Button));
 			close.transform.localPosition = new Vector3(-3.5f, 2.8f, 0);
 			close.GetComponent<MUI_Button>().hide = go;
+			B.Label(close, "CLOSE");
 			GameObject pivot = B.Go("Button_SetSailPivot", go);
 			pivot.transform.localPosition = new Vector3(3, -2.5f, 0);
 			GameObject sail = B.Button("Button_SetSail", pivot);
 			B.Target(sail, go, "SetSail");
-			B.Text("Text", sail, "SET SAIL");
+			B.Label(sail, "SET SAIL");
 			var load = sail.AddComponent<MUI_click_LoadScene_Progress_Fade>();
 			load.sceneName = "sea";
 			B.Fill(map, 3);

@@ -328,7 +328,7 @@ namespace UnityEngine {
 			Engine.deferDepth = Engine.buildingAsset = Engine.frameCount = 0;
 			Engine.time = Engine.realtime = Engine.levelTime = 0; Engine.deltaTime = 0; Engine.timeScale = 1;
 			Engine.pendingLevel = null; Engine.loadedLevel = "";
-			Acceleration = Vector3.zero; Input.Reset(); PlayerPrefs.Clear(); Screen.width = 1280; Screen.height = 720;
+			Acceleration = Vector3.zero; Input.Reset(); PlayerPrefs.Clear(); Random.seed = 1; Screen.width = 1280; Screen.height = 720;
 			Exceptions.Clear(); QuitRequested = false;
 		}
 		public static List<TextMesh> ActiveTextMeshes() {

@@ -80,4 +80,21 @@ public class StartTests {
 		Assert.Equal(missions, string.Join(",", (Player.mis ?? new Mission[0]).Where(m => m != null).Select(m => m.area + ":" + m.type)));
 		Assert.NotNull(ShipControl.GetShip());
 	}
+
+	[Fact]
+	public void BackToTheMainMenuAndIntoTheGameAgainKeepsThePlayer() {
+		Run(NewPrefs());
+		Play();
+		Manifest sloop = Player.manifest[0];
+
+		Host.Scenes.Click("Button_ExitGame");
+		EngineHost.Step(3);
+		Assert.Equal(LoadingLevel.levelMainMenu, Application.loadedLevelName);
+		Play();
+
+		Assert.Same(sloop, Assert.Single(Player.manifest));
+		Assert.Equal(267, Player.area);
+		Assert.NotNull(sloop.ship);
+		Assert.Same(sloop.ship, ShipControl.GetShip());
+	}
 }
