@@ -45,17 +45,19 @@ namespace Host {
 			Battery(go, 2, k > 3 ? 1 : 0, new Vector3(0, 1, 6));
 			Battery(go, 3, k > 5 ? 1 : 0, new Vector3(0, 1, -6));
 			go.AddComponent<ShipAI>();
+			BattleParts.Ship(go);
 		}
 
 		static void Battery(GameObject ship, int dir, int guns, Vector3 pos) {
 			GameObject go = B.Quad("Battery_" + (batteryDirection)dir, ship);
 			go.transform.localPosition = pos;
+			go.transform.localEulerAngles = new Vector3(0, dir == 0 ? 90 : dir == 3 ? 180 : 0, 0);	// facing where it fires
 			var b = go.AddComponent<CannonBattery>();
 			b.dir = (batteryDirection)dir;
 			b.cannon = new Cannon[guns];
 			for (int i = 0; i < guns; i++) {
 				GameObject c = B.Quad("Cannon" + i, go);
-				c.transform.localPosition = new Vector3(0, 0, 2 * i - guns + 1);
+				c.transform.localPosition = new Vector3(2 * i - guns + 1, 0, 0);
 				b.cannon[i] = B.Fill(c.AddComponent<Cannon>());
 			}
 		}

@@ -7,11 +7,12 @@ namespace Host {
 			GameObject ui = Scenes.UICamera();
 			GameObject go = B.Go("DiceGame", ui, typeof(DiceGame));
 			var g = go.GetComponent<DiceGame>();
-			g.dice = new Dice[5];
-			g.button = new GameObject[5];
-			for (int i = 0; i < 5; i++) {
+			// Two dice: the reward list pays by their sum, 2 to 12.
+			g.dice = new Dice[2];
+			g.button = new GameObject[2];
+			for (int i = 0; i < 2; i++) {
 				g.dice[i] = B.Quad("Dice" + i, go).AddComponent<Dice>();
-				g.button[i] = B.Target(Pos(B.Button("Button_Dice" + i, go), i - 2, -1.5f), go, "HoldDice", i);
+				g.button[i] = B.Target(Pos(B.Button("Button_Dice" + i, go), i - 0.5f, -1.5f), go, "HoldDice", i);
 			}
 			g.text = B.Text("Text", go);
 			g.rewardList = B.Text("RewardList", go);

@@ -17,7 +17,9 @@ namespace Host {
 			B.Target(daily, daily, "OnClickDailyReward");
 			B.Text("Cloud_Status_Text", B.Go("Anchor Lower Left", screen));
 			B.Go("CloudConflictMessage", ui).SetActive(false);
-			B.Fill(B.Go("MusicManager", (Transform)null, typeof(AudioSource), typeof(MusicManager)).GetComponent<MusicManager>()).enableMusicOnStart = true;
+			B.Fill(B.Go("MusicManager", (Transform)null, typeof(AudioSource), typeof(MusicManager)).GetComponent<MusicManager>());
+			MenuScreens.MainMenu(ui);
+			BattleParts.Options(ui);
 		}
 	}
 }

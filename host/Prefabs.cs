@@ -5,11 +5,7 @@ using UnityEngine;
 namespace Host {
 	static class Prefabs {
 		public static void Register() {
-			// Areas (Location.StartMission): the player's start points, and the attack start points of bases and towns. At a
-			// mission the player starts 200 west of where Mission puts the other ships (0, 0, 300), heading for them.
-			EngineHost.Prefab("Area/Area_Mission", go => B.Tagged("Start_Player", go, "Start_Player", new Vector3(-200, 0, 310)));
-			EngineHost.Prefab("Area/Area_Town", go => { Starts(go, "Start_Player", 0); Starts(go, "Start_Player_AttackBase", 400); });
-			EngineHost.Prefab("Area/Area_base", go => { Starts(go, "Start_Player", 0); Starts(go, "Start_Player_AttackBase", 400); });
+			MapScreens.Areas();	// the areas Location.StartMission loads
 			EngineHost.Prefab("Area/Area_Multiplayer", go => { });
 
 			EngineHost.Prefab("ShipShadow", go => Art(go));
@@ -45,11 +41,7 @@ namespace Host {
 				"mission_pirates", "mission_taxship", "base", "wic", "base_attack", "town_player", "town_british", "town_spanish",
 				"town_french", "town_danish", "town_dutch" })
 				EngineHost.RegisterResource("Area/UI_mapicon_" + icon, B.Mat());
-		}
-
-		static void Starts(GameObject area, string tag, float z) {
-			for (int i = 0; i < 3; i++)
-				B.Tagged(tag, area, tag, new Vector3(60 * i, 0, z));
+			BattleParts.Prefabs();
 		}
 
 		static void Art(GameObject go) {

@@ -13,6 +13,7 @@ namespace Host {
 			EngineHost.RegisterScene("sea", SeaScene.Build);
 			EngineHost.RegisterScene("DailyReward", DailyRewardScene.Build);
 			Prefabs.Register();
+			MultiplayerScreens.Register();
 		}
 
 		/// <summary>Registers everything and loads the main menu (the game has no boot scene of its own).</summary>
@@ -43,6 +44,7 @@ namespace Host {
 				case "frames": EngineHost.Step(int.Parse(w[1])); break;
 				case "wait": EngineHost.Wait(float.Parse(w[1], CultureInfo.InvariantCulture)); break;
 				case "key": EngineHost.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), w[1], true)); EngineHost.Step(); break;
+				case "tilt": EngineHost.Acceleration = new Vector3(Num(w[1]), Num(w[2]), Num(w[3])); break;
 				case "send": Send(w[1], w[2], w.Length > 3 ? w[3] : null); break;
 				case "click": Click(line.Trim().Substring(5).Trim()); break;   // the rest of the line: paths may hold spaces
 				case "show": Show(o); break;
@@ -53,6 +55,8 @@ namespace Host {
 			}
 			return true;
 		}
+
+		static float Num(string s) { return float.Parse(s, CultureInfo.InvariantCulture); }
 
 		/// <summary>An active object by name or path; "PATH#N" is the N-th of the texts that share a path (as show lists them).</summary>
 		static GameObject Find(string path) {

@@ -37,6 +37,8 @@ namespace Host {
 			B.Fill(ctl);
 			B.Label(B.Target(At(B.Button("Button_ExitGame", hud), -13, 7), sc, "ExitGame"), "MENU");
 			BuildAbordage(ui, hud);
+			BattleParts.Sea(ui, hud);
+			PortScreens.Build(ui, hud);
 
 			GameObject msg = At(B.Quad("Message", ui), 0, 5);
 			var m = msg.AddComponent<Message>();
@@ -46,7 +48,7 @@ namespace Host {
 
 			GameObject map = BuildMap(ui);
 			BuildMissionUI(ui, map);
-			B.Fill(B.Go("TaskManager", ui, typeof(TaskManager)).GetComponent<TaskManager>(), 1);
+			MapScreens.Tasks(ui, hud);
 
 			B.Go("Weather", (Transform)null, typeof(AudioSource), typeof(Weather));
 			var q = B.Go("Quality", (Transform)null, typeof(Quality)).GetComponent<Quality>();
@@ -133,6 +135,9 @@ namespace Host {
 			info.SetActive(false);
 			mu.IngameMessageWindow = info;
 			mu.windowsToHide = new[] { box, info };
+			MultiplayerScreens.Sea(go);
+			MenuScreens.Sea(go);
+			MapScreens.MissionWindows(mu, go);
 			B.Fill(mu);
 			mu.noMapButton.SetActive(false);
 		}
@@ -163,6 +168,7 @@ namespace Host {
 			B.Label(sail, "SET SAIL");
 			var load = sail.AddComponent<MUI_click_LoadScene_Progress_Fade>();
 			load.sceneName = "sea";
+			MapScreens.AttackButton(go);
 			B.Fill(map, 3);
 			go.SetActive(false);
 			return go;

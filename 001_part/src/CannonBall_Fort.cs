@@ -68,9 +68,8 @@ public class CannonBall_Fort: MonoBehaviour {
 		exit = true;
 		Ship_Collision ship = (Ship_Collision)other.gameObject.GetComponent(typeof(Ship_Collision));
 		if(ship) {
-			// The last hit position and direction are shared statically with the ship-ball values
-			// kept elsewhere.
-			hitPos = transform.position;
+			// The last hit position is also handed to CannonBall.hitPos, which the ship reads.
+			CannonBall.hitPos = hitPos = transform.position;
 			hitDir = transform.forward;
 			ship.Hit(damage, type);
 			if(ship.type == hpType.sail) {

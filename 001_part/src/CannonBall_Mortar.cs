@@ -82,7 +82,7 @@ public class CannonBall_Mortar : MonoBehaviour
 		{
             // Static, so only the last hit's position and direction are kept for whatever reads
             // them.
-            hitPos = transform.position;
+            CannonBall.hitPos = hitPos = transform.position;
             hitDir = transform.forward;
 			shipCol.Hit(damage, type);
 			
@@ -92,9 +92,9 @@ public class CannonBall_Mortar : MonoBehaviour
 				Bum();
 		}
 		else
+		{
 			other.gameObject.SendMessage("Hit", damage, SendMessageOptions.DontRequireReceiver);
-		
-		// Runs after BumSail or Bum too, so a ship hit instantiates a second explosion.
-		Bum();
+			Bum();
+		}
 	}
 }

@@ -123,11 +123,10 @@ public class CannonBattery : MonoBehaviour
 	{
 		ship = s;
 		if (ammo == null)
-		{
 			ammo = new GameObject[4];
-			for (int i = 0; i < 4; i++)
+		for (int i = 0; i < 4; i++)
+			if (!ammo[i])
 				ammo[i] = (GameObject)Resources.Load("Ball_" + (eCargo)i);
-		}
 		if (cannon == null || cannon.Length == 0)
 		{
 			Component[] comps = gameObject.GetComponentsInChildren(typeof(Cannon));

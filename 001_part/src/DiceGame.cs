@@ -220,6 +220,16 @@ public class DiceGame : MonoBehaviour
 		if(DailyReward.rewardGold > 0)
 			text.text += DailyReward.rewardGold + " " + Trl.Get("tcoins");
 
+		// A game already loaded in this run takes the reward now; else the gold goes into the save (or the new game's gold)
+		// and Player.Init adds the rest.
+		if(Player.initialized)
+			Player.ClaimDailyReward();
+		else
+		{
+			Player.AddRewardFromMainMenu(DailyReward.rewardGold);
+			DailyReward.rewardGold = 0;
+		}
+
 		text.gameObject.SendMessage("TextChanged");
 	}
 

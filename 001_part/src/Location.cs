@@ -282,6 +282,8 @@ public class Location : UnityEngine.MonoBehaviour {
         Location.buttonAttackTown.SetActive(Player.task > 18 && type == eLoc.town && !Player.IsTownConquered(area) && Player.HaveFleetToAttackTown());
         Location.buttonNoAttackTown.SetActive(Player.task > 18 && type == eLoc.town && !Player.IsTownConquered(area) && !Player.HaveFleetToAttackTown());
         Player.SetNextLocation(this);
+        if(type == eLoc.town)
+            TaskManager.SolveTownsTask();
         // The sail button is shown only if sailing there is allowed; it is skipped if not found.
         if(Player.CanSailTo(area, party)) {
             if(buttonStart)

@@ -22,7 +22,7 @@ public class Mission_Siege : MonoBehaviour
 			yield return new WaitForSeconds(1.0f);
 			
 			// Check if our ships are captured or sunk
-			if (IngameUI.IsVisible() && Player.GetNumberOfManifestsInThisArea() < 1) {
+			if (IngameUI.IsVisible() && Player.GetNumberOfShipsInArea(Player.area) < 1) {
 				Message.Hide();
 				if (Player.task == 10) StopCoroutine("Tutorial");
 				Mission_UI.Defeat();

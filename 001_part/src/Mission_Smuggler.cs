@@ -46,7 +46,7 @@ public class Mission_Smuggler : MonoBehaviour
 			}
 
 			// Our smuggler ship escapes ok
-			if (IngameUI.IsVisible() && !fight && 
+			if (IngameUI.IsVisible() && !fight && smuggler &&
 				smuggler.HullCondition(true) + 
 				smuggler.HullCondition(false) + 
 				smuggler.SailCondition() < 3)
@@ -187,7 +187,8 @@ public class Mission_Smuggler : MonoBehaviour
 		
 		Mission_UI.MessageBox("tSmugglersPatrol", false, null);
 		fight = true;
-		smuggler.gameObject.SendMessage("SetBehaviour", eAI.escape);
+		if (smuggler)
+			smuggler.gameObject.SendMessage("SetBehaviour", eAI.escape);
 		
 		patrol = true;
 		circle.SetActive(false);

@@ -44,8 +44,7 @@ public class MultiplayerQuickStartScreen : MonoBehaviour {
 			return;
 		}
 		gameConfig = new MultiplayerGameConfig();
-		// Range's int overload excludes the upper bound, so adding one makes maxMap selectable.
-		gameConfig.map = UnityEngine.Random.Range(MultiplayerConfig.minMap, MultiplayerConfig.maxMap + 1);
+		gameConfig.map = UnityEngine.Random.Range(MultiplayerConfig.minMap, MultiplayerConfig.maxMap);
 		if (PlayerPrefs.HasKey("NetConfig_PlayersCount")) {
 			gameConfig.playersCount = PlayerPrefs.GetInt("NetConfig_PlayersCount");
 			// A stored count not found in the allowed list falls back to the default, so a stale

@@ -354,7 +354,7 @@ public class MultiplayerSession : MonoBehaviour {
 				if (versionDiff > 0) // masterServer has greater version
 					SwitchToInfoScreen(UIState.failedInfoInvalidMasterServerVersion, Trl.Get("tNetErrorSessionClientMasterServerHaveNewerVersion"), SessionState.nothing);
 				else
-					SwitchToInfoScreen(UIState.failedInfoInvalidMasterServerVersion, Trl.Get("tNetErrorSessionServerMasterServerHaveOlderVersion"), SessionState.nothing);
+					SwitchToInfoScreen(UIState.failedInfoInvalidMasterServerVersion, Trl.Get("tNetErrorSessionClientMasterServerHaveOlderVersion"), SessionState.nothing);
 			}
 		}
 	}

@@ -101,5 +101,5 @@ ropesBuilder.RegisterEnd();
 }
 public float ropeWidthScale=1f;
 public RigElement[] part;
-RopesBuilder ropesBuilder=null;
+public RopesBuilder ropesBuilder=null;
 } // class RigBuilder

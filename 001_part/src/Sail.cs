@@ -65,6 +65,7 @@ public class Sail : MonoBehaviour {
         if (!parent || !ship) {
             Debug.LogError("Sail not parented to ship");
             Destroy(this);
+            yield break;
         }
 
         RigElement rigE = gameObject.GetComponent<RigElement>();

@@ -44,6 +44,7 @@ public class TaskManager : MonoBehaviour
 
 	public static void OpenWindow ()
 	{
+		windowOpened = true;
 		for (int i = 0; i < inst.windowToOpen.Length; i++)
 		{
 			inst.windowToOpen[i].SetActive(true);

@@ -6,22 +6,29 @@ using System.Text.Json;
 
 public static class CloudStorage
 {
-	static string path;
+	static string path, pathPrefs, savesPath;
 	static Dictionary<string, string> saves;
 
-	// The file: env CLOUDSAVE_PATH, else "CloudSave.json" in the current dir. Setting it reloads.
+	// The file: one set here (it holds while the PlayerPrefs file it was set under is in use), else env CLOUDSAVE_PATH, else
+	// the PlayerPrefs file's name with ".cloud.json" added: each player profile signs in to its own account.
 	public static string Path
 	{
-		get { return path ?? (path = Environment.GetEnvironmentVariable("CLOUDSAVE_PATH") ?? "CloudSave.json"); }
-		set { path = value; saves = null; }
+		get
+		{
+			if (path != null && pathPrefs == UnityEngine.EngineHost.PlayerPrefsPath)
+				return path;
+			return Environment.GetEnvironmentVariable("CLOUDSAVE_PATH") ?? UnityEngine.EngineHost.PlayerPrefsPath + ".cloud.json";
+		}
+		set { path = value; pathPrefs = UnityEngine.EngineHost.PlayerPrefsPath; saves = null; }
 	}
 
 	static Dictionary<string, string> Saves
 	{
 		get
 		{
-			if (saves == null)
+			if (saves == null || savesPath != Path)
 			{
+				savesPath = Path;
 				string text = File.Exists(Path) ? File.ReadAllText(Path) : string.Empty;
 				saves = text.Trim().Length > 0 ? JsonSerializer.Deserialize<Dictionary<string, string>>(text) : new Dictionary<string, string>();
 			}

@@ -1,0 +1,225 @@
+// The sea battle from the start (host/): sail and steer, broadsides, hits and sinking, the white flag, AI, forts, mortar, crates.
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class BattleTests {
+	/// <summary>A new game through the start: main menu, Play, the shipyard, then the first mission's sea with the sloop.</summary>
+	static Ship NewGameAtSea(params string[] menuClicks) {
+		EngineHost.Reset();
+		Player.ClearAllMembers();
+		string p = Path.Combine(Path.GetTempPath(), "battle-test-" + System.Guid.NewGuid().ToString("N") + ".txt");
+		File.WriteAllText(p, "");
+		EngineHost.PlayerPrefsPath = p;
+		Host.Scenes.Start();
+		foreach (string c in menuClicks) Host.Scenes.Click(c);
+		Host.Scenes.Click("Button_Play");
+		for (int i = 0; i < 600 && Application.loadedLevelName != "sea"; i++)
+			EngineHost.Step();
+		EngineHost.Wait(1);
+		return ShipControl.GetShip();
+	}
+
+	/// <summary>A ship of another party as Mission spawns one, placed beside the player's ship and heading the same way.</summary>
+	static Ship Spawn(int id, eParty party, eAI ai, float right, float ahead) {
+		Transform me = ShipControl.GetShip().transform;
+		Manifest m = new Manifest();
+		m.Init(eManifest.ship, id);
+		m.SpawnShip(me.position + me.right * right + me.forward * ahead, me.eulerAngles.y);
+		m.ship.SetParty(party);
+		m.ship.gameObject.SendMessage("SetBehaviour", ai);
+		EngineHost.Step();
+		return m.ship;
+	}
+
+	/// <summary>A fort model of the town area, put at sea as FortGenerator puts one.</summary>
+	static GameObject Fort(Vector3 pos, Quaternion rot) {
+		var gen = ((GameObject)Resources.Load("Area/Area_Town")).transform.Find("FortGenerator").GetComponent<FortGenerator>();
+		var go = (GameObject)Object.Instantiate(gen.fort[0], pos, rot);
+		go.name = "Fort";
+		go.SetActive(true);
+		return go;
+	}
+
+	static int Hull(Ship s) { return s.manifest.hull + s.manifest.hullLeft; }
+
+	static int Goods(Ship s) {
+		int n = 0;
+		for (int i = 0; i < (int)eCargo.num; i++) n += s.manifest.hold.GetCount((eCargo)i);
+		return n;
+	}
+
+	static void WaitFor(System.Func<bool> done, float seconds) {
+		for (float t = 0; t < seconds && !done(); t += 0.1f)
+			EngineHost.Wait(0.1f);
+	}
+
+	[Fact]
+	public void SailsDriveTheShipAndTheTiltSteersIt() {
+		Ship me = NewGameAtSea("Button_Options", "Check_Tilt", "Button_Back");
+		Assert.True(MUI_data.Get(eCheck.gyroscope));
+		Vector3 start = me.transform.position;
+		EngineHost.Acceleration = new Vector3(0.2f, 0, 0);
+		Host.Scenes.Send("ShipControl", "SetSail", "1");
+		Host.Scenes.Send("ShipControl", "SetSailBack", "1");
+		EngineHost.Wait(4);
+
+		Assert.Equal(eSailState.full, me.sailState);
+		Assert.True(me.stern > 30);
+		Assert.True(me.GetSpeed() > 1);
+		Assert.True((me.transform.position - start).magnitude > 4);
+		// The rig was built and the sails counted (a sail takes its share of the damage pool).
+		RopesBuilder ropes = me.GetComponentInChildren<RopesBuilder>();
+		Assert.True(ropes.isReady);
+		Assert.NotNull(ropes.ropesStatic);
+		Assert.NotNull(ropes.ropesDynamic);
+		Assert.Empty(EngineHost.Exceptions);
+
+		// Level again: the rudder eases back.
+		EngineHost.Acceleration = Vector3.zero;
+		EngineHost.Wait(3);
+		Assert.True(me.stern < 5);
+	}
+
+	[Fact]
+	public void ABroadsideAtAnEnemyInRangeDamagesIt() {
+		Ship me = NewGameAtSea();
+		Ship enemy = Spawn(ShipData.GetPirateShip(1), eParty.pirate1, eAI.stay, 30, 0);
+		me.manifest.hold.Add(eCargo.ball, 10);
+		Host.Scenes.Send("ShipControl", "ChangeShipMode", "-1");	// guns
+		Host.Scenes.Send("ShipControl", "SetAmmo", "2");
+		Host.Scenes.Send("ShipControl", "SetAmmo", "0");			// loads round shot from the hold
+		int guns = me.GetGunsCount(0);
+		Assert.Equal(10 - guns, me.GetCargoCount(0));
+		WaitFor(() => me.CanFire(batteryDirection.right), 10);
+
+		EngineHost.PressKey(KeyCode.E);
+		EngineHost.Wait(1);
+		Assert.True(Hull(enemy) < 2 * ShipData.GetHull(enemy.manifest));
+		Assert.True(Player.missionDamage > 0);
+		Assert.False(me.CanFire(batteryDirection.right));			// reloading, with the next shot from the hold
+		Assert.Equal(10 - 2 * guns, me.GetCargoCount(0));
+	}
+
+	[Fact]
+	public void AShipWithNoHullLeftSinksAndLeavesFloatingCargo() {
+		Ship me = NewGameAtSea();
+		Ship enemy = Spawn(ShipData.GetPirateShip(1), eParty.pirate1, eAI.stay, 30, 0);
+		int hold = enemy.manifest.hold.GetSize();
+		enemy.manifest.hullLeft = 1;
+		CannonBall.hitPos = me.transform.position;
+		enemy.gameObject.GetComponentInChildren<Ship_Collision>().Hit(10, hpType.hull);
+		EngineHost.Wait(7);
+
+		Assert.False(enemy.IsAlive());
+		Assert.DoesNotContain(enemy, ShipsManager.GetAllShips());
+		Assert.True(enemy.transform.position.y < 0);
+		Ship cargo = ShipsManager.GetAllShips().Single(s => s && ShipData.IsCargo(s.manifest.typeID) && s.manifest.hold.GetSize() > 8000);
+		Assert.Equal(eParty.whiteFlag, cargo.party);
+		Assert.True((cargo.transform.position - enemy.transform.position).magnitude < 20);
+		Assert.Equal(hold / 2 + 8000, cargo.manifest.hold.GetSize());
+	}
+
+	[Fact]
+	public void BoardingFightsTheCrewDownUntilTheEnemyStrikesItsFlag() {
+		Ship me = NewGameAtSea();
+		Ship enemy = Spawn(ShipData.GetMilitaryShip(1), eParty.british, eAI.stay, 8, 0);
+		enemy.manifest.crew = ShipData.GetMinCrew(enemy.manifest.typeID) + 3;
+		Player.upgrade.Add(24);	// the captain's boarding skill
+		WaitFor(() => EngineHost.FindByPath("Button_Fight"), 6);
+		Host.Scenes.Click("Button_Fight");
+		Assert.True(Ship_UI_Fight.fight);
+		Assert.True(ShipAI.holdFire);
+		WaitFor(() => !Ship_UI_Fight.fight, 20);
+
+		Assert.Equal(eParty.whiteFlag, enemy.party);
+		Assert.Equal(eSailState.none, enemy.sailState);
+		Assert.False(ShipAI.holdFire);
+		Assert.True(enemy.IsAlive());
+		Assert.Equal(eParty.player, me.party);
+	}
+
+	[Fact]
+	public void PiratesWhoseCrewFallsBurnAndSinkInsteadOfStriking() {
+		NewGameAtSea();
+		Ship pirate = Spawn(ShipData.GetPirateShip(1), eParty.pirate1, eAI.stay, 30, 0);
+		pirate.manifest.crew = ShipData.GetMinCrew(pirate.manifest.typeID) + 1;
+		pirate.HitCrewDirect(2);
+		EngineHost.Step();
+		Assert.Equal(eParty.pirate1, pirate.party);
+		Assert.False(pirate.IsAlive());
+		Assert.NotNull(GameObject.Find("FireOnWater(Clone)"));
+	}
+
+	[Fact]
+	public void AnEscapingShipDropsABarrelAtItsPursuer() {
+		Ship me = NewGameAtSea();
+		Player.upgrade.Add((int)UPGRADE.BARREL_TRAP);
+		// A merchant 50 ahead, running downwind, with the player dead astern.
+		me.transform.eulerAngles = new Vector3(0, Weather.windAngle, 0);
+		Ship merchant = Spawn(ShipData.GetMerchantCivilShip(1), eParty.spain, eAI.escape, 0, 50);
+		merchant.manifest.hold.Add(eCargo.barrelTrap, 3);
+		WaitFor(() => Object.FindObjectsOfType(typeof(BarrelTrap)).Length > 0, 8);
+
+		BarrelTrap barrel = (BarrelTrap)Assert.Single(Object.FindObjectsOfType(typeof(BarrelTrap)));
+		Assert.True((barrel.transform.position - merchant.transform.position).magnitude < 20);
+		Assert.Same(me, merchant.GetComponent<ShipAI>().target);
+	}
+
+	[Fact]
+	public void ABarrelTrapHurtsTheShipThatSailsIntoIt() {
+		Ship me = NewGameAtSea();
+		GameObject barrel = (GameObject)Object.Instantiate(BarrelTrap.Prefab(), me.transform.position + me.transform.forward * 30 + Vector3.up * 2, Quaternion.identity);
+		EngineHost.Wait(2);
+		Assert.True(barrel);	// afloat and armed
+		barrel.transform.position = me.transform.position;
+		EngineHost.Step(2);
+		Assert.False(barrel);
+		Assert.True(Hull(me) < 2 * ShipData.GetHull(me.manifest));
+	}
+
+	[Fact]
+	public void AFortShotDamagesThePlayersShip() {
+		Ship me = NewGameAtSea();
+		// The town's fort 150 off the sloop's beam, facing it, placed as FortGenerator places it.
+		GameObject fort = Fort(me.transform.position + me.transform.right * 150, Quaternion.LookRotation(-me.transform.right));
+		int hull = Hull(me);
+		WaitFor(() => Hull(me) < hull, 25);
+
+		Assert.True(Hull(me) < hull);
+		Assert.True((CannonBall.hitPos - me.transform.position).magnitude < 6);
+		Assert.True(fort.GetComponent<Fort>().IsAlive());
+	}
+
+	[Fact]
+	public void MortarShellsExplodeOnceOnAShipAndBringAFortDown() {
+		Ship me = NewGameAtSea();
+		GameObject shell = (GameObject)Object.Instantiate(Resources.Load("Ball_Mortar"), me.transform.position + Vector3.up * 8, Quaternion.Euler(90, 0, 0));
+		EngineHost.Step(4);
+		Assert.False(shell);
+		Assert.Single(Object.FindObjectsOfType(typeof(GameObject)).Cast<GameObject>(), g => g.name == "expl(Clone)");
+		Assert.True((CannonBall.hitPos - me.transform.position).magnitude < 8);
+
+		GameObject fort = Fort(me.transform.position + me.transform.forward * 300, Quaternion.identity);
+		EngineHost.Wait(1.5f);
+		for (int i = 0; i < 20; i++) fort.SendMessage("Hit", 10f);
+		Assert.False(fort.GetComponent<Fort>().IsAlive());
+		Assert.Equal(0, fort.GetComponent<Fort>().GetHPp());
+	}
+
+	[Fact]
+	public void AFloatingCrateIsPickedUpIntoTheHold() {
+		Ship me = NewGameAtSea();
+		int before = Goods(me);
+		// The island's shore holds floating crates: the sloop sails onto one.
+		FloatingCrate crate = (FloatingCrate)Object.FindObjectsOfType(typeof(FloatingCrate))[0];
+		me.transform.position = crate.transform.position;
+		EngineHost.Step(2);
+
+		int got = Goods(me) - before;
+		Assert.InRange(got, 1, 2);
+		Assert.False(crate);
+		Assert.StartsWith("+" + got + " ", EngineHost.FindByPath("MUI_Camera/Window_PickupCargo/PickupCargo/Text").GetComponent<TextMesh>().text);
+	}
+}

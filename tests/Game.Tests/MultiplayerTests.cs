@@ -1,0 +1,302 @@
+// Multiplayer between two runs of the start (host processes, each with its own PlayerPrefs) over loopback: the LAN and the online
+// quick match through the lobby into the match, and a sunk fleet's victory and defeat; then the lobby's rules and failure paths.
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using HomeNetMaster;
+using UnityEngine;
+using Xunit;
+
+public class MultiplayerTests : IDisposable {
+	/// <summary>One run of the start: host.dll beside the tests, typed commands in, its output lines kept.</summary>
+	class Run : IDisposable {
+		readonly Process p;
+		readonly List<string> lines = new List<string>();
+		int sent, echoed;
+		public string[] pump = { "wait 0.1", "show" };	// typed while waiting: frames, and the screen
+
+		public Run(string prefs, string master) {
+			var si = new ProcessStartInfo("dotnet", "\"" + Path.Combine(AppContext.BaseDirectory, "host.dll") + "\"") {
+				RedirectStandardInput = true, RedirectStandardOutput = true, UseShellExecute = false };
+			si.Environment["UNITY_PLAYERPREFS"] = prefs;
+			si.Environment["HOMENET_MASTER"] = master;
+			p = Process.Start(si);
+			p.OutputDataReceived += (s, e) => { if (e.Data != null) lock (lines) { lines.Add(e.Data); if (e.Data.StartsWith("> ")) echoed++; } };
+			p.BeginOutputReadLine();
+		}
+
+		public void Type(params string[] commands) {
+			foreach (string c in commands) { p.StandardInput.WriteLine(c); sent++; }
+			p.StandardInput.Flush();
+		}
+
+		/// <summary>Typed commands are done but the last (a short one when pumping).</summary>
+		public bool Idle { get { lock (lines) return echoed >= sent; } }
+
+		public bool Has(string text) { lock (lines) return lines.Any(l => l.Contains(text)); }
+
+		public int Count(string text) { lock (lines) return lines.Count(l => l.Contains(text)); }
+
+		public string Output { get { lock (lines) return string.Join("\n", lines); } }
+
+		/// <summary>The last show's line for the object at path.</summary>
+		public string Shown(string path) { lock (lines) return lines.LastOrDefault(l => l.StartsWith("MUI_Camera/" + path + ": ")); }
+
+		public void Dispose() {
+			try { Type("quit"); p.WaitForExit(2000); } catch (Exception) { }
+			if (!p.HasExited) p.Kill();
+			p.Dispose();
+		}
+	}
+
+	readonly List<IDisposable> owned = new List<IDisposable>();
+
+	public void Dispose() {
+		foreach (IDisposable d in owned) d.Dispose();
+		if (HomeNet.Networking.Instance) HomeNet.Networking.Instance.Destroy();
+		EngineHost.Reset();
+	}
+
+	/// <summary>Runs frames on every run (a short wait once its typed commands are done) until the condition holds.</summary>
+	static bool Until(Func<bool> condition, int ms, params Run[] runs) {
+		Stopwatch sw = Stopwatch.StartNew();
+		try { return UntilX(condition, ms, sw, runs); } finally { Console.Error.WriteLine("UNTIL " + sw.ElapsedMilliseconds + " " + new StackTrace(1, true).GetFrame(0).GetFileLineNumber()); }
+	}
+	static bool UntilX(Func<bool> condition, int ms, Stopwatch sw, params Run[] runs) {
+		while (!condition() && sw.ElapsedMilliseconds < ms) {
+			foreach (Run r in runs)
+				if (r.Idle) r.Type(r.pump);
+			Thread.Sleep(40);
+		}
+		return condition();
+	}
+
+	static string NewPrefs() {
+		string p = Path.Combine(Path.GetTempPath(), "multi-test-" + Guid.NewGuid().ToString("N") + ".txt");
+		File.WriteAllText(p, "");
+		return p;
+	}
+
+	static string savedGame;
+
+	/// <summary>
+	/// A player's saved game, made once by this process through the start: a new game whose sloop takes cannon balls aboard and
+	/// docks in San Lucas (docking saves). Each run gets a copy of it as its PlayerPrefs file.
+	/// </summary>
+	static string SavedGame() {
+		if (savedGame == null) {
+			string prefs = NewPrefs();
+			EngineHost.Reset();
+			Player.ClearAllMembers();
+			EngineHost.PlayerPrefsPath = prefs;
+			Host.Scenes.Start();
+			Host.Scenes.Click("Button_Play");
+			for (int i = 0; i < 600 && Application.loadedLevelName != "sea"; i++)
+				EngineHost.Step();
+			EngineHost.Wait(2);
+			Player.manifest[0].hold.Add(eCargo.ball, 60);
+			Mission_UI.ShowMap();
+			Host.Scenes.Click("Button_Map");
+			Host.Scenes.Click("Location_100");
+			Host.Scenes.Click("Button_SetSail");
+			EngineHost.Wait(3);
+			Assert.True(Player.IsInTown());
+			PlayerPrefs.Save();
+			EngineHost.Reset();
+			savedGame = File.ReadAllText(prefs);
+		}
+		string copy = NewPrefs();
+		File.WriteAllText(copy, savedGame);
+		return copy;
+	}
+
+	Run Start(string master = "127.0.0.1:1") {
+		var r = new Run(SavedGame(), master);
+		owned.Add(r);
+		return r;
+	}
+
+	/// <summary>What a player types from the main menu to the quick start screen's START (LAN only ticked for a LAN match).</summary>
+	static void QuickMatch(Run r, bool lan) {
+		r.Type("click Button_Play", "wait 4", "click Button_Multiplayer", "wait 2");
+		if (lan) r.Type("click Checkbox_LanOnly");
+		r.Type("click Button_Start");
+	}
+
+	static void AssertMatchLoaded(Run host, Run client) {
+		Assert.True(Until(() => host.Has("Set gameStarted") && client.Has("Set gameStarted"), 15000, host, client), host.Output + "\n=====\n" + client.Output);
+		// Each side spawns its own ship at its party's start and the other's from its save string.
+		Assert.True(host.Has("Player spawnShip typeID=101") && host.Has("m.ship party = netPlayer4"));
+		Assert.True(client.Has("Player spawnShip typeID=101") && client.Has("m.ship party = netPlayer1"));
+	}
+
+	[Fact]
+	public void LanQuickMatchHostedByTheFirstRunIsFoundAndJoinedByTheSecondUntilItLeaves() {
+		Run a = Start(), b = Start();
+		QuickMatch(a, true);
+		Assert.True(Until(() => a.Has("NetSession: hosting on port"), 15000, a), a.Output);
+		QuickMatch(b, true);
+		Assert.True(Until(() => b.Has("NetLANDiscovery: found") && b.Has("NetSession: joined as player 1"), 15000, a, b), b.Output);
+		AssertMatchLoaded(a, b);
+
+		// The client leaves the match (MENU): back at its base; the host sees it go, its fleet with it, and wins.
+		b.Type("click Button_ExitGame");
+		Assert.True(Until(() => a.Has("Captain left the game.") && a.Has("Mission_UI/MultiplayerVictoryWindow/Title: VICTORY")
+			&& b.Has("Game received Event_destroyedNetworking") && b.Shown("IngameUI/PortButtons/Button_Shipyard/Text") != null, 10000, a, b), a.Output + "\n=====\n" + b.Output);
+		Assert.Contains("San Lucas", b.Shown("IngameUI/PortName/Text"));
+	}
+
+	[Fact]
+	public void OnlineQuickMatchThroughTheMasterEndsWithVictoryAndDefeat() {
+		var master = new MasterServer();
+		master.Start(0);
+		owned.Add(new Stop(master));
+		string at = "127.0.0.1:" + master.Port;
+		Run a = Start(at), b = Start(at);
+		QuickMatch(a, false);
+		Assert.True(Until(() => master.SessionCount == 1, 15000, a), a.Output);
+		QuickMatch(b, false);
+		AssertMatchLoaded(a, b);
+		Assert.True(Until(() => master.SessionCount == 0, 5000, a, b));
+
+		// The host's sloop fires its right battery at the client's, abeam: the client's ship takes the hits, sends its
+		// state back (the host's spyglass shows its hull going down), sinks, and the host decides the outcome.
+		a.Type("key F", "send ShipControl ChangeShipMode -1", "send ShipControl SetAmmo 0", "send ShipControl SetBattery 0");
+		a.pump = new[] { "send ShipControl FireAuto", "wait 0.1", "show" };
+		Assert.True(Until(() => a.Shown("Mission_UI/MultiplayerVictoryWindow/Title") != null && b.Shown("Mission_UI/MultiplayerDefeatWindow/Title") != null,
+			40000, a, b), a.Output + "\n=====\n" + b.Output);
+		Assert.True(a.Has("| Hull 25 + 25") && a.Has("| Hull 3 + ") || a.Has(" + 3\n") || a.Has("ShipControl/infoLuneta: Sloop | Distance 65 yd | Speed 0 kn |  | Sails 15 + 15 | Crew 18 | Hull 17"), a.Output);
+		Assert.Null(b.Shown("Mission_UI/MultiplayerVictoryWindow/Title"));
+
+		// Each side's button takes it back to its base with its saved state.
+		a.pump = new[] { "wait 0.1", "show" };
+		a.Type("click Button_MultiplayerVictory");
+		b.Type("click Button_MultiplayerDefeat");
+		Assert.True(Until(() => a.Has("Game received Event_destroyedNetworking") && b.Has("Game received Event_destroyedNetworking")
+			&& a.Shown("IngameUI/PortButtons/Button_Shipyard/Text") != null && b.Shown("IngameUI/PortButtons/Button_Shipyard/Text") != null, 10000, a, b));
+		Assert.Contains("San Lucas", a.Shown("IngameUI/PortName/Text"));
+		Assert.Contains("San Lucas", b.Shown("IngameUI/PortName/Text"));
+	}
+
+	/// <summary>This process as a run: the saved game, Play, and the multiplayer button into the lobby's quick start screen.</summary>
+	static MultiplayerSession Lobby() {
+		string prefs = SavedGame();
+		Player.ClearAllMembers();
+		EngineHost.PlayerPrefsPath = prefs;
+		Host.Scenes.Start();
+		Host.Scenes.Click("Button_Play");
+		for (int i = 0; i < 600 && Application.loadedLevelName != "sea"; i++)
+			EngineHost.Step();
+		EngineHost.Wait(1);
+		Host.Scenes.Click("Button_Multiplayer");
+		EngineHost.Wait(1.5f);
+		Assert.Equal("multiplayer", Application.loadedLevelName);
+		return MultiplayerSession.instance;
+	}
+
+	static bool UntilHere(Func<bool> condition, int ms) {
+		Stopwatch sw = Stopwatch.StartNew();
+		while (!condition() && sw.ElapsedMilliseconds < ms) {
+			EngineHost.Step();
+			Thread.Sleep(5);
+		}
+		return condition();
+	}
+
+	static string Info() {
+		GameObject go = EngineHost.FindByPath("MUI_Camera/MultiplayerSession/InfoScreen/Info/Text");
+		return go ? go.GetComponent<TextMesh>().text : null;
+	}
+
+	/// <summary>An online quick match against a master at this socket: the list and the registration get its answer or none.</summary>
+	static void OnlineAgainst(System.Net.Sockets.Socket master) {
+		Environment.SetEnvironmentVariable("HOMENET_MASTER", "127.0.0.1:" + ((System.Net.IPEndPoint)master.LocalEndPoint).Port);
+		try {
+			Lobby();
+			Host.Scenes.Click("Button_Start");
+		} finally {
+			Environment.SetEnvironmentVariable("HOMENET_MASTER", null);
+		}
+	}
+
+	[Fact]
+	public void MasterThatDoesNotAnswerOrAnswersAnotherVersionEndsOnTheInfoScreen() {
+		int timeout = HomeNet.NetConfig.timeoutMasterServerTimeMs;
+		var silent = new System.Net.Sockets.Socket(System.Net.Sockets.AddressFamily.InterNetwork, System.Net.Sockets.SocketType.Dgram, System.Net.Sockets.ProtocolType.Udp);
+		try {
+			// No answer: the list times out, so the run hosts, and its registration times out too.
+			silent.Bind(new System.Net.IPEndPoint(System.Net.IPAddress.Loopback, 0));
+			HomeNet.NetConfig.timeoutMasterServerTimeMs = 800;
+			OnlineAgainst(silent);
+			Assert.True(UntilHere(() => Info() != null, 5000));
+			Assert.Equal(Trl.Get("tNetErrorFailedServerConnectToMasterServer"), Info());
+			Assert.True(silent.Available > 0);
+			// Back: the quick start screen again, networking gone.
+			Host.Scenes.Click("Button_Back");
+			Assert.True(UntilHere(() => !HomeNet.Networking.Instance, 3000));
+			Assert.NotNull(EngineHost.FindByPath("MUI_Camera/MultiplayerSession/QuickStartScreen/Button_Start"));
+
+			// A master of a newer protocol: the list ends with the difference, the run hosts, and the registration reports it.
+			HomeNet.NetConfig.timeoutMasterServerTimeMs = 5000;
+			EngineHost.Reset();
+			var newer = new Thread(() => {
+				var buf = new byte[1500];
+				System.Net.EndPoint from = new System.Net.IPEndPoint(System.Net.IPAddress.Any, 0);
+				try {
+					for (;;) {
+						int n = silent.ReceiveFrom(buf, ref from);
+						var reply = new HomeNet.NetByteStream();
+						reply.Write((ushort)0x1973);
+						reply.Write((ushort)1);
+						reply.Write((ushort)((buf[4] | buf[5] << 8) + 1));
+						silent.SendTo(reply.GetData(), reply.GetLength(), System.Net.Sockets.SocketFlags.None, from);
+					}
+				} catch (Exception) { }
+			}) { IsBackground = true };
+			newer.Start();
+			OnlineAgainst(silent);
+			Assert.True(UntilHere(() => Info() != null, 5000));
+			Assert.Equal(Trl.Get("tNetErrorSessionServerMasterServerHaveNewerVersion"), Info());
+		} finally {
+			HomeNet.NetConfig.timeoutMasterServerTimeMs = timeout;
+			silent.Close();
+		}
+	}
+
+	[Fact]
+	public void LanSessionMatchesOnlyTheSameSeatsAndGameTypeAndANearTier() {
+		var s = new GameObject("session").AddComponent<MultiplayerSession>();
+		string local = "1,1,2,0,1,1";	// a sloop (tier 1), map 1, two players, PvP
+		Func<string[], bool> match = p => s.FilterLANSession(new HomeNet.NetSessionInfo { customParams = p }, local);
+		Assert.True(match(new[] { "Anne", "4,3,2,0,2,1" }));	// a schooner: tier 2, another map
+		Assert.False(match(new[] { "Anne", "6,1,2,0,3,1" }));	// a brig: tier 3
+		Assert.False(match(new[] { "Anne", "1,1,4,0,1,1" }));	// four players
+		Assert.False(match(new[] { "Anne", "1,1,2,1,1,1" }));	// PvE
+		Assert.False(match(new[] { "Anne", "40,1,2,0,1,1" }));	// no such ship
+		Assert.False(match(new[] { "Anne" }));
+	}
+
+	class QuickStart : MultiplayerQuickStartScreen {
+		public int NewMap() { gameConfig = null; InitGameConfig(); return gameConfig.map; }
+	}
+
+	[Fact]
+	public void QuickStartPicksOnlyMapsTheConfigHas() {
+		Lobby();
+		var go = new GameObject("q");
+		go.SetActive(false);
+		var q = go.AddComponent<QuickStart>();
+		var maps = new HashSet<int>();
+		for (int i = 0; i < 200; i++) maps.Add(q.NewMap());
+		Assert.Equal(Enumerable.Range(MultiplayerConfig.minMap, MultiplayerConfig.maxMap - MultiplayerConfig.minMap), maps.OrderBy(m => m));
+	}
+
+	class Stop : IDisposable {
+		readonly MasterServer m;
+		public Stop(MasterServer master) { m = master; }
+		public void Dispose() { m.Stop(); }
+	}
+}
