@@ -29,7 +29,7 @@ namespace Host {
 
 			GameObject rig = B.Go("Rig", go, typeof(RigBuilder), typeof(RopesBuilder));
 			rig.GetComponent<RigBuilder>().ropesBuilder = rig.GetComponent<RopesBuilder>();
-			rig.GetComponent<RopesBuilder>().ropePrefab = EngineHost.Prefab("Rig/Rope", r => Art(r));
+			rig.GetComponent<RopesBuilder>().ropePrefab = Asset("Rig/Rope", r => Art(r));
 			Rig(rig, RigSegment.bow, RigType.mast, SailType.none, new Vector3(0, 2, 3));
 			Rig(rig, RigSegment.fore_mast, RigType.mast, SailType.none, new Vector3(0, 6, 1));
 			Rig(rig, RigSegment.fore_mast, RigType.shrouds, SailType.none, new Vector3(0, 2, 1));
@@ -66,7 +66,12 @@ namespace Host {
 			return go;
 		}
 
-		static GameObject Fx(string name) { return EngineHost.Prefab("Fx/" + name, go => { }); }
+		static GameObject Fx(string name) { return Asset("Fx/" + name, go => { }); }
+
+		/// <summary>A blank asset shared by the catalogue's ships: made by the first, loaded by the others.</summary>
+		static GameObject Asset(string path, System.Action<GameObject> build) {
+			return (GameObject)Resources.Load(path) ?? EngineHost.Prefab(path, build);
+		}
 
 		static void Art(GameObject go) {
 			go.AddComponent<MeshFilter>().mesh = new Mesh();
@@ -75,7 +80,7 @@ namespace Host {
 
 		/// <summary>
 		/// After Prefabs.Register: balls, barrels and crates hit through triggers; fort balls fly straight, barrels and crates
-		/// float (no gravity) and barrels are carried kinematically until they land; a barrel's warning sign.
+		/// float (no gravity) and barrels are carried kinematically until they land; a barrel's warning sign; the forts' walls.
 		/// </summary>
 		public static void Prefabs() {
 			foreach (string p in new[] { "Ball_ball", "Ball_chainball", "Ball_crewball", "Ball_explball", "Ball_Fort", "Ball_Mortar",
@@ -88,6 +93,9 @@ namespace Host {
 					go.GetComponent<BarrelTrap>().warning.AddComponent<WarningSign>();
 				}
 			}
+			// The town's forts take mortar shells on their walls (Fort.Hit).
+			foreach (GameObject fort in ((GameObject)Resources.Load("Area/Area_Town")).GetComponentInChildren<FortGenerator>().fort)
+				fort.AddComponent<BoxCollider>().size = new Vector3(40, 20, 40);
 		}
 
 		/// <summary>The options screen's battle checks: tilt steering (the gyroscope rudder) and auto-aim of the batteries.</summary>

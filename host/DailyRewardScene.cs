@@ -1,4 +1,4 @@
-// Scene "DailyReward": the dice game that sets the reward Player.Init adds to the next game; Close goes back to the menu.
+// Scene "DailyReward": the dice game whose reward reaches the player (a game already loaded, else the save and Player.Init); Close goes back to the menu.
 using UnityEngine;
 
 namespace Host {

@@ -1,4 +1,4 @@
-// Scene "mainmenu": the Play button (into the game through the shipyard), the daily reward button and the cloud status line.
+// Scene "mainmenu": the Play button (into the game through the shipyard), the daily reward button and the cloud status line; the services (MenuScreens).
 using UnityEngine;
 
 namespace Host {

@@ -92,10 +92,16 @@ namespace Host {
 			t.side = new[] { B.Quad("SideL", go), B.Quad("SideR", go) };
 		}
 
-		/// <summary>The map's attack button (Location.Click shows it at towns the fleet can attack): Map.AttackTown, then the game scene.</summary>
-		public static void AttackButton(GameObject map) {
+		/// <summary>
+		/// The map's attack button (Location.Click shows it at towns the fleet can attack): Map.AttackTown, then the game scene; and
+		/// its multiplayer button: Map.StartMulti, then the lobby.
+		/// </summary>
+		public static void MapButtons(GameObject map) {
 			GameObject b = B.Label(B.Target(map.transform.Find("Button_AttackTown").gameObject, map, "AttackTown"), "ATTACK");
 			b.AddComponent<MUI_click_LoadScene_Progress_Fade>().sceneName = LoadingLevel.levelGame;
+			b = B.Label(B.Target(B.Button("Button_StartMulti", map), map, "StartMulti"), "MULTIPLAYER");
+			b.transform.localPosition = new Vector3(0.5f, -6.5f, 0);
+			b.AddComponent<MUI_click_LoadScene_Fade>().sceneName = MultiplayerScreens.scene;
 		}
 
 		/// <summary>Mission_UI's result windows: victory (its text, OK) and defeat (restart or back to base, each loading the game scene).</summary>
@@ -125,7 +131,7 @@ namespace Host {
 			tm.windowToOpen = new[] { window };
 			tm.objectToHide = new GameObject[0];
 			GameObject button = B.Label(B.Target(B.Button("Button_Task", hud), tm.gameObject, "OpenWindow"), "TASK");
-			button.transform.localPosition = new Vector3(13, 3.5f, 5);
+			button.transform.localPosition = new Vector3(-13, 5.5f, 5);
 			B.Quad("NewTask", button).AddComponent<New_Task>();
 		}
 	}

@@ -9,8 +9,8 @@ namespace Host {
 		public static void Register() {
 			EngineHost.RegisterScene(scene, Build);
 			EngineHost.Prefab("MultiplayerGame", go => go.AddComponent<MultiplayerGame>());
-			// Start points per net party: team A (parties 16, 17) and team B (19, 18) face each other abeam at 60 m (ships spawn heading 30).
-			Vector3 abeam = Quaternion.Euler(0, 120, 0) * Vector3.forward * 60;
+			// Start points per net party: team A (parties 16, 17) and team B (19, 18) face each other abeam at 35 m (ships spawn heading 30).
+			Vector3 abeam = Quaternion.Euler(0, 120, 0) * Vector3.forward * 35;
 			for (int map = MultiplayerConfig.minMap; map < MultiplayerConfig.maxMap; map++)
 				EngineHost.Prefab("Area/Area_Multiplayer_" + map, go => {
 					for (int i = 0; i < 4; i++) {

@@ -1,5 +1,5 @@
 // The port screens in the sea scene (shipyard, cargo and crew, upgrades, crew pay, scrapping, fleet orders, ship info, tavern,
-// reputation, pirates), each a window opened by a HUD button in port; and the buildings of a captured base (Area/Area_base).
+// reputation, pirates), each a window opened by a HUD button in port; and the buildings a captured base shows.
 using UnityEngine;
 
 namespace Host {
@@ -34,7 +34,10 @@ namespace Host {
 			return At(B.Label(B.Target(B.Button(name, parent), target, function, param), name.Replace("Button_", "").ToUpper()), x, y);
 		}
 
-		/// <summary>A window (closed) in front of the HUD, its open button in the port column and its CLOSE button.</summary>
+		/// <summary>
+		/// A window (closed) in front of the HUD, its open button in the port column and its CLOSE button. The open button
+		/// shows in a base and a town (ShowGameCondition), where the caller may narrow it.
+		/// </summary>
 		static GameObject Window(string name, GameObject ui, out GameObject open, out GameObject close) {
 			GameObject w = B.Go(name, ui);
 			w.transform.localPosition = new Vector3(0, 0, 4.5f);
@@ -42,14 +45,21 @@ namespace Host {
 			open.transform.localPosition = new Vector3(count % 2 == 0 ? 10.8f : 12.6f, 4 - count / 2 * 1.4f, 5);
 			B.Label(open, name.ToUpper());
 			open.AddComponent<MUI_Button>().show = w;
+			var gate = open.AddComponent<ShowGameCondition>();
+			gate.showInBase = gate.showInTown = true;
+			gate.checkDelaySec = 0.5f;
 			count++;
-			close = Btn("Button_Close" + name, w, 8, 6, null, null);
+			close = At(B.Label(B.Target(B.Button("Button_Close" + name, w), null, null), "CLOSE"), 8, 6);
 			close.GetComponent<MUI_Button>().hide = w;
 			return w;
 		}
 
 		static GameObject Window(string name, GameObject ui) {
 			return Window(name, ui, out _, out _);
+		}
+
+		static ShowGameCondition Gate(string name) {
+			return bar.transform.Find("Button_" + name).GetComponent<ShowGameCondition>();
 		}
 
 		static TextMesh Txt(string name, GameObject parent, float x, float y) {
@@ -59,6 +69,8 @@ namespace Host {
 		/// <summary>Ship_UI_BuyShip: three offers, each with its texts and a buy button.</summary>
 		static void BuyShip(GameObject ui) {
 			GameObject w = Window("Shipyard", ui, out GameObject open, out GameObject close);
+			// The offers come from the map parts bought (ShipData needs Player.maxMap 1 or more, task 18's map).
+			Gate("Shipyard").showIfTaskGreaterOrEqual = eTask.task19;
 			var s = w.AddComponent<Ship_UI_BuyShip>();
 			s.buttonOpenWindow = open;
 			s.buttonClose = close;
@@ -81,6 +93,7 @@ namespace Host {
 		/// <summary>Ship_UI_CargoExchange: two holds (icons at cargo1, cargo2), crew buttons, the amount helper and the no-space note.</summary>
 		static void CargoExchange(GameObject ui) {
 			GameObject w = Window("Cargo", ui);
+			Gate("Cargo").showOnlyIfMoreManifestsAvailable = true;
 			var c = w.AddComponent<Ship_UI_CargoExchange>();
 			c.cargo1 = At(B.Go("Cargo1", w), -12, 4).transform;
 			c.cargo2 = At(B.Go("Cargo2", w), -12, -1).transform;
@@ -122,6 +135,7 @@ namespace Host {
 		/// <summary>Ship_UI_Upgrades: the upgrade buttons (MUI_click_Upgrade: id, prerequisite, price) and the description window.</summary>
 		static void Upgrades(GameObject ui) {
 			GameObject w = Window("Upgrades", ui);
+			Gate("Upgrades").showOnlyIfHaveShip = true;
 			var u = w.AddComponent<Ship_UI_Upgrades>();
 			u.title = Txt("Title", w, 0, 6);
 			u.buttons = B.Go("Buttons", w);
@@ -152,6 +166,7 @@ namespace Host {
 		/// <summary>Window_Crew: hire (+) or dismiss (-) crew of the selected ship.</summary>
 		static void Crew(GameObject ui) {
 			GameObject w = Window("Crew", ui);
+			Gate("Crew").showOnlyIfHaveShip = true;
 			var c = w.AddComponent<Window_Crew>();
 			c.text = Txt("Text", w, 0, 2);
 			int[] n = { -10, -1, 1, 10 };
@@ -183,6 +198,8 @@ namespace Host {
 		/// <summary>Ship_UI_Recycle: the salvage of the selected ship and the scrap button.</summary>
 		static void Recycle(GameObject ui) {
 			GameObject w = Window("Scrap", ui, out _, out GameObject close);
+			Gate("Scrap").showInTown = false;
+			Gate("Scrap").showOnlyIfWarehouseAvailable = true;
 			var r = w.AddComponent<Ship_UI_Recycle>();
 			r.buttonClose = close;
 			r.valueWood = Txt("Wood", w, 0, 3);
@@ -201,6 +218,8 @@ namespace Host {
 		/// <summary>Ship_UI_AI_Control (with its scroll) and the line prefab (Ship_UI_AI_ShipLine); orders for all ships.</summary>
 		static void Fleet(GameObject ui) {
 			GameObject w = Window("Fleet", ui);
+			Gate("Fleet").showInMission = true;	// orders at sea too: its button is on the HUD itself
+			Gate("Fleet").transform.parent = bar.transform.parent;
 			GameObject list = B.Go("List", w, typeof(MUI_Scroll));
 			var c = list.AddComponent<Ship_UI_AI_Control>();
 			c.height = 3;
@@ -214,10 +233,10 @@ namespace Host {
 			for (int i = 0; i < 3; i++) {
 				s.button[i] = B.Text("Order", l, ai[i]).gameObject;
 				At(s.button[i], 4, 1);
-				Btn("Button_" + ai[i].Substring(0, 1) + ai[i].Substring(1).ToLower(), l, -11 + 2.2f * i, 0, l, "SetAIType", i);
+				Param(Btn("Button_" + ai[i].Substring(0, 1) + ai[i].Substring(1).ToLower(), l, -11 + 2.2f * i, 0, l, "SetAIType"), i);
 			}
 			s.ammoButton = new GameObject[5];
-			for (int i = 0; i < 5; i++) s.ammoButton[i] = Btn("Button_Ammo" + i, l, -4 + 1.4f * i, 0, l, "SetAmmo", i < 4 ? i : -1);
+			for (int i = 0; i < 5; i++) s.ammoButton[i] = Param(Btn("Button_Ammo" + i, l, -4 + 1.4f * i, 0, l, "SetAmmo"), i < 4 ? i : -1);
 			Btn("Button_Center", l, 4, 0, l, "Center");
 			s.bkg = B.Quad("Bkg", l).GetComponent<Renderer>();
 			s.shipHP = B.Fill(At(B.Quad("HP", l), 6, 1).AddComponent<Ship_HP_bar>(), 1);
@@ -226,9 +245,16 @@ namespace Host {
 			w.SetActive(false);
 		}
 
+		/// <summary>A prefab button's parameter as the inspector holds it (Instantiate copies it).</summary>
+		static GameObject Param(GameObject button, int p) {
+			button.GetComponent<MUI_Button>().param = "" + p;
+			return button;
+		}
+
 		/// <summary>Ship_Info: the selected ship's stats, hold, HP bars; next ship, stay in port, set sail.</summary>
 		static void Info(GameObject ui) {
 			GameObject w = Window("ShipInfo", ui);
+			Gate("ShipInfo").showOnlyIfHaveShip = true;
 			var s = w.AddComponent<Ship_Info>();
 			s.title = Txt("Title", w, 0, 6);
 			s.textType = Txt("Type", w, 0, 5.2f);
@@ -241,8 +267,9 @@ namespace Host {
 			s.textOpis = Txt("Description", w, 0, -5);
 			s.cargoAnchor = At(B.Quad("CargoAnchor", w), -8, 1).transform;
 			s.nextButton = Btn("Button_NextShip", w, -4, -7, w, "NextManifest");
-			s.stayButton = Btn("Button_StayInPort", w, 0, -7, w, "StayInPort");
-			s.sailButton = Btn("Button_ReadyToSail", w, 0, -7, w, "SetSail");
+			// Each shows the ship's state (Ship_Info.UpdateButtons) and a click changes it.
+			s.stayButton = Btn("Button_StaysInPort", w, 0, -7, w, "SetSail");
+			s.sailButton = Btn("Button_SailsWithFleet", w, 0, -7, w, "StayInPort");
 			B.Fill(At(B.Quad("HP", w), 8, 4).AddComponent<Ship_HP_bar>(), 1).playerShip = true;
 			w.SetActive(false);
 		}
@@ -250,6 +277,8 @@ namespace Host {
 		/// <summary>MissionManager: up to three rumours to buy, then the result panel.</summary>
 		static void Tavern(GameObject ui) {
 			GameObject w = Window("Tavern", ui);
+			Gate("Tavern").showInBase = false;
+			Gate("Tavern").showOnlyIfHaveShip = true;
 			var m = w.AddComponent<MissionManager>();
 			GameObject list = B.Go("Rumours", w), res = B.Go("Result", w);
 			m.window = new[] { list, res };

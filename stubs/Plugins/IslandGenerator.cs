@@ -4,17 +4,12 @@ using UnityEngine;
 
 public class IslandGenerator : MonoBehaviour
 {
-	public int seed;
-	public Texture hmap;
-
 	public void SetSeed(int s)
 	{
-		seed = s;
 	}
 
 	public void SetHMap(Texture t)
 	{
-		hmap = t;
 	}
 
 	public void InitRandom()

@@ -12,8 +12,13 @@ public class BattleTests {
 		string p = Path.Combine(Path.GetTempPath(), "battle-test-" + System.Guid.NewGuid().ToString("N") + ".txt");
 		File.WriteAllText(p, "");
 		EngineHost.PlayerPrefsPath = p;
+		typeof(Ship).GetField("soundTime", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, -100f);	// as in a new process
 		Host.Scenes.Start();
 		foreach (string c in menuClicks) Host.Scenes.Click(c);
+		return Play();
+	}
+
+	static Ship Play() {
 		Host.Scenes.Click("Button_Play");
 		for (int i = 0; i < 600 && Application.loadedLevelName != "sea"; i++)
 			EngineHost.Step();
@@ -69,7 +74,7 @@ public class BattleTests {
 		Assert.True(me.stern > 30);
 		Assert.True(me.GetSpeed() > 1);
 		Assert.True((me.transform.position - start).magnitude > 4);
-		// The rig was built and the sails counted (a sail takes its share of the damage pool).
+		// The rig was built: its ropes are meshed, and nothing failed on the way.
 		RopesBuilder ropes = me.GetComponentInChildren<RopesBuilder>();
 		Assert.True(ropes.isReady);
 		Assert.NotNull(ropes.ropesStatic);
@@ -84,7 +89,7 @@ public class BattleTests {
 
 	[Fact]
 	public void ABroadsideAtAnEnemyInRangeDamagesIt() {
-		Ship me = NewGameAtSea();
+		Ship me = NewGameAtSea("Button_Options", "Check_Aim", "Button_Back");	// auto-aim off: the key fires
 		Ship enemy = Spawn(ShipData.GetPirateShip(1), eParty.pirate1, eAI.stay, 30, 0);
 		me.manifest.hold.Add(eCargo.ball, 10);
 		Host.Scenes.Send("ShipControl", "ChangeShipMode", "-1");	// guns
@@ -100,6 +105,70 @@ public class BattleTests {
 		Assert.True(Player.missionDamage > 0);
 		Assert.False(me.CanFire(batteryDirection.right));			// reloading, with the next shot from the hold
 		Assert.Equal(10 - 2 * guns, me.GetCargoCount(0));
+	}
+
+	[Fact]
+	public void AutoAimFiresAReadyBatteryAtAnEnemyButNotAtAWhiteFlag() {
+		Ship me = NewGameAtSea();
+		Ship other = Spawn(ShipData.GetPirateShip(1), eParty.whiteFlag, eAI.stay, 30, 0);
+		me.manifest.hold.Add(eCargo.ball, 10);
+		Host.Scenes.Send("ShipControl", "ChangeShipMode", "-1");
+		Host.Scenes.Send("ShipControl", "SetAmmo", "1");
+		Host.Scenes.Send("ShipControl", "SetAmmo", "0");
+		WaitFor(() => me.CanFire(batteryDirection.right), 10);
+		EngineHost.Wait(0.5f);
+		Assert.True(me.CanFire(batteryDirection.right));		// held: the ship in its line flies the white flag
+
+		other.SetParty(eParty.pirate1);
+		EngineHost.Wait(1);
+		Assert.False(me.CanFire(batteryDirection.right));
+		Assert.True(Hull(other) < 2 * ShipData.GetHull(other.manifest));
+	}
+
+	[Fact]
+	public void AmmoDoubleShotAndModesLoadFromAndReturnToTheHold() {
+		Ship me = NewGameAtSea();
+		me.manifest.hold.Add(eCargo.ball, 10);
+		me.manifest.hold.Add(eCargo.chainball, 10);
+		Host.Scenes.Send("ShipControl", "SetSail", "1");		// fore
+		Host.Scenes.Send("ShipControl", "SetSailBack", "1");	// and aft: full sail
+		Host.Scenes.Send("ShipControl", "ChangeShipMode", "-1");
+		Assert.Equal(eShipMode.guns, me.mode);
+		CannonBattery right = me.GetActiveBattery(batteryDirection.right);
+		int guns = right.GetExistingCannons();
+
+		Host.Scenes.Send("ShipControl", "SetAmmo", "1");	// chain shot: loaded from the hold
+		Assert.Equal(eCargo.chainball, right.GetAmmo());
+		Assert.Equal(10 - guns, me.GetCargoCount(1));
+		Assert.Equal(80, right.GetRange());
+		Host.Scenes.Send("ShipControl", "SetDouble", null);	// back to round shot, two a cannon; the chain shot returns
+		Assert.True(right.IsDouble());
+		Assert.Equal(10, me.GetCargoCount(1));
+		Assert.Equal(10 - 2 * guns, me.GetCargoCount(0));
+		Assert.Equal(40, right.GetRange());
+		Host.Scenes.Send("ShipControl", "SetAmmo", "0");	// single again: one a cannon
+		Assert.False(right.IsDouble());
+		Assert.Equal(10 - guns, me.GetCargoCount(0));
+
+		// Modes: guns under sail, then at rest (sails down), then under full sail, then sail mode.
+		Host.Scenes.Send("ShipControl", "ChangeShipMode", "-1");
+		Assert.Equal(eSailState.none, me.sailState);
+		Host.Scenes.Send("ShipControl", "ChangeShipMode", "1");
+		Assert.Equal(eSailState.full, me.sailState);
+		Assert.Equal(eShipMode.guns, me.mode);
+		Host.Scenes.Send("ShipControl", "ChangeShipMode", "1");
+		Assert.Equal(eShipMode.sail, me.mode);
+	}
+
+	[Fact]
+	public void RammingAShipDamagesItsHull() {
+		Ship me = NewGameAtSea();
+		Ship enemy = Spawn(ShipData.GetPirateShip(1), eParty.pirate1, eAI.stay, 0, 12);
+		enemy.transform.Rotate(0, 90, 0);
+		me.rigidbody.velocity = me.transform.forward * 6;	// under way
+		WaitFor(() => Hull(enemy) < 2 * ShipData.GetHull(enemy.manifest), 3);
+		Assert.True(Hull(enemy) < 2 * ShipData.GetHull(enemy.manifest));
+		Assert.Equal(2 * ShipData.GetHull(me.manifest), Hull(me));	// the player's own ship takes no ram damage
 	}
 
 	[Fact]
@@ -153,6 +222,16 @@ public class BattleTests {
 	}
 
 	[Fact]
+	public void AnAttackingShipClosesInAndFiresItsBroadside() {
+		Ship me = NewGameAtSea();
+		Ship pirate = Spawn(ShipData.GetPirateShip(1), eParty.pirate1, eAI.attack, 40, 0);
+		int hull = Hull(me);
+		WaitFor(() => Hull(me) < hull, 30);
+		Assert.True(Hull(me) < hull);
+		Assert.Same(me, pirate.GetComponent<ShipAI>().target);
+	}
+
+	[Fact]
 	public void AnEscapingShipDropsABarrelAtItsPursuer() {
 		Ship me = NewGameAtSea();
 		Player.upgrade.Add((int)UPGRADE.BARREL_TRAP);
@@ -168,15 +247,31 @@ public class BattleTests {
 	}
 
 	[Fact]
-	public void ABarrelTrapHurtsTheShipThatSailsIntoIt() {
+	public void BarrelsOilAndRumComeFromTheHoldAndABarrelHurtsTheShipThatMeetsIt() {
 		Ship me = NewGameAtSea();
-		GameObject barrel = (GameObject)Object.Instantiate(BarrelTrap.Prefab(), me.transform.position + me.transform.forward * 30 + Vector3.up * 2, Quaternion.identity);
-		EngineHost.Wait(2);
-		Assert.True(barrel);	// afloat and armed
-		barrel.transform.position = me.transform.position;
+		me.manifest.hold.Add(eCargo.barrelTrap, 2);
+		me.manifest.hold.Add(eCargo.oil, 1);
+		me.manifest.hold.Add(eCargo.rum, 2);
+		EngineHost.PressKey(KeyCode.B);
+		EngineHost.Step();
+		Host.Scenes.Send("ShipControl", "ThrowOil", null);
+		Assert.Equal(1, me.GetCargoCount((int)eCargo.barrelTrap));
+		Assert.Equal(0, me.GetCargoCount((int)eCargo.oil));
+		EngineHost.Wait(2);	// both landed astern: the oil burns on the water, the barrel floats, armed
+
+		BarrelTrap barrel = (BarrelTrap)Assert.Single(Object.FindObjectsOfType(typeof(BarrelTrap)));
+		Assert.True((barrel.transform.position - (me.transform.position - me.transform.forward * 15)).magnitude < 8);
+		Assert.Equal(0, barrel.transform.position.y, 0);
+		Ship enemy = Spawn(ShipData.GetPirateShip(1), eParty.pirate1, eAI.stay, 0, -40);
+		enemy.transform.position = barrel.transform.position;
 		EngineHost.Step(2);
 		Assert.False(barrel);
-		Assert.True(Hull(me) < 2 * ShipData.GetHull(me.manifest));
+		Assert.True(Hull(enemy) < 2 * ShipData.GetHull(enemy.manifest));
+
+		Host.Scenes.Send("ShipControl", "UseRum", null);
+		Host.Scenes.Send("ShipControl", "UseRum", null);	// one cask lasts the voyage
+		Assert.True(me.UsesRum());
+		Assert.Equal(1, me.GetCargoCount((int)eCargo.rum));
 	}
 
 	[Fact]
@@ -193,19 +288,41 @@ public class BattleTests {
 	}
 
 	[Fact]
-	public void MortarShellsExplodeOnceOnAShipAndBringAFortDown() {
+	public void TheMortarShellsAFortUntilItFalls() {
 		Ship me = NewGameAtSea();
+		// The mortar (ship upgrade 24) is mounted when the ship next puts to sea: back to the menu and in again.
+		me.manifest.upgrade.Add(24);
+		me.manifest.hold.Add(eCargo.explball, 5);
+		Host.Scenes.Click("Button_ExitGame");
+		EngineHost.Step(3);
+		me = Play();
+		Assert.NotNull(me.GetMortar());
+		Host.Scenes.Send("ShipControl", "MoveMortar", null);	// turned 45 degrees to port
+		Assert.Equal(315, me.GetMortarAngle());
+		Vector3 aim = Quaternion.Euler(0, me.transform.eulerAngles.y + 315, 0) * Vector3.forward;
+		Fort fort = Fort(me.transform.position + aim * 160, Quaternion.identity).GetComponent<Fort>();
+		EngineHost.Wait(1.5f);
+
+		Host.Scenes.Send("ShipControl", "FireMortar", null);
+		Assert.Equal(4, me.GetCargoCount((int)eCargo.explball));
+		WaitFor(() => fort.GetHPp() < 1, 10);
+		Assert.Equal(0.95f, fort.GetHPp(), 2);
+		for (int i = 0; i < 19; i++) fort.gameObject.SendMessage("Hit", 10f);	// as further shells do
+		EngineHost.Step();
+		Assert.False(fort.IsAlive());
+		Assert.Empty(fort.GetComponentsInChildren<CannonFort>());
+	}
+
+	[Fact]
+	public void AMortarShellOnAShipExplodesOnceWhereItFell() {
+		Ship me = NewGameAtSea();
+		CannonBall.hitPos = Vector3.zero;
 		GameObject shell = (GameObject)Object.Instantiate(Resources.Load("Ball_Mortar"), me.transform.position + Vector3.up * 8, Quaternion.Euler(90, 0, 0));
 		EngineHost.Step(4);
 		Assert.False(shell);
 		Assert.Single(Object.FindObjectsOfType(typeof(GameObject)).Cast<GameObject>(), g => g.name == "expl(Clone)");
 		Assert.True((CannonBall.hitPos - me.transform.position).magnitude < 8);
-
-		GameObject fort = Fort(me.transform.position + me.transform.forward * 300, Quaternion.identity);
-		EngineHost.Wait(1.5f);
-		for (int i = 0; i < 20; i++) fort.SendMessage("Hit", 10f);
-		Assert.False(fort.GetComponent<Fort>().IsAlive());
-		Assert.Equal(0, fort.GetComponent<Fort>().GetHPp());
+		Assert.True(Hull(me) < 2 * ShipData.GetHull(me.manifest));
 	}
 
 	[Fact]

@@ -38,13 +38,13 @@ public class MapMissionTests {
 		Loaded();
 	}
 
-	/// <summary>The map button (shown as the tutorial's end shows it), the frames the map takes to scroll to the fleet, a place's icon.</summary>
+	/// <summary>The map button (shown as the tutorial's end shows it), the frame the map takes to scroll to the fleet, a place's icon.</summary>
 	static void Choose(int area) {
 		if (Shown("Map_UI"))
 			Host.Scenes.Click("Button_CloseMap");
 		Mission_UI.ShowMap();
 		Host.Scenes.Click("Button_Map");
-		EngineHost.Step(5);
+		EngineHost.Step(2);
 		Host.Scenes.Click("Location_" + area);
 	}
 
@@ -78,7 +78,10 @@ public class MapMissionTests {
 
 	static bool Shown(string path) { return Go(path) != null; }
 
-	static string Text(string path) { return Go(path).GetComponent<TextMesh>().text; }
+	static string Text(string path) {
+		GameObject g = Go(path);
+		return g ? g.GetComponent<TextMesh>().text : null;
+	}
 
 	static Mission_UI UI { get { return Mission_UI.Instance(); } }
 
@@ -92,8 +95,8 @@ public class MapMissionTests {
 		Assert.False(Shown("MapPart1"));
 		Assert.Equal("Turtle Island\nShips: 1", Text("Location_267/TextLocation(Clone)"));
 		Assert.Equal("San Lucas", Text("Location_100/TextLocation(Clone)"));
-		Assert.Same(Resources.Load("Area/UI_mapicon_town_spanish"), Go("Location_100").renderer.sharedMaterial);
-		Assert.Same(Resources.Load("Area/UI_mapicon_mission_cargo"), Go("Location_267").renderer.sharedMaterial);
+		Assert.Same(Location.icon[11 + (int)eParty.spain], Go("Location_100").renderer.sharedMaterial);
+		Assert.Same(Location.icon[0], Go("Location_267").renderer.sharedMaterial);	// a cargo mission
 		Assert.False(Go("Location_201").renderer.enabled);	// no mission there
 		Assert.False(Go("Location_0").renderer.enabled);	// a base not yet open (maxBaseArea -2)
 
@@ -122,6 +125,10 @@ public class MapMissionTests {
 		Assert.False(Go("Location_1").renderer.enabled);
 		Assert.False(Go("Location_100").GetComponent<BoxCollider>().enabled);
 		Assert.True(Shown("MapPart1/Location_102"));
+
+		// Multiplayer from the map: where the fleet was is kept for the way back.
+		Host.Scenes.Click("Button_StartMulti");
+		Assert.Equal(267, Player.areaBeforeMulti);
 	}
 
 	[Fact]
@@ -138,7 +145,7 @@ public class MapMissionTests {
 		Assert.Equal(4, Player.experience);
 		Assert.All(Player.manifest, m => Assert.Equal(101, m.area));
 		Assert.True(Player.IsInTown());
-		Assert.Contains("|101|", "|" + PlayerPrefs.GetString(Player.saveGameName).Replace(';', '|') + "|");
+		Assert.Equal("101", PlayerPrefs.GetString(Player.saveGameName).Split(';')[2]);	// the saved area
 
 		// Town to town past level 2 and task 18, at an hour where (area + destination + day + hour) % 24 < 8: pirates.
 		Player.level = 3;
@@ -175,48 +182,52 @@ public class MapMissionTests {
 		Assert.Equal(town.startPlayer.position, ShipControl.GetShip().transform.position);
 	}
 
-	/// <summary>The missions whose foes are ships: sunk, they end in the victory window with the rewards Player.Victory* computes.</summary>
-	[Theory]
-	[InlineData(eMission.intercept, typeof(Mission_Intercept))]
-	[InlineData(eMission.convoy, typeof(Mission_KillAll))]
-	[InlineData(eMission.taxShip, typeof(Mission_ship))]
-	[InlineData(eMission.meetPirates, typeof(Mission_MeetPirates))]
-	[InlineData(eMission.killPirates, typeof(Mission_KillPirates))]
-	[InlineData(eMission.helpMerchant, typeof(Mission_HelpMerchant))]
-	public void ShipMissionEndsInVictoryWhenItsFoesAreSunk(eMission type, Type behaviour) {
+	/// <summary>
+	/// The missions whose foes are ships, one after another as a player sails from one to the next: sunk, the foes leave the
+	/// victory window with the rewards Player.Victory* computes.
+	/// </summary>
+	[Fact]
+	public void ShipMissionsEndInVictoryWhenTheirFoesAreSunk() {
 		NewGame();
 		Player.task = 24;
-		Mission m = Player.GenerateMission(type);
-		SailTo(m.area);
-		Assert.NotNull(Object.FindObjectOfType(behaviour));
-		Assert.True(ShipsManager.IsEnemyShip(eParty.player));
-		int gold = Player.gold, exp = Player.experience;
-		float rep = Player.GetReputation(m.party);
-		Ship merchant = type == eMission.helpMerchant ? ShipsManager.GetAllShips().Single(s => s.party == m.party) : null;
-		Sink(s => s.party != eParty.player && s != merchant);
-		Until(() => UI.VictoryWindow.activeSelf, 400);
-		Assert.True(Shown("Button_Map"));
-		string text = UI.victoryText.text;
-		switch (type) {
-		case eMission.taxShip:	// the window only
-			Assert.Equal(exp, Player.experience);
-			break;
-		case eMission.killPirates:
-			Assert.Equal(gold + m.PiratesReward(), Player.gold);
-			Assert.EndsWith(Trl.Get("tGold") + " +" + m.PiratesReward(), text);
-			Assert.Equal(rep + 0.15f, Player.GetReputation(m.party), 3);
-			break;
-		case eMission.helpMerchant:
-			Assert.StartsWith(Trl.Get("tMerchantSaved"), text);
-			Assert.Equal(rep + 0.15f, Player.GetReputation(m.party), 3);
-			EngineHost.Step();
-			Assert.True(!merchant);
-			break;
-		default:
-			Assert.Equal(Trl.Get("tExperience") + " +" + (Player.experience - exp), text);
-			if ((int)m.party < 6)
-				Assert.Equal(rep - 0.07f, Player.GetReputation(m.party), 3);
-			break;
+		var missions = new[] {
+			(eMission.intercept, typeof(Mission_Intercept)), (eMission.convoy, typeof(Mission_KillAll)), (eMission.taxShip, typeof(Mission_ship)),
+			(eMission.meetPirates, typeof(Mission_MeetPirates)), (eMission.killPirates, typeof(Mission_KillPirates)),
+			(eMission.helpMerchant, typeof(Mission_HelpMerchant)) };
+		foreach ((eMission type, Type behaviour) in missions) {
+			Mission m = Player.GenerateMission(type);
+			SailTo(m.area);
+			Assert.NotNull(Object.FindObjectOfType(behaviour));
+			Assert.True(ShipsManager.IsEnemyShip(eParty.player));
+			int gold = Player.gold, exp = Player.experience;
+			float rep = Player.GetReputation(m.party);
+			Ship merchant = type == eMission.helpMerchant ? ShipsManager.GetAllShips().Single(s => s.party == m.party) : null;
+			Sink(s => s.party != eParty.player && s != merchant);
+			Until(() => UI.VictoryWindow.activeSelf, 400);
+			Assert.True(Shown("Button_Map"));
+			string text = UI.victoryText.text;
+			switch (type) {
+			case eMission.taxShip:	// the window only
+				Assert.Equal(exp, Player.experience);
+				break;
+			case eMission.killPirates:
+				Assert.Equal(gold + m.PiratesReward(), Player.gold);
+				Assert.EndsWith(Trl.Get("tGold") + " +" + m.PiratesReward(), text);
+				Assert.Equal(rep + 0.15f, Player.GetReputation(m.party), 3);
+				break;
+			case eMission.helpMerchant:
+				Assert.StartsWith(Trl.Get("tMerchantSaved"), text);
+				Assert.Equal(rep + 0.15f, Player.GetReputation(m.party), 3);
+				EngineHost.Step();
+				Assert.True(!merchant);
+				break;
+			default:
+				Assert.Equal(Trl.Get("tExperience") + " +" + (Player.experience - exp), text);
+				if ((int)m.party < 6)
+					Assert.Equal(rep - 0.07f, Player.GetReputation(m.party), 3);
+				break;
+			}
+			Host.Scenes.Click("Button_VictoryOK");
 		}
 	}
 
@@ -230,7 +241,7 @@ public class MapMissionTests {
 		Assert.Equal(eSailState.full, ShipControl.GetShip().sailState);
 		Ship cargo = ShipsManager.GetAllShips().Single(s => s.party == eParty.whiteFlag);
 		ShipControl.GetShip().transform.position = cargo.transform.position + new Vector3(0, 0, 20);
-		Until(() => Shown("Button_Board"));
+		Until(() => Text("Message/Text") == Trl.Get("tTutorialCargo6"));
 		Host.Scenes.Click("Button_Board");
 		int c = Enumerable.Range(0, (int)eCargo.num).First(k => cargo.manifest.hold.GetCount((eCargo)k) > 0);
 		Host.Scenes.Send("Ship_UI_Abordage", "GetCargo", c.ToString());
@@ -305,7 +316,8 @@ public class MapMissionTests {
 		mine.upgrade.Add(24);
 		mine.hold.Add(eCargo.explball, 20);
 		Host.Scenes.Click("Location_100");
-		Assert.True(Shown("Button_NoAttackTown") == false && Shown("Button_AttackTown"));
+		Assert.True(Shown("Button_AttackTown"));
+		Assert.False(Shown("Button_NoAttackTown"));
 		ClickAndLoad("Button_AttackTown");
 		Assert.True(Player.attackTown);
 		Assert.NotNull(Object.FindObjectOfType(typeof(Mission_AttackTown)));
@@ -393,6 +405,7 @@ public class MapMissionTests {
 		EngineHost.Step();
 		Assert.True(Go("Button_Task/NewTask").renderer.enabled);
 		Host.Scenes.Click("Button_Task");
+		EngineHost.Step();
 		Assert.True(Shown("TaskWindow"));
 		Assert.False(Go("Button_Task/NewTask").renderer.enabled);
 	}

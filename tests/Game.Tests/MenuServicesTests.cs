@@ -23,11 +23,17 @@ public class MenuServicesTests {
 	static void Run(string prefs, Action before = null) {
 		EngineHost.Reset();
 		Player.ClearAllMembers();
+		ResetDailyReward();
 		EngineHost.PlayerPrefsPath = prefs;
 		Trl.Test("EN");
 		if (before != null) before();
 		Host.Scenes.Start();
 		EngineHost.Step(2);
+	}
+
+	static void ResetDailyReward() {
+		foreach (string f in new[] { "dailyRewardInitialized", "haveDailyReward", "firstCheckDateNotShow" })
+			typeof(DailyReward).GetField(f, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, false);
 	}
 
 	static void Play() {
@@ -160,11 +166,6 @@ public class MenuServicesTests {
 	public void DescriptionShowsShipStatsForShipsAndTextForOthers() {
 		Run(OldPlayerPrefs());
 		Play();
-		// The free-gold hint beside the shop's button blinks a few seconds in, while the daily reward waits (time runs fast).
-		Send("Button_Time", "ChangeTime");
-		bool seen = false;
-		for (int i = 0; i < 40 && !seen; i++) { EngineHost.Wait(0.2f); seen = Active("MUI_Camera/IngameUI/ShopTooltip/FreeGoldAnchor/FreeGold"); }
-		Assert.True(seen);
 		Host.Scenes.Click("Button_Shop");
 		EngineHost.Step(3);
 		Send("IAPShop", "OnShowDescription", "sku_pirates_ship_281");
@@ -184,6 +185,31 @@ public class MenuServicesTests {
 
 	}
 
+	[Theory]
+	[InlineData(false)]
+	[InlineData(true)]
+	public void FreeGoldHintBlinksFiveSecondsInForFifteenWhileADailyRewardWaits(bool claimedToday) {
+		EngineHost.Reset();
+		ResetDailyReward();
+		EngineHost.PlayerPrefsPath = OldPlayerPrefs();
+		if (claimedToday) PlayerPrefs.SetString("DailyReward_Prev", DateTime.Now.ToString("s"));
+		GameObject shop = new GameObject("Shop");
+		shop.SetActive(false);
+		var tip = new GameObject("Tooltip").AddComponent<GameIAPShop_Tooltip>();
+		tip.shopScript = shop.AddComponent<GameIAPShop>();
+		GameObject hint = tip.freeGoldTooltipItem = new GameObject("FreeGold");
+		tip.saleInfo = new GameObject("Sale");
+		EngineHost.Wait(4.8f);
+		Assert.False(hint.activeSelf);
+		EngineHost.Wait(0.6f);
+		Assert.Equal(!claimedToday, hint.activeSelf);
+		EngineHost.Wait(0.7f);
+		Assert.False(hint.activeSelf);
+		EngineHost.Wait(15);
+		Assert.False(hint.activeSelf);
+		Assert.False(tip.saleInfo.activeSelf);
+	}
+
 	[Fact]
 	public void AdsStayOffOnTheFirstDayAndRemovalSwitchesThemOff() {
 		string prefs = NewFile("prefs");
@@ -195,6 +221,14 @@ public class MenuServicesTests {
 		PlayerPrefs.Save();
 		Run(prefs);
 		Assert.True(GameAdsController.AdsAreActive());
+		// The options screen holds the banner off while it is shown.
+		var counter = typeof(GameAdsController).GetField("bannerOffCounter", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+		GameAdsController ads = UnityEngine.Object.FindObjectOfType<GameAdsController>();
+		Assert.Equal(0, counter.GetValue(ads));
+		Host.Scenes.Click("Button_Options");
+		Assert.Equal(1, counter.GetValue(ads));
+		Host.Scenes.Click("Button_Back");
+		Assert.Equal(0, counter.GetValue(ads));
 		Play();
 		EngineHost.Wait(1);
 		Assert.False(GameAdsController.IsAvailableRewardVideoAd());

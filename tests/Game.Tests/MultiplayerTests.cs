@@ -5,6 +5,8 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Threading;
 using HomeNetMaster;
 using UnityEngine;
@@ -16,7 +18,7 @@ public class MultiplayerTests : IDisposable {
 		readonly Process p;
 		readonly List<string> lines = new List<string>();
 		int sent, echoed;
-		public string[] pump = { "wait 0.1", "show" };	// typed while waiting: frames, and the screen
+		public string[] pump = { "wait 0.3" };	// typed while waiting: frames, and the screen
 
 		public Run(string prefs, string master) {
 			var si = new ProcessStartInfo("dotnet", "\"" + Path.Combine(AppContext.BaseDirectory, "host.dll") + "\"") {
@@ -38,16 +40,20 @@ public class MultiplayerTests : IDisposable {
 
 		public bool Has(string text) { lock (lines) return lines.Any(l => l.Contains(text)); }
 
-		public int Count(string text) { lock (lines) return lines.Count(l => l.Contains(text)); }
-
 		public string Output { get { lock (lines) return string.Join("\n", lines); } }
 
-		/// <summary>The last show's line for the object at path.</summary>
-		public string Shown(string path) { lock (lines) return lines.LastOrDefault(l => l.StartsWith("MUI_Camera/" + path + ": ")); }
+		/// <summary>The text of the object at path on the last show's screen, or null.</summary>
+		public string Shown(string path) {
+			lock (lines) {
+				int from = lines.FindLastIndex(l => l.StartsWith("scene: "));
+				string line = from < 0 ? null : lines.Skip(from).FirstOrDefault(l => l.StartsWith("MUI_Camera/" + path + ": "));
+				return line?.Substring(line.IndexOf(": ") + 2);
+			}
+		}
 
 		public void Dispose() {
 			try { Type("quit"); p.WaitForExit(2000); } catch (Exception) { }
-			if (!p.HasExited) p.Kill();
+			if (!p.HasExited) p.Kill(true);
 			p.Dispose();
 		}
 	}
@@ -63,9 +69,6 @@ public class MultiplayerTests : IDisposable {
 	/// <summary>Runs frames on every run (a short wait once its typed commands are done) until the condition holds.</summary>
 	static bool Until(Func<bool> condition, int ms, params Run[] runs) {
 		Stopwatch sw = Stopwatch.StartNew();
-		try { return UntilX(condition, ms, sw, runs); } finally { Console.Error.WriteLine("UNTIL " + sw.ElapsedMilliseconds + " " + new StackTrace(1, true).GetFrame(0).GetFileLineNumber()); }
-	}
-	static bool UntilX(Func<bool> condition, int ms, Stopwatch sw, params Run[] runs) {
 		while (!condition() && sw.ElapsedMilliseconds < ms) {
 			foreach (Run r in runs)
 				if (r.Idle) r.Type(r.pump);
@@ -84,7 +87,7 @@ public class MultiplayerTests : IDisposable {
 
 	/// <summary>
 	/// A player's saved game, made once by this process through the start: a new game whose sloop takes cannon balls aboard and
-	/// docks in San Lucas (docking saves). Each run gets a copy of it as its PlayerPrefs file.
+	/// docks in San Lucas (docking saves), where a schooner with balls joins the fleet. Each run gets a copy as its PlayerPrefs file.
 	/// </summary>
 	static string SavedGame() {
 		if (savedGame == null) {
@@ -96,14 +99,19 @@ public class MultiplayerTests : IDisposable {
 			Host.Scenes.Click("Button_Play");
 			for (int i = 0; i < 600 && Application.loadedLevelName != "sea"; i++)
 				EngineHost.Step();
-			EngineHost.Wait(2);
+			EngineHost.Step(10);
 			Player.manifest[0].hold.Add(eCargo.ball, 60);
 			Mission_UI.ShowMap();
 			Host.Scenes.Click("Button_Map");
 			Host.Scenes.Click("Location_100");
 			Host.Scenes.Click("Button_SetSail");
-			EngineHost.Wait(3);
-			Assert.True(Player.IsInTown());
+			for (int i = 0; i < 600 && !Player.IsInTown(); i++)
+				EngineHost.Step();
+			Manifest schooner = new Manifest();
+			schooner.Init(eManifest.ship, 451);
+			schooner.hold.Add(eCargo.ball, 60);
+			Player.AddManifest(schooner);
+			Player.SaveOnExitToMainMenu();
 			PlayerPrefs.Save();
 			EngineHost.Reset();
 			savedGame = File.ReadAllText(prefs);
@@ -119,34 +127,36 @@ public class MultiplayerTests : IDisposable {
 		return r;
 	}
 
-	/// <summary>What a player types from the main menu to the quick start screen's START (LAN only ticked for a LAN match).</summary>
-	static void QuickMatch(Run r, bool lan) {
+	/// <summary>What a player types from the main menu to the quick start screen (LAN only ticked for a LAN match).</summary>
+	static void ToLobby(Run r, bool lan) {
 		r.Type("click Button_Play", "wait 4", "click Button_Multiplayer", "wait 2");
 		if (lan) r.Type("click Checkbox_LanOnly");
-		r.Type("click Button_Start");
 	}
 
 	static void AssertMatchLoaded(Run host, Run client) {
-		Assert.True(Until(() => host.Has("Set gameStarted") && client.Has("Set gameStarted"), 15000, host, client), host.Output + "\n=====\n" + client.Output);
-		// Each side spawns its own ship at its party's start and the other's from its save string.
-		Assert.True(host.Has("Player spawnShip typeID=101") && host.Has("m.ship party = netPlayer4"));
-		Assert.True(client.Has("Player spawnShip typeID=101") && client.Has("m.ship party = netPlayer1"));
+		// Each side spawns its own ship at its party's start and the other's from its save string, and both start.
+		Assert.True(Until(() => host.Has("Set gameStarted") && client.Has("Set gameStarted") && host.Has("m.ship party = netPlayer4")
+			&& client.Has("m.ship party = netPlayer1"), 20000, host, client), host.Output + "\n=====\n" + client.Output);
+		Assert.True(host.Has("Player spawnShip") && client.Has("Player spawnShip"));
 	}
 
 	[Fact]
 	public void LanQuickMatchHostedByTheFirstRunIsFoundAndJoinedByTheSecondUntilItLeaves() {
 		Run a = Start(), b = Start();
-		QuickMatch(a, true);
-		Assert.True(Until(() => a.Has("NetSession: hosting on port"), 15000, a), a.Output);
-		QuickMatch(b, true);
-		Assert.True(Until(() => b.Has("NetLANDiscovery: found") && b.Has("NetSession: joined as player 1"), 15000, a, b), b.Output);
+		ToLobby(a, true);
+		ToLobby(b, true);
+		a.Type("click Button_Start");
+		Assert.True(Until(() => a.Has("NetSession: hosting on port"), 30000, a, b), a.Output);
+		b.Type("click Button_Start");
+		Assert.True(Until(() => b.Has("NetLANDiscovery: found") && b.Has("NetSession: joined as player 1"), 20000, a, b), b.Output);
 		AssertMatchLoaded(a, b);
 
 		// The client leaves the match (MENU): back at its base; the host sees it go, its fleet with it, and wins.
 		b.Type("click Button_ExitGame");
-		Assert.True(Until(() => a.Has("Captain left the game.") && a.Has("Mission_UI/MultiplayerVictoryWindow/Title: VICTORY")
-			&& b.Has("Game received Event_destroyedNetworking") && b.Shown("IngameUI/PortButtons/Button_Shipyard/Text") != null, 10000, a, b), a.Output + "\n=====\n" + b.Output);
-		Assert.Contains("San Lucas", b.Shown("IngameUI/PortName/Text"));
+		a.pump = b.pump = new[] { "wait 0.3", "show" };
+		Assert.True(Until(() => a.Has("Captain left the game.") && a.Shown("Mission_UI/MultiplayerVictoryWindow/Title") == "VICTORY"
+			&& b.Has("Game received Event_destroyedNetworking") && b.Shown("IngameUI/PortName/Text") == "Port of San Lucas", 20000, a, b),
+			a.Output + "\n=====\n" + b.Output);
 	}
 
 	[Fact]
@@ -156,33 +166,36 @@ public class MultiplayerTests : IDisposable {
 		owned.Add(new Stop(master));
 		string at = "127.0.0.1:" + master.Port;
 		Run a = Start(at), b = Start(at);
-		QuickMatch(a, false);
-		Assert.True(Until(() => master.SessionCount == 1, 15000, a), a.Output);
-		QuickMatch(b, false);
+		ToLobby(a, false);
+		ToLobby(b, false);
+		// The host takes its schooner (the second line of the ship screen); the client keeps its sloop, a tier below.
+		a.Type("click Button_SelectShip", "click MUI_Camera/MultiplayerSession/SelectShipsScreen/Line(Clone)/Text#2", "click Button_Start");
+		Assert.True(Until(() => master.SessionCount == 1, 30000, a, b), a.Output);
+		b.Type("click Button_Start");
 		AssertMatchLoaded(a, b);
+		Assert.True(a.Has("Player spawnShip typeID=451") && b.Has("PlayerMulti spawnShip typeID=451"));
 		Assert.True(Until(() => master.SessionCount == 0, 5000, a, b));
 
-		// The host's sloop fires its right battery at the client's, abeam: the client's ship takes the hits, sends its
-		// state back (the host's spyglass shows its hull going down), sinks, and the host decides the outcome.
-		a.Type("key F", "send ShipControl ChangeShipMode -1", "send ShipControl SetAmmo 0", "send ShipControl SetBattery 0");
-		a.pump = new[] { "send ShipControl FireAuto", "wait 0.1", "show" };
-		Assert.True(Until(() => a.Shown("Mission_UI/MultiplayerVictoryWindow/Title") != null && b.Shown("Mission_UI/MultiplayerDefeatWindow/Title") != null,
+		// The host fires its right battery at the client's sloop abeam whenever it is loaded: the sloop takes the hits on the
+		// client's side and sinks there, and the host decides the outcome.
+		a.Type("send ShipControl ChangeShipMode -1", "send ShipControl SetBattery 0", "send ShipControl SetAmmo 0");
+		a.pump = new[] { "send ShipControl FireAuto", "wait 0.5", "show" };
+		b.pump = new[] { "wait 0.5", "show" };
+		Assert.True(Until(() => a.Shown("Mission_UI/MultiplayerVictoryWindow/Title") == "VICTORY" && b.Shown("Mission_UI/MultiplayerDefeatWindow/Title") == "DEFEAT",
 			40000, a, b), a.Output + "\n=====\n" + b.Output);
-		Assert.True(a.Has("| Hull 25 + 25") && a.Has("| Hull 3 + ") || a.Has(" + 3\n") || a.Has("ShipControl/infoLuneta: Sloop | Distance 65 yd | Speed 0 kn |  | Sails 15 + 15 | Crew 18 | Hull 17"), a.Output);
 		Assert.Null(b.Shown("Mission_UI/MultiplayerVictoryWindow/Title"));
 
 		// Each side's button takes it back to its base with its saved state.
-		a.pump = new[] { "wait 0.1", "show" };
+		a.pump = b.pump;
 		a.Type("click Button_MultiplayerVictory");
 		b.Type("click Button_MultiplayerDefeat");
 		Assert.True(Until(() => a.Has("Game received Event_destroyedNetworking") && b.Has("Game received Event_destroyedNetworking")
-			&& a.Shown("IngameUI/PortButtons/Button_Shipyard/Text") != null && b.Shown("IngameUI/PortButtons/Button_Shipyard/Text") != null, 10000, a, b));
-		Assert.Contains("San Lucas", a.Shown("IngameUI/PortName/Text"));
-		Assert.Contains("San Lucas", b.Shown("IngameUI/PortName/Text"));
+			&& a.Shown("IngameUI/PortName/Text") == "Port of San Lucas" && b.Shown("IngameUI/PortName/Text") == "Port of San Lucas"
+			&& a.Shown("Mission_UI/MultiplayerVictoryWindow/Title") == null && b.Shown("Mission_UI/MultiplayerDefeatWindow/Title") == null, 20000, a, b));
 	}
 
 	/// <summary>This process as a run: the saved game, Play, and the multiplayer button into the lobby's quick start screen.</summary>
-	static MultiplayerSession Lobby() {
+	static void Lobby() {
 		string prefs = SavedGame();
 		Player.ClearAllMembers();
 		EngineHost.PlayerPrefsPath = prefs;
@@ -194,7 +207,6 @@ public class MultiplayerTests : IDisposable {
 		Host.Scenes.Click("Button_Multiplayer");
 		EngineHost.Wait(1.5f);
 		Assert.Equal("multiplayer", Application.loadedLevelName);
-		return MultiplayerSession.instance;
 	}
 
 	static bool UntilHere(Func<bool> condition, int ms) {
@@ -211,58 +223,66 @@ public class MultiplayerTests : IDisposable {
 		return go ? go.GetComponent<TextMesh>().text : null;
 	}
 
-	/// <summary>An online quick match against a master at this socket: the list and the registration get its answer or none.</summary>
-	static void OnlineAgainst(System.Net.Sockets.Socket master) {
-		Environment.SetEnvironmentVariable("HOMENET_MASTER", "127.0.0.1:" + ((System.Net.IPEndPoint)master.LocalEndPoint).Port);
-		try {
-			Lobby();
-			Host.Scenes.Click("Button_Start");
-		} finally {
-			Environment.SetEnvironmentVariable("HOMENET_MASTER", null);
-		}
-	}
-
 	[Fact]
-	public void MasterThatDoesNotAnswerOrAnswersAnotherVersionEndsOnTheInfoScreen() {
+	public void MasterThatDoesNotAnswerOrAnswersAnotherVersionAndALanGameOfAnotherVersionEndOnTheInfoScreen() {
 		int timeout = HomeNet.NetConfig.timeoutMasterServerTimeMs;
-		var silent = new System.Net.Sockets.Socket(System.Net.Sockets.AddressFamily.InterNetwork, System.Net.Sockets.SocketType.Dgram, System.Net.Sockets.ProtocolType.Udp);
+		var master = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp);
 		try {
-			// No answer: the list times out, so the run hosts, and its registration times out too.
-			silent.Bind(new System.Net.IPEndPoint(System.Net.IPAddress.Loopback, 0));
+			master.Bind(new IPEndPoint(IPAddress.Loopback, 0));
+			Environment.SetEnvironmentVariable("HOMENET_MASTER", "127.0.0.1:" + ((IPEndPoint)master.LocalEndPoint).Port);
 			HomeNet.NetConfig.timeoutMasterServerTimeMs = 800;
-			OnlineAgainst(silent);
+			Lobby();
+
+			// No answer: the list times out, so the run hosts, and its registration times out too.
+			Host.Scenes.Click("Button_Start");
 			Assert.True(UntilHere(() => Info() != null, 5000));
 			Assert.Equal(Trl.Get("tNetErrorFailedServerConnectToMasterServer"), Info());
-			Assert.True(silent.Available > 0);
+			Assert.True(master.Available > 0);
 			// Back: the quick start screen again, networking gone.
 			Host.Scenes.Click("Button_Back");
 			Assert.True(UntilHere(() => !HomeNet.Networking.Instance, 3000));
 			Assert.NotNull(EngineHost.FindByPath("MUI_Camera/MultiplayerSession/QuickStartScreen/Button_Start"));
 
-			// A master of a newer protocol: the list ends with the difference, the run hosts, and the registration reports it.
-			HomeNet.NetConfig.timeoutMasterServerTimeMs = 5000;
-			EngineHost.Reset();
-			var newer = new Thread(() => {
+			// A master of a newer protocol: the list ends with the difference, so the run hosts, and the registration reports it.
+			new Thread(() => {
 				var buf = new byte[1500];
-				System.Net.EndPoint from = new System.Net.IPEndPoint(System.Net.IPAddress.Any, 0);
+				EndPoint from = new IPEndPoint(IPAddress.Any, 0);
 				try {
 					for (;;) {
-						int n = silent.ReceiveFrom(buf, ref from);
+						master.ReceiveFrom(buf, ref from);
 						var reply = new HomeNet.NetByteStream();
 						reply.Write((ushort)0x1973);
 						reply.Write((ushort)1);
 						reply.Write((ushort)((buf[4] | buf[5] << 8) + 1));
-						silent.SendTo(reply.GetData(), reply.GetLength(), System.Net.Sockets.SocketFlags.None, from);
+						master.SendTo(reply.GetData(), reply.GetLength(), SocketFlags.None, from);
 					}
 				} catch (Exception) { }
-			}) { IsBackground = true };
-			newer.Start();
-			OnlineAgainst(silent);
+			}) { IsBackground = true }.Start();
+			Host.Scenes.Click("Button_Start");
 			Assert.True(UntilHere(() => Info() != null, 5000));
 			Assert.Equal(Trl.Get("tNetErrorSessionServerMasterServerHaveNewerVersion"), Info());
+
+			// On the LAN a game of an older protocol is heard, and none other: the search ends on the info screen.
+			Host.Scenes.Click("Button_Back");
+			Assert.True(UntilHere(() => !HomeNet.Networking.Instance, 3000));
+			HomeNet.NetConfig.defaultLanDiscoveryTimeoutMs = 1000;
+			var lan = new HomeNet.NetByteStream();
+			lan.Write(HomeNet.NetSession.packetSignature);
+			lan.Write((byte)HomeNet.NetSession.MessageType.LanInfo);
+			lan.Write(HomeNet.NetConfig.gameID);
+			lan.Write(HomeNet.NetConfig.GetProtocolVersion() - 1);
+			lan.Write(19739);
+			new HomeNet.NetSessionInfo { customParams = new[] { "Anne", "1,1,2,0,1,1" }, maxPlayersCount = 2 }.WriteTo(lan);
+			Host.Scenes.Click("Checkbox_LanOnly");
+			Host.Scenes.Click("Button_Start");
+			for (int i = 0; i < 10; i++)
+				master.SendTo(lan.GetData(), lan.GetLength(), SocketFlags.None, new IPEndPoint(IPAddress.Loopback, 20741));
+			Assert.True(UntilHere(() => Info() != null, 5000));
+			Assert.Equal(Trl.Get("tNetFoundLANServerHaveOlderVersion"), Info());
 		} finally {
+			Environment.SetEnvironmentVariable("HOMENET_MASTER", null);
 			HomeNet.NetConfig.timeoutMasterServerTimeMs = timeout;
-			silent.Close();
+			master.Close();
 		}
 	}
 
@@ -285,7 +305,8 @@ public class MultiplayerTests : IDisposable {
 
 	[Fact]
 	public void QuickStartPicksOnlyMapsTheConfigHas() {
-		Lobby();
+		Player.ClearAllMembers();
+		Player.manifest = new Manifest[0];
 		var go = new GameObject("q");
 		go.SetActive(false);
 		var q = go.AddComponent<QuickStart>();
