@@ -1,5 +1,4 @@
 // The sea battle from the start (host/): sail and steer, broadsides, hits and sinking, the white flag, AI, forts, mortar, crates.
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -7,21 +6,14 @@ using Xunit;
 public class BattleTests {
 	/// <summary>A new game through the start: main menu, Play, the shipyard, then the first mission's sea with the sloop.</summary>
 	static Ship NewGameAtSea(params string[] menuClicks) {
-		EngineHost.Reset();
-		Player.ClearAllMembers();
-		string p = Path.Combine(Path.GetTempPath(), "battle-test-" + System.Guid.NewGuid().ToString("N") + ".txt");
-		File.WriteAllText(p, "");
-		EngineHost.PlayerPrefsPath = p;
-		typeof(Ship).GetField("soundTime", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, -100f);	// as in a new process
-		Host.Scenes.Start();
+		TestGame.Start(null, () =>
+			typeof(Ship).GetField("soundTime", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, -100f));	// as in a new process
 		foreach (string c in menuClicks) Host.Scenes.Click(c);
 		return Play();
 	}
 
 	static Ship Play() {
-		Host.Scenes.Click("Button_Play");
-		for (int i = 0; i < 600 && Application.loadedLevelName != "sea"; i++)
-			EngineHost.Step();
+		TestGame.PlayToSea();
 		EngineHost.Wait(1);
 		return ShipControl.GetShip();
 	}

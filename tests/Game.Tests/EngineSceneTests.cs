@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -8,8 +7,7 @@ public class EngineSceneTests
 {
 	public EngineSceneTests()
 	{
-		EngineHost.Reset();
-		EngineHost.PlayerPrefsPath = Path.Combine(Path.GetTempPath(), "EngineSceneTests-" + System.Guid.NewGuid() + ".txt");
+		TestGame.Fresh();
 	}
 
 	static GameObject Child(GameObject parent, string name)

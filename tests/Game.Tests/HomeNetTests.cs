@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.Net;
 using System.Net.Sockets;
-using System.Threading;
 using HomeNet;
 using HomeNetMaster;
 using UnityEngine;
@@ -33,18 +31,6 @@ public class HomeNetTests : IDisposable
 		NetConfig.masterSessionsHost = masterHost;
 		NetConfig.masterSessionsPort = masterPort;
 		NetConfig.timeoutMasterServerTimeMs = masterTimeout;
-	}
-
-	// Runs frames (the game thread) until the condition holds or the time is up.
-	static bool Until(Func<bool> condition, int ms = 5000)
-	{
-		Stopwatch sw = Stopwatch.StartNew();
-		while(!condition() && sw.ElapsedMilliseconds < ms)
-		{
-			EngineHost.Step();
-			Thread.Sleep(5);
-		}
-		return condition();
 	}
 
 	NetSession Host(byte maxPlayers, bool registerOnMaster, params string[] customParams)
@@ -88,7 +74,7 @@ public class HomeNetTests : IDisposable
 
 		NetSession host = Host(2, false);
 		NetSession client = Join(host);
-		Assert.True(Until(() => joined.Count == 1));
+		Assert.True(TestGame.Until(() => joined.Count == 1));
 		Assert.Same(client, joined[0]);
 		Assert.Equal(1, client.GetLocalPlayer().GetPlayerID());
 		Assert.Equal(0, client.GetServerPlayer().GetPlayerID());
@@ -99,7 +85,7 @@ public class HomeNetTests : IDisposable
 			stream.ClearWrite(i);
 			client.SendR(SendTarget.AllInclusive, 5, stream);
 		}
-		Assert.True(Until(() => received.Count == 60));
+		Assert.True(TestGame.Until(() => received.Count == 60));
 
 		List<string> atHost = received.FindAll(r => r.StartsWith("host"));
 		List<string> atClient = received.FindAll(r => r.StartsWith("client"));
@@ -120,10 +106,10 @@ public class HomeNetTests : IDisposable
 
 		NetSession host = Host(2, false);
 		Join(host);
-		Assert.True(Until(() => joined.Count == 1));
+		Assert.True(TestGame.Until(() => joined.Count == 1));
 
 		NetSession third = Join(host);
-		Assert.True(Until(() => causes.Count == 1));
+		Assert.True(TestGame.Until(() => causes.Count == 1));
 		Assert.Equal(SessionDestroyCause.JoinSessionFailedMaxPlayersInSession, causes[0]);
 		Assert.False(third.IsConnected());
 		Assert.Single(joined);
@@ -143,10 +129,10 @@ public class HomeNetTests : IDisposable
 			net.finishedReceiveMasterServerSessions += (timeout, more, versionDiff) => finished.Add(timeout);
 
 			NetSession host = Host(2, true, "Anne", "2,1,2,0,3,1");
-			Assert.True(Until(() => master.SessionCount == 1));
+			Assert.True(TestGame.Until(() => master.SessionCount == 1));
 
 			net.GetMasterServerSessions("4,2,2,0,3,1", 0, 3);
-			Assert.True(Until(() => finished.Count == 1));
+			Assert.True(TestGame.Until(() => finished.Count == 1));
 			Assert.False(finished[0]);
 			Assert.Single(listed);
 			Assert.Equal("127.0.0.1:" + host.GetLocalPort(), listed[0].hostAddress.ToString());
@@ -154,13 +140,13 @@ public class HomeNetTests : IDisposable
 
 			// another players count is filtered out
 			net.GetMasterServerSessions("2,1,4,0,3,1", 0, 3);
-			Assert.True(Until(() => finished.Count == 2));
+			Assert.True(TestGame.Until(() => finished.Count == 2));
 			Assert.Single(listed);
 
 			host.Destroy();
-			Assert.True(Until(() => master.SessionCount == 0));
+			Assert.True(TestGame.Until(() => master.SessionCount == 0));
 			net.GetMasterServerSessions("2,1,2,0,3,1", 0, 3);
-			Assert.True(Until(() => finished.Count == 3));
+			Assert.True(TestGame.Until(() => finished.Count == 3));
 			Assert.False(finished[2]);
 			Assert.Single(listed);
 		}
@@ -185,7 +171,7 @@ public class HomeNetTests : IDisposable
 
 			net.GetMasterServerSessions("2,1,2,0,3,1", 0, 3);
 			NetSession host = Host(2, true, "Anne", "2,1,2,0,3,1");
-			Assert.True(Until(() => finished.Count == 1 && failed.Count == 1));
+			Assert.True(TestGame.Until(() => finished.Count == 1 && failed.Count == 1));
 			Assert.True(finished[0]);
 			Assert.Same(host, failed[0]);
 			Assert.True(silent.Available > 0);

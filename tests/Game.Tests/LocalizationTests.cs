@@ -5,16 +5,9 @@ using UnityEngine;
 using Xunit;
 
 public class LocalizationTests {
-	static string NewFile(string name) {
-		string p = Path.Combine(Path.GetTempPath(), name + "-" + System.Guid.NewGuid().ToString("N") + ".txt");
-		File.WriteAllText(p, "");
-		return p;
-	}
-
 	/// <summary>A fresh world with its own PlayerPrefs; Trl's table is dropped (Test ends that way), so the next lookup loads it as at a start.</summary>
 	static void Fresh() {
-		EngineHost.Reset();
-		EngineHost.PlayerPrefsPath = NewFile("trl-prefs");
+		TestGame.Fresh();
 		Trl.Test("EN");
 	}
 
@@ -83,7 +76,7 @@ public class LocalizationTests {
 	[Fact]
 	public void CloudSaveSendsTheChangedLocalSaveAtOnceAfterReset() {
 		Fresh();
-		CloudStorage.Path = NewFile("cloud");
+		CloudStorage.Path = TestGame.NewFile();
 		File.Delete(CloudStorage.Path);
 		PlayerPrefs.SetString("SaveGame", "1;100;0;2;5;0;-1;0;0;10;0");
 		new GameObject("Cloud").AddComponent<CloudSave_Controller>();
@@ -102,7 +95,7 @@ public class LocalizationTests {
 	[Fact]
 	public void NewerCloudSaveIsOfferedInTheMainMenuAndImportedWhenTaken() {
 		Fresh();
-		CloudStorage.Path = NewFile("cloud");
+		CloudStorage.Path = TestGame.NewFile();
 		string local = "1;100;0;2;5;0;-1;0;0;10;0|0|0|0|0|0|";
 		string cloud = "1;900;0;5;7;0;2;0;0;40;0|0|0|0|0|0|";
 		CloudStorage.Save("ThePirate", "gameplay", cloud);

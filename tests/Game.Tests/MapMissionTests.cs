@@ -1,6 +1,5 @@
 // The map, travel and missions (issue 9): started from a new game through the start's scenes, run at ten times the game's speed.
 using System;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -9,16 +8,9 @@ using Object = UnityEngine.Object;
 public class MapMissionTests {
 	/// <summary>Main menu → Play → the sea at the first island (area 267, task 0), with its own PlayerPrefs file.</summary>
 	static void NewGame() {
-		EngineHost.Reset();
-		Player.ClearAllMembers();
-		string p = Path.Combine(Path.GetTempPath(), "map-test-" + Guid.NewGuid().ToString("N") + ".txt");
-		File.WriteAllText(p, "");
-		EngineHost.PlayerPrefsPath = p;
-		Host.Scenes.Start();
+		TestGame.Start();
 		Time.timeScale = 10;
-		Host.Scenes.Click("Button_Play");
-		for (int i = 0; i < 600 && Application.loadedLevelName != "sea"; i++)
-			EngineHost.Step();
+		TestGame.PlayToSea();
 		Loaded();
 	}
 
@@ -33,8 +25,7 @@ public class MapMissionTests {
 	static void ClickAndLoad(string path) {
 		Mission_UI before = Mission_UI.Instance();
 		Host.Scenes.Click(path);
-		for (int i = 0; i < 100 && Mission_UI.Instance() == before; i++)
-			EngineHost.Step();
+		TestGame.StepUntil(() => Mission_UI.Instance() != before, 100);
 		Loaded();
 	}
 
@@ -55,9 +46,7 @@ public class MapMissionTests {
 	}
 
 	static void Until(Func<bool> done, int frames = 200) {
-		for (int i = 0; i < frames && !done(); i++)
-			EngineHost.Step();
-		Assert.True(done());
+		Assert.True(TestGame.StepUntil(done, frames));
 	}
 
 	/// <summary>Sinks ships through Ship's own damage path (a hull hit that leaves nothing).</summary>

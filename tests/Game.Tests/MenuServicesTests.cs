@@ -7,27 +7,19 @@ using UnityEngine;
 using Xunit;
 
 public class MenuServicesTests {
-	static string NewFile(string name, string text = "") {
-		string p = Path.Combine(Path.GetTempPath(), "menu-" + name + "-" + Guid.NewGuid().ToString("N") + ".txt");
-		File.WriteAllText(p, text);
-		return p;
-	}
-
 	/// <summary>Prefs of a player who first played days ago (daily reward and ads are on).</summary>
 	static string OldPlayerPrefs() {
 		string past = DateTime.Now.AddDays(-5).ToString("s");
-		return NewFile("prefs", "DailyReward_FirstTime\ts\t" + past + "\nAds_FirstTime\ts\t" + past + "\n");
+		return TestGame.NewFile("DailyReward_FirstTime\ts\t" + past + "\nAds_FirstTime\ts\t" + past + "\n");
 	}
 
 	/// <summary>A fresh run of the start: the world, the player and the language table as a new process has them.</summary>
 	static void Run(string prefs, Action before = null) {
-		EngineHost.Reset();
-		Player.ClearAllMembers();
-		ResetDailyReward();
-		EngineHost.PlayerPrefsPath = prefs;
-		Trl.Test("EN");
-		if (before != null) before();
-		Host.Scenes.Start();
+		TestGame.Start(prefs, () => {
+			ResetDailyReward();
+			Trl.Test("EN");
+			if (before != null) before();
+		});
 		EngineHost.Step(2);
 	}
 
@@ -37,9 +29,7 @@ public class MenuServicesTests {
 	}
 
 	static void Play() {
-		Host.Scenes.Click("Button_Play");
-		for (int i = 0; i < 600 && Application.loadedLevelName != "sea"; i++)
-			EngineHost.Step();
+		TestGame.PlayToSea();
 		Assert.Equal("sea", Application.loadedLevelName);
 		EngineHost.Wait(1);
 	}
@@ -88,7 +78,7 @@ public class MenuServicesTests {
 
 	[Fact]
 	public void EveryDiceTotalPaysByTheTableIntoTheSaveOrTheNextGame() {
-		Run(NewFile("prefs"));
+		Run(TestGame.NewFile());
 		var f = typeof(Dice).GetField("face", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
 		EngineHost.LoadScene("DailyReward");
 		EngineHost.Step(2);
@@ -189,9 +179,8 @@ public class MenuServicesTests {
 	[InlineData(false)]
 	[InlineData(true)]
 	public void FreeGoldHintBlinksFiveSecondsInForFifteenWhileADailyRewardWaits(bool claimedToday) {
-		EngineHost.Reset();
+		TestGame.Fresh(OldPlayerPrefs());
 		ResetDailyReward();
-		EngineHost.PlayerPrefsPath = OldPlayerPrefs();
 		if (claimedToday) PlayerPrefs.SetString("DailyReward_Prev", DateTime.Now.ToString("s"));
 		GameObject shop = new GameObject("Shop");
 		shop.SetActive(false);
@@ -212,7 +201,7 @@ public class MenuServicesTests {
 
 	[Fact]
 	public void AdsStayOffOnTheFirstDayAndRemovalSwitchesThemOff() {
-		string prefs = NewFile("prefs");
+		string prefs = TestGame.NewFile();
 		Run(prefs);
 		Assert.False(GameAdsController.AdsAreActive());
 
@@ -247,7 +236,7 @@ public class MenuServicesTests {
 
 	[Fact]
 	public void AnalyticsKeepTheirObjectUnlessOptedOut() {
-		string prefs = NewFile("prefs");
+		string prefs = TestGame.NewFile();
 		Run(prefs);
 		Assert.True(Active("GameAnalytics"));
 		PlayerPrefs.SetInt("GoogleAnalyticsDisabled", 1);
@@ -297,7 +286,7 @@ public class MenuServicesTests {
 	[Fact]
 	public void NewerCloudSaveIsTakenFromTheConflictBoxAndLoaded() {
 		// Two devices signed in to one account.
-		string account = NewFile("cloud");
+		string account = TestGame.NewFile();
 		File.Delete(account);
 		Action signIn = () => CloudStorage.Path = account;
 		Run(OldPlayerPrefs(), signIn);

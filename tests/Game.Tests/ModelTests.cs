@@ -1,5 +1,4 @@
 // The game's model (issue 5): save strings of the player, manifests and missions, and what Mission.StartMission sets up.
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -7,15 +6,8 @@ using Xunit;
 public class ModelTests {
 	/// <summary>A new game at sea (through the main menu and the shipyard catalogue) with its own PlayerPrefs file.</summary>
 	static void NewGameAtSea() {
-		EngineHost.Reset();
-		Player.ClearAllMembers();
-		string prefs = Path.Combine(Path.GetTempPath(), "model-test-" + System.Guid.NewGuid().ToString("N") + ".txt");
-		File.WriteAllText(prefs, "");
-		EngineHost.PlayerPrefsPath = prefs;
-		Host.Scenes.Start();
-		Host.Scenes.Click("Button_Play");
-		for (int i = 0; i < 600 && Application.loadedLevelName != "sea"; i++)
-			EngineHost.Step();
+		TestGame.Start();
+		TestGame.PlayToSea();
 		Assert.Equal("sea", Application.loadedLevelName);
 		EngineHost.Wait(1);
 	}

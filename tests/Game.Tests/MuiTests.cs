@@ -1,21 +1,13 @@
 // The MUI kit: settings kept across runs, and taps turned into button calls through MUI_Input.
-using System.IO;
 using UnityEngine;
 using Xunit;
 
 public class MuiTests {
-	static string NewPrefs() {
-		string p = Path.Combine(Path.GetTempPath(), "mui-test-" + System.Guid.NewGuid().ToString("N") + ".txt");
-		File.WriteAllText(p, "");
-		return p;
-	}
-
 	static GameObject uiCam;
 
 	/// <summary>A fresh world with the MUI camera, a party chooser and a button wired to its SetParty.</summary>
 	static GameObject Setup(string param) {
-		EngineHost.Reset();
-		EngineHost.PlayerPrefsPath = NewPrefs();
+		TestGame.Fresh();
 		Player.homeParty = eParty.player;
 		uiCam = new GameObject("MUI_Camera", typeof(Camera), typeof(MUI_Input));
 		uiCam.transform.position = new Vector3(0, -1000, 0);
@@ -44,17 +36,14 @@ public class MuiTests {
 
 	[Fact]
 	public void SettingsSurviveARestart() {
-		EngineHost.Reset();
-		string prefs = NewPrefs();
-		EngineHost.PlayerPrefsPath = prefs;
+		string prefs = TestGame.Fresh();
 		Assert.True(MUI_data.Get(eCheck.music));
 		Assert.False(MUI_data.Get(eCheck.gyroscope));
 		MUI_data.SetFloat(eSlider.music, 0.7f);
 		MUI_data.SetFloat(eSlider.fx, 1.5f);
 		MUI_data.Set((int)eCheck.music, false);
 
-		EngineHost.Reset();
-		EngineHost.PlayerPrefsPath = prefs;
+		TestGame.Fresh(prefs);
 		Assert.Equal(0.7f, MUI_data.GetFloat(eSlider.music));
 		Assert.Equal(1f, MUI_data.GetFloat(eSlider.fx));
 		Assert.False(MUI_data.Get(eCheck.music));

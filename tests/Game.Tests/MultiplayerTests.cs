@@ -77,12 +77,6 @@ public class MultiplayerTests : IDisposable {
 		return condition();
 	}
 
-	static string NewPrefs() {
-		string p = Path.Combine(Path.GetTempPath(), "multi-test-" + Guid.NewGuid().ToString("N") + ".txt");
-		File.WriteAllText(p, "");
-		return p;
-	}
-
 	static string savedGame;
 
 	/// <summary>
@@ -91,22 +85,16 @@ public class MultiplayerTests : IDisposable {
 	/// </summary>
 	static string SavedGame() {
 		if (savedGame == null) {
-			string prefs = NewPrefs();
-			EngineHost.Reset();
-			Player.ClearAllMembers();
-			EngineHost.PlayerPrefsPath = prefs;
-			Host.Scenes.Start();
-			Host.Scenes.Click("Button_Play");
-			for (int i = 0; i < 600 && Application.loadedLevelName != "sea"; i++)
-				EngineHost.Step();
+			string prefs = TestGame.NewFile();
+			TestGame.Start(prefs);
+			TestGame.PlayToSea();
 			EngineHost.Step(10);
 			Player.manifest[0].hold.Add(eCargo.ball, 60);
 			Mission_UI.ShowMap();
 			Host.Scenes.Click("Button_Map");
 			Host.Scenes.Click("Location_100");
 			Host.Scenes.Click("Button_SetSail");
-			for (int i = 0; i < 600 && !Player.IsInTown(); i++)
-				EngineHost.Step();
+			TestGame.StepUntil(Player.IsInTown, 600);
 			Manifest schooner = new Manifest();
 			schooner.Init(eManifest.ship, 451);
 			schooner.hold.Add(eCargo.ball, 60);
@@ -116,9 +104,7 @@ public class MultiplayerTests : IDisposable {
 			EngineHost.Reset();
 			savedGame = File.ReadAllText(prefs);
 		}
-		string copy = NewPrefs();
-		File.WriteAllText(copy, savedGame);
-		return copy;
+		return TestGame.NewFile(savedGame);
 	}
 
 	Run Start(string master = "127.0.0.1:1") {
@@ -196,26 +182,12 @@ public class MultiplayerTests : IDisposable {
 
 	/// <summary>This process as a run: the saved game, Play, and the multiplayer button into the lobby's quick start screen.</summary>
 	static void Lobby() {
-		string prefs = SavedGame();
-		Player.ClearAllMembers();
-		EngineHost.PlayerPrefsPath = prefs;
-		Host.Scenes.Start();
-		Host.Scenes.Click("Button_Play");
-		for (int i = 0; i < 600 && Application.loadedLevelName != "sea"; i++)
-			EngineHost.Step();
+		TestGame.Start(SavedGame());
+		TestGame.PlayToSea();
 		EngineHost.Wait(1);
 		Host.Scenes.Click("Button_Multiplayer");
 		EngineHost.Wait(1.5f);
 		Assert.Equal("multiplayer", Application.loadedLevelName);
-	}
-
-	static bool UntilHere(Func<bool> condition, int ms) {
-		Stopwatch sw = Stopwatch.StartNew();
-		while (!condition() && sw.ElapsedMilliseconds < ms) {
-			EngineHost.Step();
-			Thread.Sleep(5);
-		}
-		return condition();
 	}
 
 	static string Info() {
@@ -235,12 +207,12 @@ public class MultiplayerTests : IDisposable {
 
 			// No answer: the list times out, so the run hosts, and its registration times out too.
 			Host.Scenes.Click("Button_Start");
-			Assert.True(UntilHere(() => Info() != null, 5000));
+			Assert.True(TestGame.Until(() => Info() != null, 5000));
 			Assert.Equal(Trl.Get("tNetErrorFailedServerConnectToMasterServer"), Info());
 			Assert.True(master.Available > 0);
 			// Back: the quick start screen again, networking gone.
 			Host.Scenes.Click("Button_Back");
-			Assert.True(UntilHere(() => !HomeNet.Networking.Instance, 3000));
+			Assert.True(TestGame.Until(() => !HomeNet.Networking.Instance, 3000));
 			Assert.NotNull(EngineHost.FindByPath("MUI_Camera/MultiplayerSession/QuickStartScreen/Button_Start"));
 
 			// A master of a newer protocol: the list ends with the difference, so the run hosts, and the registration reports it.
@@ -259,12 +231,12 @@ public class MultiplayerTests : IDisposable {
 				} catch (Exception) { }
 			}) { IsBackground = true }.Start();
 			Host.Scenes.Click("Button_Start");
-			Assert.True(UntilHere(() => Info() != null, 5000));
+			Assert.True(TestGame.Until(() => Info() != null, 5000));
 			Assert.Equal(Trl.Get("tNetErrorSessionServerMasterServerHaveNewerVersion"), Info());
 
 			// On the LAN a game of an older protocol is heard, and none other: the search ends on the info screen.
 			Host.Scenes.Click("Button_Back");
-			Assert.True(UntilHere(() => !HomeNet.Networking.Instance, 3000));
+			Assert.True(TestGame.Until(() => !HomeNet.Networking.Instance, 3000));
 			HomeNet.NetConfig.defaultLanDiscoveryTimeoutMs = 1000;
 			var lan = new HomeNet.NetByteStream();
 			lan.Write(HomeNet.NetSession.packetSignature);
@@ -277,7 +249,7 @@ public class MultiplayerTests : IDisposable {
 			Host.Scenes.Click("Button_Start");
 			for (int i = 0; i < 10; i++)
 				master.SendTo(lan.GetData(), lan.GetLength(), SocketFlags.None, new IPEndPoint(IPAddress.Loopback, 20741));
-			Assert.True(UntilHere(() => Info() != null, 5000));
+			Assert.True(TestGame.Until(() => Info() != null, 5000));
 			Assert.Equal(Trl.Get("tNetFoundLANServerHaveOlderVersion"), Info());
 		} finally {
 			Environment.SetEnvironmentVariable("HOMENET_MASTER", null);

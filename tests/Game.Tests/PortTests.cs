@@ -1,6 +1,5 @@
 // The port jobs through the start (host/): a new game docked in a town or a captured base, each screen opened and used by clicks.
 using System;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -16,16 +15,8 @@ public class PortTests {
 	}
 
 	static Manifest Dock(int area, int gold, int[] ships, Action more, params eBuilding[] buildings) {
-		EngineHost.Reset();
-		Player.ClearAllMembers();
-		string p = Path.Combine(Path.GetTempPath(), "port-test-" + Guid.NewGuid().ToString("N") + ".txt");
-		File.WriteAllText(p, "");
-		EngineHost.PlayerPrefsPath = p;
-		MUI_data.SetFloat(eSlider.usage, 0.5f);
-		Host.Scenes.Start();
-		Host.Scenes.Click("Button_Play");
-		for (int i = 0; i < 600 && Application.loadedLevelName != "sea"; i++)
-			EngineHost.Step();
+		TestGame.Start(null, () => MUI_data.SetFloat(eSlider.usage, 0.5f));
+		TestGame.PlayToSea();
 		Player.Init();		// what the sea scene's SceneBuilder starts with: a new game
 		Player.area = area;
 		Player.maxMap = 1;

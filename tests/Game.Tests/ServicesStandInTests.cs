@@ -1,6 +1,5 @@
 // Ads through the game's own controller with the ad stand-ins: ads are on, but none fills, so the game goes on without them.
 using System;
-using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -12,10 +11,9 @@ public class ServicesStandInTests {
 
 	[Fact]
 	public void AdsActiveButNoneFillsSoNothingShowsAndNoRewardIsPaid() {
-		EngineHost.Reset();
+		TestGame.Fresh();
 		Player.ClearAllMembers();
 		DevConsole.Clear();
-		EngineHost.PlayerPrefsPath = Path.Combine(Path.GetTempPath(), "ads-test-" + Guid.NewGuid().ToString("N") + ".txt");
 		// Not the first day, so NoAdsFirstDay leaves ads on.
 		PlayerPrefs.SetString("Ads_FirstTime", DateTime.Now.AddDays(-3).ToString("s"));
 		GameAdsController ads = new GameObject("Ads").AddComponent<GameAdsController>();

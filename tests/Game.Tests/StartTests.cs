@@ -1,37 +1,20 @@
 // The start (host/): a new game from the main menu, and a docked game saved by one run and loaded by the next.
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
 
 public class StartTests {
-	/// <summary>A fresh run of the start with the given PlayerPrefs file: what a new process begins with.</summary>
-	static void Run(string prefs) {
-		EngineHost.Reset();
-		Player.ClearAllMembers();
-		EngineHost.PlayerPrefsPath = prefs;
-		Host.Scenes.Start();
-	}
-
-	static string NewPrefs() {
-		string p = Path.Combine(Path.GetTempPath(), "start-test-" + System.Guid.NewGuid().ToString("N") + ".txt");
-		File.WriteAllText(p, "");
-		return p;
-	}
-
 	/// <summary>Main menu → Play → shipyard → sea, then the frames the sea scene needs to spawn and choose the ship.</summary>
 	static void Play() {
 		Assert.Equal("mainmenu", Application.loadedLevelName);
-		Host.Scenes.Click("Button_Play");
-		for (int i = 0; i < 600 && Application.loadedLevelName != "sea"; i++)
-			EngineHost.Step();
+		TestGame.PlayToSea();
 		Assert.Equal("sea", Application.loadedLevelName);
 		EngineHost.Wait(2);
 	}
 
 	[Fact]
 	public void NewGameStartsAtSeaWithTheSloopAndTheFirstMission() {
-		Run(NewPrefs());
+		TestGame.Start();
 		Play();
 
 		Assert.True(Player.initialized);
@@ -49,8 +32,8 @@ public class StartTests {
 
 	[Fact]
 	public void DockedGameSavedInOneRunIsLoadedByTheNext() {
-		string prefs = NewPrefs();
-		Run(prefs);
+		string prefs = TestGame.NewFile();
+		TestGame.Start(prefs);
 		Play();
 		Assert.False(PlayerPrefs.HasKey(Player.saveGameName));
 
@@ -69,7 +52,7 @@ public class StartTests {
 		string missions = string.Join(",", (Player.mis ?? new Mission[0]).Where(m => m != null).Select(m => m.area + ":" + m.type));
 		PlayerPrefs.Save();
 
-		Run(prefs);
+		TestGame.Start(prefs);
 		Assert.False(Player.initialized);
 		Play();
 		Assert.Equal(100, Player.area);
@@ -83,7 +66,7 @@ public class StartTests {
 
 	[Fact]
 	public void BackToTheMainMenuAndIntoTheGameAgainKeepsThePlayer() {
-		Run(NewPrefs());
+		TestGame.Start();
 		Play();
 		Manifest sloop = Player.manifest[0];
 

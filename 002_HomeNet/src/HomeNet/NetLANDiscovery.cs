@@ -35,7 +35,7 @@ namespace HomeNet
 			startTimeMs = networking.GetCurrentTimeInMs();
 
 			socket1 = Open(p.port1, null);
-			socket2 = Open(p.port2, p.multicastGroup2);
+			socket2 = Open(p.port2, NetMasterSetting.LanIsThisMachine() ? null : p.multicastGroup2);
 			Networking.InternalLog(DebugLevel.Notice, "NetLANDiscovery: searching, timeout " + p.timeoutMs + " ms");
 		}
 

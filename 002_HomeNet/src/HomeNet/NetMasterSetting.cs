@@ -12,6 +12,23 @@ namespace HomeNet
 	{
 		public const string		variable = "HOMENET_MASTER";
 		public const string		defaultHost = "127.0.0.1";
+		public const string		lanVariable = "HOMENET_LAN";
+
+		/// <summary>
+		/// Where a hosted session is announced on the LAN: the environment variable HOMENET_LAN, by
+		/// default this machine (127.0.0.1); on a real LAN 255.255.255.255 (then the second port goes
+		/// to NetConfig's multicast group).
+		/// </summary>
+		public static string LanAddress()
+		{
+			string value = Environment.GetEnvironmentVariable(lanVariable);
+			return string.IsNullOrEmpty(value) ? defaultHost : value.Trim();
+		}
+
+		public static bool LanIsThisMachine()
+		{
+			return LanAddress() == defaultHost;
+		}
 
 		public static void Apply()
 		{

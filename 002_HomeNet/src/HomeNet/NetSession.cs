@@ -739,12 +739,9 @@ namespace HomeNet
 			info.WriteTo(s);
 
 			if(lanSocket1 != null)
-			{
-				lanSocket1.Send(s.GetData(), s.GetLength(), new NetEndPoint("255.255.255.255", NetConfig.defaultSessionLanBroadcastPort1));
-				lanSocket1.Send(s.GetData(), s.GetLength(), new NetEndPoint("127.0.0.1", NetConfig.defaultSessionLanBroadcastPort1));
-			}
+				lanSocket1.Send(s.GetData(), s.GetLength(), new NetEndPoint(NetMasterSetting.LanAddress(), NetConfig.defaultSessionLanBroadcastPort1));
 			if(lanSocket2 != null)
-				lanSocket2.Send(s.GetData(), s.GetLength(), new NetEndPoint(NetConfig.defaultSessionLanBroadcastMulticastGroup2, NetConfig.defaultSessionLanBroadcastPort2));
+				lanSocket2.Send(s.GetData(), s.GetLength(), new NetEndPoint(NetMasterSetting.LanIsThisMachine() ? NetMasterSetting.defaultHost : NetConfig.defaultSessionLanBroadcastMulticastGroup2, NetConfig.defaultSessionLanBroadcastPort2));
 		}
 		#endregion
 	};
