@@ -1,5 +1,3 @@
-using System;
-
 /// <summary>
 /// The flags of the build this is: which store it is for and which services it leaves out. This
 /// build is the plain one: every service on, no store-specific rules, saves kept.

@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Shows one screen of the MUI camera at a time: Show(screen) hides the others,
-/// MUISetupHideAll(true) hides them all (a message box then comes up alone).
+/// The screens of the MUI camera: MUISetupHideAll(true) hides them all (a message box then
+/// comes up alone).
 /// </summary>
 public class MUI_setup_ShowHide : MonoBehaviour
 {
@@ -13,11 +13,5 @@ public class MUI_setup_ShowHide : MonoBehaviour
 		if (!hide || screens == null) return;
 		foreach (GameObject s in screens)
 			if (s) s.SetActive(false);
-	}
-	
-	public void Show(GameObject screen)
-	{
-		MUISetupHideAll(true);
-		if (screen) screen.SetActive(true);
 	}
 }

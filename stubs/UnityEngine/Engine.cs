@@ -135,14 +135,6 @@ namespace UnityEngine {
 		internal static void StopCoroutines(MonoBehaviour mb, Predicate<Coroutine> which) {
 			foreach (Coroutine c in coroutines) if ((object)c.m_Owner == mb && (which == null || which(c))) c.m_Done = true;
 		}
-		internal static IEnumerator InvokeLater(MonoBehaviour mb, string name, float delay, float repeat) {
-			yield return new WaitForSeconds(delay);
-			while (true) {
-				Call(mb, name);
-				if (repeat < 0) yield break;
-				yield return new WaitForSeconds(repeat);
-			}
-		}
 
 		// ---- destruction ----
 		internal static void DestroyNow(Object o) {
@@ -298,13 +290,6 @@ namespace UnityEngine {
 			return g;
 		}
 		public static void LoadScene(string name) { Engine.LoadScene(name); }
-		// like a scene setup without the load: builds objects into the current scene, then Awake/OnEnable in creation order
-		public static void Spawn(Action build) {
-			int mark = Engine.pendingAwake.Count;
-			Engine.deferDepth++;
-			try { build(); } finally { Engine.deferDepth--; }
-			if (Engine.deferDepth == 0) Engine.ProcessPending(mark);
-		}
 		public static void Step() { Engine.Step(); }
 		public static void Step(int frames) { for (int i = 0; i < frames; i++) Engine.Step(); }
 		public static void Wait(float seconds) {

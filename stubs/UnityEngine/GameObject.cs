@@ -9,7 +9,6 @@ namespace UnityEngine {
 		internal string m_Tag = "Untagged";
 		internal Transform m_Transform;
 		public int layer;
-		public bool isStatic;
 
 		public GameObject() : this("New Game Object") { }
 		public GameObject(string name, params Type[] components) {
@@ -35,12 +34,10 @@ namespace UnityEngine {
 		public Transform transform { get { return m_Transform; } }
 		public GameObject gameObject { get { return this; } }
 		public string tag { get { return m_Tag; } set { m_Tag = value ?? "Untagged"; } }
-		public bool CompareTag(string t) { return m_Tag == t; }
 		public bool activeSelf { get { return m_ActiveSelf; } }
 		public bool activeInHierarchy {
 			get { for (Transform t = m_Transform; t != null; t = t.m_Parent) if (!t.m_GO.m_ActiveSelf) return false; return !destroyed; }
 		}
-		public bool active { get { return activeInHierarchy; } set { SetActive(value); } }
 		public void SetActive(bool value) {
 			if (m_ActiveSelf == value || destroyed) return;
 			bool was = activeInHierarchy;
@@ -66,13 +63,6 @@ namespace UnityEngine {
 		}
 		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
 
-		internal static Type TypeByName(string name) {
-			foreach (System.Reflection.Assembly a in AppDomain.CurrentDomain.GetAssemblies()) {
-				Type t = a.GetType(name, false) ?? a.GetType("UnityEngine." + name, false);
-				if (t != null && typeof(Component).IsAssignableFrom(t)) return t;
-			}
-			return null;
-		}
 		public Component GetComponent(Type type) {
 			foreach (Component c in m_Components) if (!c.destroyed && type.IsInstanceOfType(c)) return c;
 			return null;
@@ -83,7 +73,6 @@ namespace UnityEngine {
 		}
 		public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
 		public Component[] GetComponents(Type type) { return Collect(type, false, false).ToArray(); }
-		public T[] GetComponents<T>() { return Cast<T>(Collect(typeof(T), false, false)); }
 		public Component GetComponentInChildren(Type type) { List<Component> l = Collect(type, true, false); return l.Count > 0 ? l[0] : null; }
 		public T GetComponentInChildren<T>() { return (T)(object)GetComponentInChildren(typeof(T)); }
 		public Component[] GetComponentsInChildren(Type type) { return Collect(type, true, false).ToArray(); }
@@ -95,11 +84,6 @@ namespace UnityEngine {
 			return null;
 		}
 		public T GetComponentInParent<T>() { return (T)(object)GetComponentInParent(typeof(T)); }
-		public Component[] GetComponentsInParent(Type type) {
-			List<Component> l = new List<Component>();
-			for (Transform t = m_Transform; t != null; t = t.m_Parent) l.AddRange(t.m_GO.GetComponents(type));
-			return l.ToArray();
-		}
 
 		static T[] Cast<T>(List<Component> l) { T[] a = new T[l.Count]; for (int i = 0; i < a.Length; i++) a[i] = (T)(object)l[i]; return a; }
 		List<Component> Collect(Type type, bool children, bool includeInactive) {
@@ -116,29 +100,12 @@ namespace UnityEngine {
 
 		// ---- Unity 4 shortcut properties ----
 		public Renderer renderer { get { return GetComponent<Renderer>(); } }
-		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
-		public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
-		public Collider collider { get { return GetComponent<Collider>(); } }
-		public Camera camera { get { return GetComponent<Camera>(); } }
-		public Light light { get { return GetComponent<Light>(); } }
-		public ParticleSystem particleSystem { get { return GetComponent<ParticleSystem>(); } }
 
 		// ---- messages ----
 		public void SendMessage(string methodName) { Engine.Send(this, methodName, null, false, SendMessageOptions.RequireReceiver, false); }
 		public void SendMessage(string methodName, object value) { Engine.Send(this, methodName, value, true, SendMessageOptions.RequireReceiver, false); }
 		public void SendMessage(string methodName, SendMessageOptions options) { Engine.Send(this, methodName, null, false, options, false); }
 		public void SendMessage(string methodName, object value, SendMessageOptions options) { Engine.Send(this, methodName, value, true, options, false); }
-		public void BroadcastMessage(string methodName) { Engine.Send(this, methodName, null, false, SendMessageOptions.RequireReceiver, true); }
-		public void BroadcastMessage(string methodName, object parameter) { Engine.Send(this, methodName, parameter, true, SendMessageOptions.RequireReceiver, true); }
-		public void BroadcastMessage(string methodName, SendMessageOptions options) { Engine.Send(this, methodName, null, false, options, true); }
-		public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options) { Engine.Send(this, methodName, parameter, true, options, true); }
-		public void SendMessageUpwards(string methodName) { SendMessageUpwards(methodName, null, SendMessageOptions.RequireReceiver); }
-		public void SendMessageUpwards(string methodName, object value) { SendMessageUpwards(methodName, value, SendMessageOptions.RequireReceiver); }
-		public void SendMessageUpwards(string methodName, object value, SendMessageOptions options) {
-			bool any = false;
-			for (Transform t = m_Transform; t != null; t = t.m_Parent) any |= Engine.Send(t.m_GO, methodName, value, true, SendMessageOptions.DontRequireReceiver, false);
-			if (!any && options == SendMessageOptions.RequireReceiver) Debug.LogError("SendMessage " + methodName + " has no receiver!");
-		}
 
 		// ---- scene searches ----
 		public static GameObject Find(string name) { return Engine.FindActive(name); }
@@ -147,7 +114,5 @@ namespace UnityEngine {
 			foreach (GameObject g in Engine.Hierarchy()) if (g.m_Tag == tag && g.activeInHierarchy) l.Add(g);
 			return l.ToArray();
 		}
-		public static GameObject FindWithTag(string tag) { GameObject[] a = FindGameObjectsWithTag(tag); return a.Length > 0 ? a[0] : null; }
-		public static GameObject FindGameObjectWithTag(string tag) { return FindWithTag(tag); }
 	}
 }

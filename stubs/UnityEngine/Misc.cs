@@ -15,7 +15,6 @@ namespace UnityEngine {
 				return s.Length > 0 && s[0] == '\uFEFF' ? s.Substring(1) : s;
 			}
 		}
-		public byte[] bytes { get { return m_Bytes; } }
 		public override string ToString() { return text; }
 	}
 
@@ -29,34 +28,19 @@ namespace UnityEngine {
 			catch (Exception e) { task = Task.FromException<byte[]>(e); }
 		}
 		public bool isDone { get { return task.IsCompleted; } }
-		public float progress { get { return isDone ? 1f : 0f; } }
-		public string error {
-			get {
-				if (!task.IsCompleted) return null;
-				if (!task.IsFaulted) return null;
-				Exception e = task.Exception.GetBaseException();
-				return e.Message;
-			}
-		}
 		public byte[] bytes { get { return task.IsCompleted && !task.IsFaulted && !task.IsCanceled ? task.Result : new byte[0]; } }
 		public string text { get { return System.Text.Encoding.UTF8.GetString(bytes); } }
 		public void Dispose() { }
-		public static string EscapeURL(string s) { return Uri.EscapeDataString(s); }
-		public static string UnEscapeURL(string s) { return Uri.UnescapeDataString(s); }
 	}
 
 	public enum TouchScreenKeyboardType { Default, ASCIICapable, NumbersAndPunctuation, URL, NumberPad, PhonePad, NamePhonePad, EmailAddress }
 	public class TouchScreenKeyboard {
 		public static bool isSupported { get { return false; } }
 		public static bool hideInput { get; set; }
-		public static bool visible { get { return false; } }
-		public static Rect area { get { return new Rect(0, 0, 0, 0); } }
 		public string text { get; set; }
 		public bool active { get; set; }
 		public bool done { get { return true; } }
 		public bool wasCanceled { get { return true; } }
-		public static TouchScreenKeyboard Open(string text) { return Open(text, TouchScreenKeyboardType.Default, true, false, false, false, ""); }
-		public static TouchScreenKeyboard Open(string text, TouchScreenKeyboardType keyboardType) { return Open(text, keyboardType, true, false, false, false, ""); }
 		public static TouchScreenKeyboard Open(string text, TouchScreenKeyboardType keyboardType, bool autocorrection, bool multiline, bool secure, bool alert, string textPlaceholder) {
 			return new TouchScreenKeyboard { text = text };
 		}
@@ -64,11 +48,7 @@ namespace UnityEngine {
 
 	public class AndroidJavaObject : IDisposable {
 		public AndroidJavaObject(string className, params object[] args) { throw new Exception("AndroidJavaObject is only supported on Android (" + className + ")."); }
-		public void Call(string methodName, params object[] args) { }
 		public ReturnType Call<ReturnType>(string methodName, params object[] args) { return default(ReturnType); }
-		public void CallStatic(string methodName, params object[] args) { }
-		public ReturnType CallStatic<ReturnType>(string methodName, params object[] args) { return default(ReturnType); }
-		public FieldType Get<FieldType>(string fieldName) { return default(FieldType); }
 		public FieldType GetStatic<FieldType>(string fieldName) { return default(FieldType); }
 		public void Dispose() { }
 	}

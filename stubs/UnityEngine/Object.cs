@@ -16,7 +16,6 @@ namespace UnityEngine {
 			get { Component c = this as Component; return c != null && (object)c.m_GO != null ? c.m_GO.name : m_Name; }
 			set { Component c = this as Component; if (c != null && (object)c.m_GO != null) c.m_GO.name = value; else m_Name = value; }
 		}
-		public int GetInstanceID() { return id; }
 		public override string ToString() { return name + " (" + GetType().FullName + ")"; }
 		public override bool Equals(object o) { return o is Object ? this == (Object)o : o == null && destroyed; }
 		public override int GetHashCode() { return id; }
@@ -31,7 +30,6 @@ namespace UnityEngine {
 		public static bool operator !=(Object a, Object b) { return !(a == b); }
 
 		// ---- Instantiate ----
-		public static Object Instantiate(Object original) { return Clone(original, false, Vector3.zero, Quaternion.identity); }
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Clone(original, true, position, rotation); }
 		public static T Instantiate<T>(T original) where T : Object { return (T)Clone(original, false, Vector3.zero, Quaternion.identity); }
 		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return (T)Clone(original, true, position, rotation); }
@@ -160,8 +158,6 @@ namespace UnityEngine {
 			Engine.pendingDestroy.Add(new KeyValuePair<Object, double>(obj, Engine.time + t));
 		}
 		public static void DestroyImmediate(Object obj) { Engine.DestroyNow(obj); }
-		public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) { Engine.DestroyNow(obj); }
-		public static void DestroyObject(Object obj) { Destroy(obj); }
 		public static void DontDestroyOnLoad(Object target) {
 			GameObject g = target is Component ? ((Component)target).gameObject : target as GameObject;
 			if (g != null) g.transform.root.gameObject.m_Kept = true;
@@ -179,7 +175,6 @@ namespace UnityEngine {
 			r.CopyTo(a);
 			return a;
 		}
-		public static T[] FindObjectsOfType<T>() where T : Object { return Array.ConvertAll(FindObjectsOfType(typeof(T)), o => (T)o); }
 		public static Object FindObjectOfType(Type type) { Object[] a = FindObjectsOfType(type); return a.Length > 0 ? a[0] : null; }
 		public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
 	}

@@ -3,11 +3,9 @@ using System;
 using System.Collections.Generic;
 
 namespace UnityEngine {
-	public enum ForceMode { Force = 0, Impulse = 1, VelocityChange = 2, Acceleration = 5 }
-	public enum QueryTriggerInteraction { UseGlobal, Ignore, Collide }
 	[Flags] public enum RigidbodyConstraints {
-		None = 0, FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8, FreezeRotationX = 16, FreezeRotationY = 32, FreezeRotationZ = 64,
-		FreezePosition = 14, FreezeRotation = 112, FreezeAll = 126
+		FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8, FreezeRotationX = 16, FreezeRotationY = 32, FreezeRotationZ = 64,
+		FreezeRotation = 112
 	}
 
 	public struct Ray {
@@ -15,7 +13,6 @@ namespace UnityEngine {
 		public Ray(Vector3 origin, Vector3 direction) { m_Origin = origin; m_Direction = direction.normalized; }
 		public Vector3 origin { get { return m_Origin; } set { m_Origin = value; } }
 		public Vector3 direction { get { return m_Direction; } set { m_Direction = value.normalized; } }
-		public Vector3 GetPoint(float distance) { return m_Origin + m_Direction * distance; }
 		public override string ToString() { return "Origin: " + m_Origin + ", Dir: " + m_Direction; }
 	}
 
@@ -25,14 +22,11 @@ namespace UnityEngine {
 		public Vector3 normal { get { return m_Normal; } set { m_Normal = value; } }
 		public float distance { get { return m_Distance; } set { m_Distance = value; } }
 		public Collider collider { get { return m_Collider; } }
-		public Transform transform { get { return m_Collider != null ? m_Collider.transform : null; } }
-		public Rigidbody rigidbody { get { return m_Collider != null ? m_Collider.attachedRigidbody : null; } }
 	}
 
 	public struct ContactPoint {
 		internal Vector3 m_Point, m_Normal; internal Collider m_This, m_Other;
 		public Vector3 point { get { return m_Point; } }
-		public Vector3 normal { get { return m_Normal; } }
 		public Collider thisCollider { get { return m_This; } }
 		public Collider otherCollider { get { return m_Other; } }
 	}
@@ -41,40 +35,21 @@ namespace UnityEngine {
 		internal ContactPoint[] m_Contacts; internal Vector3 m_RelativeVelocity; internal Collider m_Collider;
 		public ContactPoint[] contacts { get { return m_Contacts; } }
 		public Vector3 relativeVelocity { get { return m_RelativeVelocity; } }
-		public Collider collider { get { return m_Collider; } }
-		public GameObject gameObject { get { return m_Collider != null ? m_Collider.gameObject : null; } }
-		public Transform transform { get { return m_Collider != null ? m_Collider.transform : null; } }
-		public Rigidbody rigidbody { get { return m_Collider != null ? m_Collider.attachedRigidbody : null; } }
 	}
 
 	public struct LayerMask {
 		static readonly string[] names = { "Default", "TransparentFX", "Ignore Raycast", null, "Water", "UI" };
-		int m_Mask;
-		public int value { get { return m_Mask; } set { m_Mask = value; } }
-		public static implicit operator int(LayerMask m) { return m.m_Mask; }
-		public static implicit operator LayerMask(int i) { LayerMask m = new LayerMask(); m.m_Mask = i; return m; }
-		public static string LayerToName(int layer) { return layer >= 0 && layer < names.Length ? names[layer] ?? "" : ""; }
 		public static int NameToLayer(string name) { return Array.IndexOf(names, name); }
 		public static int GetMask(params string[] layerNames) { int m = 0; foreach (string n in layerNames) { int l = NameToLayer(n); if (l >= 0) m |= 1 << l; } return m; }
 	}
 
-	public class PhysicMaterial : Object { public float dynamicFriction = 0.6f, staticFriction = 0.6f, bounciness; }
-
 	public class Collider : Component {
 		bool m_Enabled = true;
 		public bool isTrigger;
-		public PhysicMaterial material, sharedMaterial;
 		public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
 		// the rigidbody of this object or of the nearest parent that has one
 		public Rigidbody attachedRigidbody {
 			get { for (Transform t = transform; t != null; t = t.parent) { Rigidbody r = t.GetComponent<Rigidbody>(); if (r != null) return r; } return null; }
-		}
-		public Bounds bounds { get { Shape s = GetShape(); return s.Aabb(); } }
-		public Vector3 ClosestPointOnBounds(Vector3 p) { return bounds.ClosestPoint(p); }
-		public bool Raycast(Ray ray, out RaycastHit hit, float maxDistance) {
-			hit = new RaycastHit(); float d; Vector3 n;
-			if (!GetShape().Cast(ray.origin, ray.direction, 0, out d, out n) || d > maxDistance) return false;
-			hit.m_Point = ray.GetPoint(d); hit.m_Normal = n; hit.m_Distance = d; hit.m_Collider = this; return true;
 		}
 		internal virtual Shape GetShape() { return Shape.Box(transform, Vector3.zero, Vector3.zero); }
 		internal bool Live { get { return this != null && m_Enabled && gameObject.activeInHierarchy; } }
@@ -82,7 +57,6 @@ namespace UnityEngine {
 
 	public class BoxCollider : Collider {
 		public Vector3 center, size = Vector3.one;
-		public Vector3 extents { get { return size * 0.5f; } set { size = value * 2; } }
 		internal override Shape GetShape() { return Shape.Box(transform, center, size); }
 	}
 
@@ -91,107 +65,23 @@ namespace UnityEngine {
 		internal override Shape GetShape() { return Shape.Sphere(transform, center, radius); }
 	}
 
-	public class CapsuleCollider : Collider {
-		public Vector3 center; public float radius = 0.5f, height = 2; public int direction = 1;
-		internal override Shape GetShape() { Vector3 s = new Vector3(radius * 2, radius * 2, radius * 2); s[direction] = Math.Max(height, radius * 2); return Shape.Box(transform, center, s); }
-	}
-
-	// a mesh collider acts as the box of its mesh's bounds
-	public class MeshCollider : Collider {
-		public Mesh sharedMesh; public bool convex, smoothSphereCollisions;
-		internal override Shape GetShape() {
-			Mesh m = sharedMesh;
-			if (m == null) { MeshFilter f = GetComponent<MeshFilter>(); if (f != null) m = f.sharedMesh; }
-			Bounds b = m != null ? m.bounds : new Bounds();
-			Shape r = Shape.Box(transform, b.center, b.size); r.empty = m == null || m.vertexCount == 0; return r;
-		}
-	}
-
 	public class Rigidbody : Component {
 		public Vector3 velocity, angularVelocity;
 		public bool useGravity = true, isKinematic, detectCollisions = true;
-		public float mass = 1, drag, angularDrag = 0.05f, maxAngularVelocity = 7;
+		public float drag, angularDrag = 0.05f;
 		public RigidbodyConstraints constraints;
-		public CollisionDetectionMode collisionDetectionMode;
-		public RigidbodyInterpolation interpolation;
 		internal Vector3 m_Force, m_Torque;
-		public bool freezeRotation {
-			get { return (constraints & RigidbodyConstraints.FreezeRotation) == RigidbodyConstraints.FreezeRotation; }
-			set { constraints = value ? constraints | RigidbodyConstraints.FreezeRotation : constraints & ~RigidbodyConstraints.FreezeRotation; }
-		}
-		public Vector3 position { get { return transform.position; } set { transform.position = value; } }
-		public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
-		public Vector3 centerOfMass { get { return Vector3.zero; } set { } }
-		public void MovePosition(Vector3 p) { transform.position = p; }
-		public void MoveRotation(Quaternion q) { transform.rotation = q; }
-		public void AddForce(Vector3 f) { AddForce(f, ForceMode.Force); }
-		public void AddForce(float x, float y, float z) { AddForce(new Vector3(x, y, z), ForceMode.Force); }
-		public void AddForce(Vector3 f, ForceMode mode) {
-			switch (mode) {
-				case ForceMode.Force: m_Force += f / Math.Max(mass, 1e-6f); break;
-				case ForceMode.Acceleration: m_Force += f; break;
-				case ForceMode.Impulse: velocity += f / Math.Max(mass, 1e-6f); break;
-				default: velocity += f; break;
-			}
-		}
-		public void AddRelativeForce(Vector3 f) { AddForce(transform.rotation * f, ForceMode.Force); }
-		public void AddRelativeForce(Vector3 f, ForceMode mode) { AddForce(transform.rotation * f, mode); }
-		public void AddTorque(Vector3 t) { AddTorque(t, ForceMode.Force); }
-		public void AddTorque(Vector3 t, ForceMode mode) {
-			if (mode == ForceMode.Force || mode == ForceMode.Acceleration) m_Torque += mode == ForceMode.Force ? t / Math.Max(mass, 1e-6f) : t;
-			else angularVelocity += mode == ForceMode.Impulse ? t / Math.Max(mass, 1e-6f) : t;
-		}
-		public void AddRelativeTorque(Vector3 t) { AddTorque(transform.rotation * t, ForceMode.Force); }
-		public void AddRelativeTorque(Vector3 t, ForceMode mode) { AddTorque(transform.rotation * t, mode); }
-		public void AddExplosionForce(float force, Vector3 pos, float radius) {
-			Vector3 d = transform.position - pos; float m = d.magnitude;
-			if (radius <= 0 || m < radius) AddForce((m > 0 ? d / m : Vector3.up) * force * (radius > 0 ? 1 - m / radius : 1), ForceMode.Impulse);
-		}
-		public Vector3 GetPointVelocity(Vector3 p) { return velocity + Vector3.Cross(angularVelocity, p - transform.position); }
-		public void Sleep() { velocity = angularVelocity = Vector3.zero; }
-		public void WakeUp() { }
-		public bool IsSleeping() { return velocity == Vector3.zero && angularVelocity == Vector3.zero; }
 		internal bool Live { get { return this != null && gameObject.activeInHierarchy; } }
 	}
-	public enum CollisionDetectionMode { Discrete, Continuous, ContinuousDynamic }
-	public enum RigidbodyInterpolation { None, Interpolate, Extrapolate }
 
 	public static class Physics {
-		public const int IgnoreRaycastLayer = 4, DefaultRaycastLayers = -5, AllLayers = -1;
+		public const int DefaultRaycastLayers = -5;
 		public static Vector3 gravity = new Vector3(0, -9.81f, 0);
 
-		public static bool Raycast(Vector3 origin, Vector3 direction) { RaycastHit h; return Cast(origin, direction, 0, out h, Mathf.Infinity, DefaultRaycastLayers); }
-		public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance) { RaycastHit h; return Cast(origin, direction, 0, out h, maxDistance, DefaultRaycastLayers); }
-		public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance, int layerMask) { RaycastHit h; return Cast(origin, direction, 0, out h, maxDistance, layerMask); }
-		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo) { return Cast(origin, direction, 0, out hitInfo, Mathf.Infinity, DefaultRaycastLayers); }
 		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance) { return Cast(origin, direction, 0, out hitInfo, maxDistance, DefaultRaycastLayers); }
 		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance, int layerMask) { return Cast(origin, direction, 0, out hitInfo, maxDistance, layerMask); }
-		public static bool Raycast(Ray ray) { RaycastHit h; return Cast(ray.origin, ray.direction, 0, out h, Mathf.Infinity, DefaultRaycastLayers); }
-		public static bool Raycast(Ray ray, float maxDistance) { RaycastHit h; return Cast(ray.origin, ray.direction, 0, out h, maxDistance, DefaultRaycastLayers); }
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo) { return Cast(ray.origin, ray.direction, 0, out hitInfo, Mathf.Infinity, DefaultRaycastLayers); }
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance) { return Cast(ray.origin, ray.direction, 0, out hitInfo, maxDistance, DefaultRaycastLayers); }
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask) { return Cast(ray.origin, ray.direction, 0, out hitInfo, maxDistance, layerMask); }
-		public static RaycastHit[] RaycastAll(Ray ray) { return CastAll(ray.origin, ray.direction, 0, Mathf.Infinity, DefaultRaycastLayers); }
-		public static RaycastHit[] RaycastAll(Ray ray, float maxDistance) { return CastAll(ray.origin, ray.direction, 0, maxDistance, DefaultRaycastLayers); }
-		public static RaycastHit[] RaycastAll(Ray ray, float maxDistance, int layerMask) { return CastAll(ray.origin, ray.direction, 0, maxDistance, layerMask); }
-		public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float maxDistance, int layerMask) { return CastAll(origin, direction, 0, maxDistance, layerMask); }
-		public static bool SphereCast(Vector3 origin, float radius, Vector3 direction, out RaycastHit hitInfo) { return Cast(origin, direction, radius, out hitInfo, Mathf.Infinity, DefaultRaycastLayers); }
 		public static bool SphereCast(Vector3 origin, float radius, Vector3 direction, out RaycastHit hitInfo, float maxDistance) { return Cast(origin, direction, radius, out hitInfo, maxDistance, DefaultRaycastLayers); }
 		public static bool SphereCast(Vector3 origin, float radius, Vector3 direction, out RaycastHit hitInfo, float maxDistance, int layerMask) { return Cast(origin, direction, radius, out hitInfo, maxDistance, layerMask); }
-		public static bool SphereCast(Ray ray, float radius) { RaycastHit h; return Cast(ray.origin, ray.direction, radius, out h, Mathf.Infinity, DefaultRaycastLayers); }
-		public static bool SphereCast(Ray ray, float radius, out RaycastHit hitInfo, float maxDistance) { return Cast(ray.origin, ray.direction, radius, out hitInfo, maxDistance, DefaultRaycastLayers); }
-		public static bool SphereCast(Ray ray, float radius, out RaycastHit hitInfo, float maxDistance, int layerMask) { return Cast(ray.origin, ray.direction, radius, out hitInfo, maxDistance, layerMask); }
-		public static RaycastHit[] SphereCastAll(Ray ray, float radius, float maxDistance, int layerMask) { return CastAll(ray.origin, ray.direction, radius, maxDistance, layerMask); }
-		public static bool CheckSphere(Vector3 position, float radius) { return OverlapSphere(position, radius).Length > 0; }
-		public static bool CheckSphere(Vector3 position, float radius, int layerMask) { return OverlapSphere(position, radius, layerMask).Length > 0; }
-		public static Collider[] OverlapSphere(Vector3 position, float radius) { return OverlapSphere(position, radius, AllLayers); }
-		public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask) {
-			List<Collider> r = new List<Collider>(); Shape s = Shape.Point(position, radius);
-			foreach (Collider c in Colliders()) if ((layerMask & (1 << c.gameObject.layer)) != 0 && Shape.Overlap(s, c.GetShape())) r.Add(c);
-			return r.ToArray();
-		}
-		public static void IgnoreCollision(Collider a, Collider b) { IgnoreCollision(a, b, true); }
-		public static void IgnoreCollision(Collider a, Collider b, bool ignore) { PairKey k = new PairKey(a, b); if (ignore) ignored.Add(k); else ignored.Remove(k); }
 
 		static List<Collider> Colliders() {
 			List<Collider> l = new List<Collider>();
@@ -215,7 +105,6 @@ namespace UnityEngine {
 			foreach (RaycastHit h in Hits(origin, direction, radius, maxDistance, layerMask)) if (!any || h.m_Distance < hit.m_Distance) { hit = h; any = true; }
 			return any;
 		}
-		static RaycastHit[] CastAll(Vector3 origin, Vector3 direction, float radius, float maxDistance, int layerMask) { return Hits(origin, direction, radius, maxDistance, layerMask).ToArray(); }
 
 		struct PairKey : IEquatable<PairKey> {
 			public Collider a, b;
@@ -295,7 +184,6 @@ namespace UnityEngine {
 			r.center = t.position + t.rotation * Vector3.Scale(c, s);
 			r.radius = Math.Abs(radius) * Math.Max(Math.Abs(s.x), Math.Max(Math.Abs(s.y), Math.Abs(s.z))); r.half = Vector3.one * r.radius; return r;
 		}
-		public static Shape Point(Vector3 p, float radius) { Shape r = new Shape(); r.rot = Quaternion.identity; r.isSphere = true; r.center = p; r.radius = radius; r.half = Vector3.one * radius; return r; }
 		public Vector3 Axis(int i) { return rot * (i == 0 ? Vector3.right : i == 1 ? Vector3.up : Vector3.forward); }
 		public Bounds Aabb() {
 			if (isSphere) return new Bounds(center, Vector3.one * radius * 2);

@@ -3,31 +3,18 @@ using System;
 using System.Collections.Generic;
 
 namespace UnityEngine {
-	public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, RGB565 = 7, DXT1 = 10, DXT5 = 12 }
-	public enum FilterMode { Point, Bilinear, Trilinear }
-	public enum TextureWrapMode { Repeat, Clamp }
-	public enum CameraClearFlags { Skybox = 1, Color = 2, SolidColor = 2, Depth = 3, Nothing = 4 }
+	public enum TextureFormat { RGB24 = 3, RGBA32 = 4 }
+	public enum CameraClearFlags { Skybox = 1, Color = 2, SolidColor = 2, Depth = 3 }
 	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
 	public enum TextAlignment { Left, Center, Right }
-	public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
-	public enum LightType { Spot, Directional, Point, Area }
-	public enum LightShadows { None, Hard, Soft }
-	public enum FogMode { Linear = 1, Exponential = 2, ExponentialSquared = 3 }
-	public enum ScaleMode { StretchToFill, ScaleAndCrop, ScaleToFit }
-	public enum ParticleSystemSimulationSpace { Local, World }
 
 	public class Shader : Object {
 		static Dictionary<string, Shader> shaders = new Dictionary<string, Shader>();
 		internal static Dictionary<string, object> globals = new Dictionary<string, object>();
-		public int maximumLOD;
-		public bool isSupported { get { return true; } }
 		public static Shader Find(string name) { Shader s; if (!shaders.TryGetValue(name, out s)) { s = new Shader(); s.name = name; shaders[name] = s; } return s; }
 		public static void SetGlobalColor(string name, Color value) { globals[name] = value; }
 		public static void SetGlobalFloat(string name, float value) { globals[name] = value; }
 		public static void SetGlobalVector(string name, Vector4 value) { globals[name] = value; }
-		public static void SetGlobalTexture(string name, Texture value) { globals[name] = value; }
-		public static void SetGlobalMatrix(string name, Matrix4x4 value) { globals[name] = value; }
-		public static int PropertyToID(string name) { return name.GetHashCode(); }
 	}
 
 	public class Material : Object {
@@ -41,66 +28,40 @@ namespace UnityEngine {
 		internal object owner { get { Own(); return m_Owner; } set { Own(); m_Owner = value; } }   // the renderer whose per-object copy this is
 		public Material(Shader shader) { m_Self = this; this.shader = shader; name = ""; }
 		public Material(Material source) { m_Self = this; shader = source.shader; renderQueue = source.renderQueue; props = new Dictionary<string, object>(source.props); name = source.name; }
-		public Material(string contents) { m_Self = this; shader = Shader.Find("Diffuse"); name = ""; }
 		internal Material() { m_Self = this; shader = Shader.Find("Diffuse"); name = "Default-Diffuse"; }
 		T Get<T>(string key, T def) { object o; return props.TryGetValue(key, out o) && o is T ? (T)o : def; }
 		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
-		public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
-		public Vector2 mainTextureOffset { get { return GetTextureOffset("_MainTex"); } set { SetTextureOffset("_MainTex", value); } }
 		public Vector2 mainTextureScale { get { return GetTextureScale("_MainTex"); } set { SetTextureScale("_MainTex", value); } }
-		public bool HasProperty(string name) { return props.ContainsKey(name) || props.ContainsKey(name + "@offset") || props.ContainsKey(name + "@scale"); }
 		public void SetColor(string name, Color value) { props[name] = value; }
 		public Color GetColor(string name) { return Get(name, name == "_Color" ? Color.white : new Color(0, 0, 0, 0)); }
 		public void SetFloat(string name, float value) { props[name] = value; }
-		public float GetFloat(string name) { object o; return props.TryGetValue(name, out o) ? (o is int i ? i : o is float f ? f : 0) : 0; }
 		public void SetInt(string name, int value) { props[name] = (float)value; }
-		public int GetInt(string name) { return (int)GetFloat(name); }
-		public void SetVector(string name, Vector4 value) { props[name] = value; }
-		public Vector4 GetVector(string name) { return Get(name, Vector4.zero); }
 		public void SetTexture(string name, Texture value) { props[name] = value; }
-		public Texture GetTexture(string name) { return Get<Texture>(name, null); }
 		public void SetTextureOffset(string name, Vector2 value) { props[name + "@offset"] = value; }
-		public Vector2 GetTextureOffset(string name) { return Get(name + "@offset", Vector2.zero); }
 		public void SetTextureScale(string name, Vector2 value) { props[name + "@scale"] = value; }
 		public Vector2 GetTextureScale(string name) { return Get(name + "@scale", Vector2.one); }
-		public void CopyPropertiesFromMaterial(Material m) { props = new Dictionary<string, object>(m.props); }
 	}
 
 	public class Texture : Object {
-		public int width, height, anisoLevel = 1;
-		public FilterMode filterMode = FilterMode.Bilinear;
-		public TextureWrapMode wrapMode;
-		public float mipMapBias;
+		public int width, height;
 	}
 
 	public class Texture2D : Texture {
 		Color[] pixels; public TextureFormat format;
 		public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
 		public Texture2D(int width, int height, TextureFormat format, bool mipmap) { this.width = width; this.height = height; this.format = format; pixels = new Color[Math.Max(0, width * height)]; name = ""; }
-		public static Texture2D whiteTexture { get { Texture2D t = new Texture2D(4, 4); for (int i = 0; i < 16; i++) t.pixels[i] = Color.white; return t; } }
-		public static Texture2D blackTexture { get { Texture2D t = new Texture2D(4, 4); for (int i = 0; i < 16; i++) t.pixels[i] = Color.black; return t; } }
 		public void SetPixel(int x, int y, Color c) { if (x >= 0 && y >= 0 && x < width && y < height) pixels[y * width + x] = c; }
-		public Color GetPixel(int x, int y) { x = Mathf.Clamp(x, 0, width - 1); y = Mathf.Clamp(y, 0, height - 1); return pixels.Length > 0 ? pixels[y * width + x] : new Color(); }
-		public void SetPixels(Color[] c) { Array.Copy(c, pixels, Math.Min(c.Length, pixels.Length)); }
-		public Color[] GetPixels() { return (Color[])pixels.Clone(); }
 		public void Apply() { }
-		public void Apply(bool updateMipmaps) { }
-		public bool Resize(int w, int h) { width = w; height = h; pixels = new Color[w * h]; return true; }
-		public bool LoadImage(byte[] data) { return false; }
 	}
 
 	public class Cubemap : Texture {
 		public TextureFormat format;
 		public Cubemap(int size, TextureFormat format, bool mipChain) { width = height = size; this.format = format; name = ""; }
-		public void Apply() { }
 	}
 
 	public class RenderTexture : Texture {
-		bool created; public int depth; public bool isPowerOfTwo, useMipMap;
-		public static RenderTexture active;
+		bool created; public int depth;
 		public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; this.depth = depth; name = ""; }
-		public bool Create() { created = true; return true; }
-		public bool IsCreated() { return created; }
 		public void Release() { created = false; }
 	}
 
@@ -125,22 +86,12 @@ namespace UnityEngine {
 		}
 		static T[] Arr<T>(T[] a) { return a == null ? new T[0] : (T[])a.Clone(); }
 		public Vector3[] vertices { get { return Arr(m_Vertices); } set { m_Vertices = Arr(value); RecalculateBounds(); } }
-		public Vector3[] normals { get { return Arr(m_Normals); } set { m_Normals = Arr(value); } }
-		public Vector4[] tangents { get { return Arr(m_Tangents); } set { m_Tangents = Arr(value); } }
 		public Vector2[] uv { get { return Arr(m_Uv); } set { m_Uv = Arr(value); } }
-		public Vector2[] uv2 { get { return Arr(m_Uv2); } set { m_Uv2 = Arr(value); } }
-		public Vector2[] uv1 { get { return uv2; } set { uv2 = value; } }
-		public Color[] colors { get { return Arr(m_Colors); } set { m_Colors = Arr(value); } }
 		public int[] triangles {
 			get { List<int> l = new List<int>(); foreach (int[] t in m_Sub) l.AddRange(t); return l.ToArray(); }
 			set { m_Sub = new List<int[]> { Arr(value) }; RecalculateBounds(); }
 		}
-		public int vertexCount { get { return m_Vertices.Length; } }
-		public int subMeshCount { get { return m_Sub.Count; } set { m_Sub = new List<int[]>(m_Sub); while (m_Sub.Count < value) m_Sub.Add(new int[0]); if (value >= 0 && value < m_Sub.Count) m_Sub.RemoveRange(value, m_Sub.Count - value); } }
 		public Bounds bounds { get { return m_Bounds; } set { m_Bounds = value; } }
-		public int[] GetTriangles(int submesh) { return Arr(m_Sub[submesh]); }
-		public void SetTriangles(int[] triangles, int submesh) { m_Sub = new List<int[]>(m_Sub); subMeshCount = Math.Max(subMeshCount, submesh + 1); m_Sub[submesh] = Arr(triangles); RecalculateBounds(); }
-		public int[] GetIndices(int submesh) { return GetTriangles(submesh); }
 		public void Clear() { Clear(true); }
 		public void Clear(bool keepVertexLayout) {
 			m_Vertices = new Vector3[0]; m_Normals = new Vector3[0]; m_Uv = new Vector2[0]; m_Uv2 = new Vector2[0]; m_Tangents = new Vector4[0]; m_Colors = new Color[0];
@@ -163,8 +114,6 @@ namespace UnityEngine {
 			for (int i = 0; i < n.Length; i++) n[i] = n[i].normalized;
 			m_Normals = n;
 		}
-		public void Optimize() { }
-		public void MarkDynamic() { }
 	}
 
 	public class MeshFilter : Component {
@@ -183,11 +132,7 @@ namespace UnityEngine {
 	public class Renderer : Component {
 		bool m_Enabled = true;
 		Material[] m_Materials = new Material[0];
-		public bool castShadows = true, receiveShadows = true, useLightProbes;
-		public int lightmapIndex = -1, sortingOrder;
-		public string sortingLayerName = "";
 		public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
-		public bool isVisible { get { return m_Enabled && gameObject.activeInHierarchy; } }
 		public Material sharedMaterial {
 			get { return m_Materials.Length > 0 ? m_Materials[0] : null; }
 			set { Set(0, value); }
@@ -222,7 +167,6 @@ namespace UnityEngine {
 		}
 	}
 	public class MeshRenderer : Renderer { }
-	public class SkinnedMeshRenderer : Renderer { public Mesh sharedMesh; public Transform[] bones; }
 
 	internal static class BoundsExt {
 		// the world axis-aligned box around a local box carried by a transform
@@ -235,18 +179,14 @@ namespace UnityEngine {
 	}
 
 	public class Font : Object {
-		public Material material; public bool dynamic = true; public string[] fontNames = new string[0];
 		public Font() { name = ""; }
-		public Font(string name) { this.name = name; }
-		public bool HasCharacter(char c) { return true; }
 	}
 
 	public class TextMesh : Component {
 		string m_Text = "";
 		public Font font;
 		public int fontSize;
-		public FontStyle fontStyle;
-		public float characterSize = 1, lineSpacing = 1, tabSize = 4, offsetZ;
+		public float characterSize = 1, lineSpacing = 1, offsetZ;
 		public TextAnchor anchor = TextAnchor.UpperLeft;
 		public TextAlignment alignment = TextAlignment.Left;
 		public Color color = Color.white;
@@ -270,36 +210,12 @@ namespace UnityEngine {
 	}
 
 	public class ParticleSystem : Component {
-		bool m_Started, m_Playing, m_Paused; int m_Count;
-		public float emissionRate = 10, startSpeed = 5, startRotation, startSize = 1, startLifetime = 5, startDelay, duration = 5, time, gravityModifier, playbackSpeed = 1;
-		public Color startColor = Color.white;
-		public bool loop = true, enableEmission = true, playOnAwake = true;
-		public int maxParticles = 1000;
-		public ParticleSystemSimulationSpace simulationSpace;
-		public bool isPlaying { get { return m_Started ? m_Playing : playOnAwake; } }
-		public bool isStopped { get { return !isPlaying && !m_Paused; } }
-		public bool isPaused { get { return m_Paused; } }
-		public int particleCount { get { return m_Count; } }
-		public void Play() { Play(true); }
-		public void Play(bool withChildren) { m_Started = m_Playing = true; m_Paused = false; Children(withChildren, p => p.Play(false)); }
-		public void Stop() { Stop(true); }
-		public void Stop(bool withChildren) { m_Started = true; m_Playing = m_Paused = false; Children(withChildren, p => p.Stop(false)); }
-		public void Pause() { Pause(true); }
-		public void Pause(bool withChildren) { m_Started = true; m_Playing = false; m_Paused = true; Children(withChildren, p => p.Pause(false)); }
-		public void Clear() { Clear(true); }
-		public void Clear(bool withChildren) { m_Count = 0; Children(withChildren, p => p.Clear(false)); }
-		public void Emit(int count) { m_Count = Math.Min(maxParticles, m_Count + Math.Max(0, count)); }
-		public void Simulate(float t) { time += t; }
-		public bool IsAlive() { return isPlaying || m_Count > 0; }
-		void Children(bool with, Action<ParticleSystem> f) {
-			if (!with) return;
-			foreach (Component c in GetComponentsInChildren(typeof(ParticleSystem))) if (!ReferenceEquals(c, this)) f((ParticleSystem)c);
-		}
+		public float emissionRate = 10, startSpeed = 5, startRotation;
 	}
 
 	public class Camera : Behaviour {
-		public float fieldOfView = 60, nearClipPlane = 0.3f, farClipPlane = 1000, orthographicSize = 5, depth;
-		public bool orthographic, hdr, useOcclusionCulling = true;
+		public float fieldOfView = 60, nearClipPlane = 0.3f, farClipPlane = 1000, orthographicSize = 5;
+		public bool orthographic;
 		public Color backgroundColor = new Color(0.19f, 0.3f, 0.47f, 0);
 		public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
 		public int cullingMask = -1;
@@ -311,13 +227,10 @@ namespace UnityEngine {
 			get { float w = Screen.width, h = Screen.height; return new Rect(m_Rect.x * w, m_Rect.y * h, m_Rect.width * w, m_Rect.height * h); }
 			set { float w = Math.Max(1, Screen.width), h = Math.Max(1, Screen.height); m_Rect = new Rect(value.x / w, value.y / h, value.width / w, value.height / h); }
 		}
-		public int pixelWidth { get { return (int)pixelRect.width; } }
-		public int pixelHeight { get { return (int)pixelRect.height; } }
 		public float aspect {
 			get { if (m_Aspect > 0) return m_Aspect; Rect p = pixelRect; return p.height > 0 ? p.width / p.height : 1; }
 			set { m_Aspect = value; }
 		}
-		public void ResetAspect() { m_Aspect = -1; }
 		public static Camera main {
 			get {
 				Camera any = null;
@@ -329,13 +242,7 @@ namespace UnityEngine {
 				return any;
 			}
 		}
-		public static Camera current { get { return main; } }
-		public static Camera[] allCameras {
-			get { List<Camera> l = new List<Camera>(); foreach (Object o in Object.FindObjectsOfType(typeof(Camera))) { Camera c = o as Camera; if (c != null && c.enabled && c.gameObject.activeInHierarchy) l.Add(c); } return l.ToArray(); }
-		}
-		public bool RenderToCubemap(Cubemap cubemap) { return cubemap != null; }
 		public bool RenderToCubemap(Cubemap cubemap, int faceMask) { return cubemap != null; }
-		public void Render() { }
 		// half extents of the view at distance 1 (perspective) or of the view box (orthographic)
 		Vector2 Half() { float h = orthographic ? orthographicSize : (float)Math.Tan(fieldOfView * Mathf.Deg2Rad / 2); return new Vector2(h * aspect, h); }
 		Vector3 ViewportToLocal(Vector3 v) {
@@ -351,9 +258,6 @@ namespace UnityEngine {
 		public Vector3 WorldToViewportPoint(Vector3 p) { return LocalToViewport(Quaternion.Inverse(transform.rotation) * (p - transform.position)); }
 		public Vector3 ViewportToWorldPoint(Vector3 v) { return transform.position + transform.rotation * ViewportToLocal(v); }
 		public Vector3 WorldToScreenPoint(Vector3 p) { return ViewportToScreen3(WorldToViewportPoint(p)); }
-		public Vector3 ScreenToWorldPoint(Vector3 p) { return ViewportToWorldPoint(ScreenToViewport3(p)); }
-		public Vector3 ScreenToViewportPoint(Vector3 p) { return ScreenToViewport3(p); }
-		public Vector3 ViewportToScreenPoint(Vector3 v) { return ViewportToScreen3(v); }
 		public Ray ViewportPointToRay(Vector3 v) {
 			Vector3 o = ViewportToWorldPoint(new Vector3(v.x, v.y, nearClipPlane));
 			Vector3 d = orthographic ? transform.forward : o - transform.position;
@@ -363,52 +267,20 @@ namespace UnityEngine {
 	}
 
 	public class Light : Behaviour {
-		public LightType type = LightType.Point;
 		public Color color = Color.white;
-		public float intensity = 1, range = 10, spotAngle = 30, shadowStrength = 1, shadowBias = 0.05f;
-		public LightShadows shadows;
-		public int cullingMask = -1;
-		public Texture cookie;
 	}
 
 	public static class RenderSettings {
 		public static bool fog;
-		public static Color fogColor = new Color(0.5f, 0.5f, 0.5f, 1), ambientLight = new Color(0.2f, 0.2f, 0.2f, 1);
-		public static FogMode fogMode = FogMode.ExponentialSquared;
-		public static float fogDensity = 0.01f, fogStartDistance, fogEndDistance = 300, haloStrength = 0.5f, flareStrength = 1;
-		public static Material skybox;
-	}
-
-	public static class QualitySettings {
-		public static string[] names = { "Fastest", "Fast", "Simple", "Good", "Beautiful", "Fantastic" };
-		static int level = 3;
-		public static int pixelLightCount = 2, antiAliasing, vSyncCount = 1, masterTextureLimit, maximumLODLevel;
-		public static float shadowDistance = 40, lodBias = 1;
-		public static int GetQualityLevel() { return level; }
-		public static void SetQualityLevel(int index) { level = Mathf.Clamp(index, 0, names.Length - 1); }
-		public static void SetQualityLevel(int index, bool applyExpensiveChanges) { SetQualityLevel(index); }
+		public static Color ambientLight = new Color(0.2f, 0.2f, 0.2f, 1);
 	}
 
 	public static class Gizmos {
 		public static Color color = Color.white;
-		public static Matrix4x4 matrix = Matrix4x4.identity;
 		public static void DrawWireCube(Vector3 center, Vector3 size) { }
-		public static void DrawCube(Vector3 center, Vector3 size) { }
-		public static void DrawSphere(Vector3 center, float radius) { }
-		public static void DrawWireSphere(Vector3 center, float radius) { }
-		public static void DrawLine(Vector3 from, Vector3 to) { }
-		public static void DrawRay(Vector3 from, Vector3 direction) { }
 	}
 
 	public static class GUI {
-		public static Color color = Color.white, backgroundColor = Color.white, contentColor = Color.white;
-		public static int depth;
-		public static bool enabled = true;
 		public static void DrawTexture(Rect position, Texture image) { }
-		public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode) { }
-		public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode, bool alphaBlend) { }
-		public static void Label(Rect position, string text) { }
-		public static void Box(Rect position, string text) { }
-		public static bool Button(Rect position, string text) { return false; }
 	}
 }

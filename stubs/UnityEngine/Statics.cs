@@ -6,8 +6,6 @@ using System.Text;
 
 namespace UnityEngine {
 	public enum SendMessageOptions { RequireReceiver = 0, DontRequireReceiver = 1 }
-	public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, OSXWebPlayer = 3, OSXDashboardPlayer = 4, WindowsWebPlayer = 5, WindowsEditor = 7, IPhonePlayer = 8, PS3 = 9, XBOX360 = 10, Android = 11, LinuxPlayer = 13, WebGLPlayer = 17, WP8Player = 20 }
-	public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
 	public enum SystemLanguage {
 		Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch, English, Estonian, Faroese, Finnish, French, German,
 		Greek, Hebrew, Hungarian, Icelandic, Indonesian, Italian, Japanese, Korean, Latvian, Lithuanian, Norwegian, Polish, Portuguese, Romanian,
@@ -28,71 +26,23 @@ namespace UnityEngine {
 
 	public static class Debug {
 		static string S(object m) { return m == null ? "Null" : m.ToString(); }
-		public static bool isDebugBuild { get { return true; } }
 		public static void Log(object message) { Console.WriteLine(S(message)); }
-		public static void Log(object message, Object context) { Log(message); }
-		public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
-		public static void LogWarning(object message) { Console.WriteLine("Warning: " + S(message)); }
-		public static void LogWarning(object message, Object context) { LogWarning(message); }
-		public static void LogWarningFormat(string format, params object[] args) { LogWarning(string.Format(format, args)); }
 		public static void LogError(object message) { Console.WriteLine("Error: " + S(message)); }
-		public static void LogError(object message, Object context) { LogError(message); }
-		public static void LogErrorFormat(string format, params object[] args) { LogError(string.Format(format, args)); }
-		public static void LogException(Exception exception) { Console.WriteLine("Exception: " + exception); }
-		public static void LogException(Exception exception, Object context) { LogException(exception); }
-		public static void DrawLine(Vector3 start, Vector3 end) { }
-		public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
-		public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { }
-		public static void DrawRay(Vector3 start, Vector3 dir) { }
-		public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
-		public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration) { }
-		public static void Break() { }
 	}
 
 	public static class Time {
 		public static float time { get { return (float)Engine.time; } }
 		public static float deltaTime { get { return Engine.deltaTime; } }
-		public static float unscaledDeltaTime { get { return Engine.FrameTime; } }
-		public static float unscaledTime { get { return (float)Engine.realtime; } }
-		public static float smoothDeltaTime { get { return Engine.deltaTime; } }
 		public static float timeScale { get { return Engine.timeScale; } set { Engine.timeScale = Math.Max(0f, value); } }
 		public static int frameCount { get { return Engine.frameCount; } }
-		public static float realtimeSinceStartup { get { return (float)Engine.realtime; } }
-		public static float timeSinceLevelLoad { get { return (float)(Engine.time - Engine.levelTime); } }
-		public static float fixedTime { get { return (float)Engine.time; } }
-		public static float fixedDeltaTime = 0.02f;
-		public static float maximumDeltaTime = 1f / 3f;
 	}
 
 	public static class Application {
 		public static void LoadLevel(string name) { Engine.pendingLevel = name; }
-		public static void LoadLevel(int index) { if (index >= 0 && index < Engine.sceneOrder.Count) LoadLevel(Engine.sceneOrder[index]); else Debug.LogError("Level " + index + " couldn't be loaded."); }
 		public static AsyncOperation LoadLevelAsync(string name) { LoadLevel(name); return new AsyncOperation(); }
 		public static string loadedLevelName { get { return Engine.loadedLevel; } }
-		public static int loadedLevel { get { return Engine.sceneOrder.IndexOf(Engine.loadedLevel); } }
-		public static int levelCount { get { return Engine.sceneOrder.Count; } }
-		public static bool isLoadingLevel { get { return Engine.pendingLevel != null; } }
-		public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
-		public static bool isEditor { get { return false; } }
-		public static bool isMobilePlatform { get { return false; } }
-		public static bool isPlaying { get { return true; } }
 		public static SystemLanguage systemLanguage { get { return SystemLanguage.English; } }
-		public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
 		public static bool runInBackground = true;
-		public static int targetFrameRate = -1;
-		public static string version { get { return "1.0"; } }
-		public static string unityVersion { get { return "4.6.0"; } }
-		public static string bundleIdentifier { get { return "com.game"; } }
-		public static string persistentDataPath { get { return Path.GetDirectoryName(Path.GetFullPath(EngineHost.PlayerPrefsPath)); } }
-		public static string temporaryCachePath { get { return Path.GetTempPath(); } }
-		public static string dataPath { get { return AppContext.BaseDirectory; } }
-		public static string streamingAssetsPath { get { return Path.Combine(AppContext.BaseDirectory, "StreamingAssets"); } }
-		public static void OpenURL(string url) { Debug.Log("OpenURL: " + url); }
-		public static void Quit() {
-			foreach (MonoBehaviour mb in Engine.behaviours.ToArray()) if (!mb.destroyed && mb.m_Awoken) Engine.Call(mb, "OnApplicationQuit");
-			PlayerPrefs.Save();
-			EngineHost.QuitRequested = true;
-		}
 	}
 
 	public static class PlayerPrefs {
@@ -137,14 +87,10 @@ namespace UnityEngine {
 		static void Set(string key, object value) { P[key] = value; Save(); }
 		public static bool HasKey(string key) { return P.ContainsKey(key); }
 		public static void DeleteKey(string key) { if (P.Remove(key)) Save(); }
-		public static void DeleteAll() { P.Clear(); Save(); }
 		public static void SetInt(string key, int value) { Set(key, value); }
-		public static void SetFloat(string key, float value) { Set(key, value); }
 		public static void SetString(string key, string value) { Set(key, value ?? ""); }
 		public static int GetInt(string key) { return GetInt(key, 0); }
 		public static int GetInt(string key, int defaultValue) { object v; return P.TryGetValue(key, out v) && v is int ? (int)v : defaultValue; }
-		public static float GetFloat(string key) { return GetFloat(key, 0f); }
-		public static float GetFloat(string key, float defaultValue) { object v; return P.TryGetValue(key, out v) && v is float ? (float)v : defaultValue; }
 		public static string GetString(string key) { return GetString(key, ""); }
 		public static string GetString(string key, string defaultValue) { object v; return P.TryGetValue(key, out v) && v is string ? (string)v : defaultValue; }
 	}
@@ -153,7 +99,6 @@ namespace UnityEngine {
 		internal static Dictionary<string, TextAsset> texts = new Dictionary<string, TextAsset>();
 		static readonly string[] textExtensions = { ".txt", ".json", ".xml", ".csv", ".bytes", ".html", ".htm", ".yaml", ".fnt" };
 		public static Object Load(string path) { return Load(path, typeof(Object)); }
-		public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
 		public static Object Load(string path, Type systemTypeInstance) {
 			Object o;
 			if (Engine.resources.TryGetValue(path, out o) && o && systemTypeInstance.IsInstanceOfType(o)) return o;
@@ -184,21 +129,13 @@ namespace UnityEngine {
 			}
 			Object[] r = (Object[])Array.CreateInstance(type, l.Count); l.CopyTo(r); return r;
 		}
-		public static T[] FindObjectsOfTypeAll<T>() where T : Object { return Array.ConvertAll(FindObjectsOfTypeAll(typeof(T)), o => (T)o); }
-		public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation(); }
-		public static void UnloadAsset(Object assetToUnload) { }
 	}
 
 	public static class Screen {
 		public static int width = 1280, height = 720;
-		public static float dpi = 160f;
-		public static bool fullScreen;
-		public static void SetResolution(int w, int h, bool full) { width = w; height = h; fullScreen = full; }
-		public static void SetResolution(int w, int h, bool full, int preferredRefreshRate) { SetResolution(w, h, full); }
 	}
 
 	public struct Touch {
-		public int fingerId { get; set; }
 		public Vector2 position { get; set; }
 		public Vector2 deltaPosition { get; set; }
 		public float deltaTime { get; set; }
@@ -236,19 +173,14 @@ namespace UnityEngine {
 		}
 		public static bool GetKey(KeyCode key) { return held.Contains(key) || key == KeyCode.Mouse0 && mouseHeld; }
 		public static bool GetKeyDown(KeyCode key) { return down.Contains(key) || key == KeyCode.Mouse0 && mouseDown; }
-		public static bool GetKeyUp(KeyCode key) { return up.Contains(key) || key == KeyCode.Mouse0 && mouseUp; }
 		public static bool GetMouseButton(int button) { return button == 0 && mouseHeld; }
 		public static bool GetMouseButtonDown(int button) { return button == 0 && mouseDown; }
 		public static bool GetMouseButtonUp(int button) { return button == 0 && mouseUp; }
-		public static bool anyKey { get { return held.Count > 0 || mouseHeld; } }
-		public static bool anyKeyDown { get { return down.Count > 0 || mouseDown; } }
 		public static Vector3 mousePosition { get { return mouse; } }
 		public static Vector3 acceleration { get { return EngineHost.Acceleration; } }
 		public static string inputString { get { return text; } }
 		public static int touchCount { get { return touchList.Length; } }
 		public static Touch[] touches { get { return (Touch[])touchList.Clone(); } }
-		public static Touch GetTouch(int index) { return touchList[index]; }
-		public static bool multiTouchEnabled = true;
 		public static float GetAxis(string axisName) { return 0f; }
 	}
 }
