@@ -1,5 +1,5 @@
 // The port screens in the sea scene (shipyard, cargo and crew, upgrades, crew pay, scrapping, fleet orders, ship info, tavern,
-// reputation, pirates), each a window opened by a HUD button in port; and the buildings a captured base shows.
+// reputation, pirates, captain skills, the passenger offer), each a window opened by a HUD button in port; and the buildings a captured base shows.
 using UnityEngine;
 
 namespace Host {
@@ -21,6 +21,8 @@ namespace Host {
 			Tavern(ui);
 			Reputation(ui);
 			Pirates(ui);
+			Skills(ui);
+			Passenger(ui);
 			Buildings();
 		}
 
@@ -320,6 +322,51 @@ namespace Host {
 				p.text[i] = Txt("Text" + (i + 1), w, 0, 5 - 1.5f * i);
 				p.flag[i] = At(B.Quad("Flag" + (i + 1), w), -6, 5 - 1.5f * i).GetComponent<Renderer>();
 			}
+			w.SetActive(false);
+		}
+
+		/// <summary>
+		/// Ship_UI_Skills: the captain skill buttons (MUI_click_Upgrade: skill, prerequisite) and the description window; the
+		/// HUD button's mark (ShowWhenSkillPoints) shows while skill points are left.
+		/// </summary>
+		static void Skills(GameObject ui) {
+			GameObject w = Window("Skills", ui, out GameObject open, out _);
+			B.Quad("SkillPointsMark", open).AddComponent<ShowWhenSkillPoints>();
+			var s = w.AddComponent<Ship_UI_Skills>();
+			s.title = Txt("Title", w, 0, 6);
+			s.buttons = B.Go("Buttons", w);
+			// The skill numbers the game reads, each with the one it needs first (placeholder data).
+			int[,] skills = { { 1, 0 }, { 2, 1 }, { 3, 0 }, { 4, 3 }, { 5, 0 }, { 7, 0 }, { 8, 7 }, { 9, 0 }, { 10, 9 }, { 11, 0 }, { 12, 11 },
+				{ 14, 0 }, { 15, 0 }, { 16, 0 }, { 17, 0 }, { 23, 0 }, { 24, 0 }, { 25, 1 }, { 26, 0 }, { 27, 23 }, { 28, 0 }, { 29, 28 } };
+			for (int i = 0; i < skills.GetLength(0); i++) {
+				int id = skills[i, 0];
+				var c = At(B.Label(B.Button("Button_Skill" + id, s.buttons), "S" + id), -12 + 2.4f * (i % 9), 4 - 2 * (i / 9)).AddComponent<MUI_click_Upgrade>();
+				c.skills = s;
+				c.id = id;
+				c.prev = skills[i, 1];
+			}
+			GameObject d = s.descriptionWindow = B.Go("Description", w);
+			s.descriptionTitle = Txt("DescriptionTitle", d, 0, 3);
+			s.descriptionText = Txt("DescriptionText", d, 0, 2);
+			s.icon = At(B.Quad("Icon", d), -4, 3).GetComponent<Renderer>();
+			s.upgradeButton = Btn("Button_Learn", d, 2, -4, w, "UpgradeNow");
+			foreach (GameObject b in new[] { s.upgradeButton, Btn("Button_Back", d, -2, -4, null, null) }) {
+				b.GetComponent<MUI_Button>().hide = d;
+				b.GetComponent<MUI_Button>().show = s.buttons;
+			}
+			w.SetActive(false);
+		}
+
+		/// <summary>
+		/// Passenger_Button: the passenger offer among the port buttons (a town's, on the days it offers one; a tap takes the
+		/// passenger) and its window, which shows the fare paid on arrival.
+		/// </summary>
+		static void Passenger(GameObject ui) {
+			GameObject w = Window("Passenger", ui, out GameObject open, out _);
+			open.GetComponent<MUI_Button>().show = null;
+			var p = open.AddComponent<Passenger_Button>();
+			p.windowEnd = w;
+			p.textEnd = Txt("Text", w, 0, 2);
 			w.SetActive(false);
 		}
 

@@ -23,6 +23,21 @@ public class Passenger
 	}
 
 	/// <summary>
+	/// Takes a passenger to another town (Map's pick of the day) if the fleet can sail there; the
+	/// fare is the distance in miles. True when taken.
+	/// </summary>
+	public virtual bool Take()
+	{
+		int a = Map.GetRandomTownExept(Player.area);
+		Location l = Map.GetLocation(a);
+		if (!l || !Player.CanSailTo(a, l.party))
+			return false;
+		area = a;
+		fare = Map.GetDistanceInMiles(Player.area, a);
+		return true;
+	}
+
+	/// <summary>
 	/// On arrival pays the fare scaled by the town's passenger price, writes it into textEnd and
 	/// lets the passenger off; true when that happened.
 	/// </summary>

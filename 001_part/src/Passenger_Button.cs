@@ -33,4 +33,6 @@ public class Passenger_Button : MonoBehaviour
 		//show numbers without/with passenger
 		if(Player.passenger.Has()) windowEnd.SetActive(Player.passenger.Check(textEnd));
 	}
+
+	public void Click(){if(Player.passenger.Take()) Destroy(gameObject);}
 }

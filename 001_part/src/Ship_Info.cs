@@ -88,6 +88,8 @@ public class Ship_Info : MonoBehaviour
 
 	public void	SetSail()
 	{
+		if (Player.GetNumberOfShipsReadyToSail() >= Player.GetMaxFleetSize())
+			return;
 		ship.manifest.activeShip = true;
 		UpdateButtons();
 	}
