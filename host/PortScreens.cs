@@ -1,4 +1,4 @@
-// The port screens in the sea scene (shipyard, cargo and crew, upgrades, crew pay, scrapping, fleet orders, ship info, tavern,
+// The port screens in the sea scene (shipyard, cargo and crew, market, upgrades, crew pay, scrapping, fleet orders, ship info, tavern,
 // reputation, pirates), each a window opened by a HUD button in port; and the buildings a captured base shows.
 using UnityEngine;
 
@@ -12,6 +12,7 @@ namespace Host {
 			count = 0;
 			BuyShip(ui);
 			CargoExchange(ui);
+			Market(ui);
 			Upgrades(ui);
 			Crew(ui);
 			Payment(ui, hud);
@@ -111,17 +112,48 @@ namespace Host {
 			c.sliderText = Txt("SliderText", h, -4, 0);
 			c.sliderWeightText = Txt("SliderWeight", h, 4, 0);
 			c.button = new[] { At(B.Label(B.Quad("Down", h), "DOWN"), -6, -1), At(B.Label(B.Quad("Up", h), "UP"), -6, -1), At(B.Quad("Icon", h), -6, 0) };
+			Slider(h);
+			Btn("Button_Move", h, 5, -1, w, "ProceedMove");
+			c.noSpaceWondow = NoSpace(w);
+			w.SetActive(false);
+		}
+
+		/// <summary>The note a hold with no space shows, closed by its button.</summary>
+		static GameObject NoSpace(GameObject w) {
+			GameObject n = At(B.Go("NoSpaceWindow", w), 0, -5);
+			B.Text("Text", n, "tNoSpaceForMoreCargo").gameObject.AddComponent<hy>();
+			Btn("Button_CloseNoSpace", n, 0, -1.5f, null, null).GetComponent<MUI_Button>().hide = n;
+			n.SetActive(false);
+			return n;
+		}
+
+		/// <summary>Ship_UI_Market (in a town): the ship's hold (tap: sell) over the market's (tap: buy), and the amount helper.</summary>
+		static void Market(GameObject ui) {
+			GameObject w = Window("Market", ui);
+			Gate("Market").showInBase = false;
+			Gate("Market").showOnlyIfHaveShip = true;
+			var s = w.AddComponent<Ship_UI_Market>();
+			s.cargo1 = At(B.Go("Cargo1", w), -12, 4).transform;
+			s.cargo2 = At(B.Go("Cargo2", w), -12, -1).transform;
+			s.name1 = Txt("Name1", w, 0, 5);
+			GameObject h = At(B.Go("CargoHelper", w, typeof(CargoHelper)), 0, -5);
+			s.helper = h.GetComponent<CargoHelper>();
+			s.helper.sliderText = Txt("SliderText", h, -4, 0);
+			s.helper.weightText = Txt("Text", At(B.Go("Weight", h), 4, 0), 0, 0);
+			s.helper.icon = At(B.Quad("Icon", h), -6, 0).GetComponent<Renderer>();
+			Slider(h);
+			Btn("Button_OK", h, 5, -1, h, "End");
+			s.noSpaceWindow = NoSpace(w);
+			w.SetActive(false);
+		}
+
+		/// <summary>The amount helpers' slider (the amount is 1 + its value times the helper's maximum).</summary>
+		static void Slider(GameObject h) {
 			GameObject slider = At(B.Button("Slider", h, typeof(MUI_Slider)), 0, -1);
 			slider.transform.localScale = new Vector3(6, 1, 1);
 			var sl = slider.GetComponent<MUI_Slider>();
 			sl.val = eSlider.usage;
 			sl.square = B.Quad("Square", slider).transform;
-			Btn("Button_Move", h, 5, -1, w, "ProceedMove");
-			c.noSpaceWondow = At(B.Go("NoSpaceWindow", w), 0, -5);
-			B.Text("Text", c.noSpaceWondow, "tNoSpaceForMoreCargo").gameObject.AddComponent<hy>();
-			Btn("Button_CloseNoSpace", c.noSpaceWondow, 0, -1.5f, null, null).GetComponent<MUI_Button>().hide = c.noSpaceWondow;
-			c.noSpaceWondow.SetActive(false);
-			w.SetActive(false);
 		}
 
 		/// <summary>A crew count that is its own button (the screen hides it for a warehouse).</summary>
@@ -270,6 +302,7 @@ namespace Host {
 			// Each shows the ship's state (Ship_Info.UpdateButtons) and a click changes it.
 			s.stayButton = Btn("Button_StaysInPort", w, 0, -7, w, "SetSail");
 			s.sailButton = Btn("Button_SailsWithFleet", w, 0, -7, w, "StayInPort");
+			s.repairButton = Btn("Button_Repair", w, 4, -7, w, "Repair");
 			B.Fill(At(B.Quad("HP", w), 8, 4).AddComponent<Ship_HP_bar>(), 1).playerShip = true;
 			w.SetActive(false);
 		}

@@ -35,6 +35,8 @@ namespace Host {
 			ctl.sailOnBackButton = B.Label(B.Target(At(B.Button("Button_SailOnBack", hud), -11, -4), sc, "SetSailBack", 1f), "AFT +");
 			ctl.sailOffBackButton = B.Label(B.Target(At(B.Button("Button_SailOffBack", hud), -11, -6), sc, "SetSailBack", -1f), "AFT -");
 			B.Fill(ctl);
+			// The repair kit, at sea only (a port removes it).
+			B.Label(B.Target(At(B.Button("Button_RepairKit", hud, typeof(HideWhenNoRepairKit)), -9, -4), sc, "UseRepairKit"), "REPAIR KIT");
 			B.Label(B.Target(At(B.Button("Button_ExitGame", hud), -13, 7), sc, "ExitGame"), "MENU");
 			BuildAbordage(ui, hud);
 			BattleParts.Sea(ui, hud);

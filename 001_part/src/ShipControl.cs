@@ -1076,6 +1076,14 @@ public class ShipControl : MonoBehaviour
         UpdateAmmoText();
     }
 
+    public virtual void  UseRepairKit()
+    {
+        if (ship == null || Player.special.GetRepairKitCount() < 1)
+            return;
+        Player.special.AddRepairKit(-1);
+        Ship_Info.Repair(ship, int.MaxValue);
+    }
+
     public virtual bool  ZoomIsOn()
     {
 

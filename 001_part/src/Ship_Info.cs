@@ -92,6 +92,36 @@ public class Ship_Info : MonoBehaviour
 		UpdateButtons();
 	}
 
+	public void Repair()
+	{
+		Player.gold -= Repair(ship, Player.gold);
+		Player.RaiseChangesCounter();
+		UpdateButtons();
+		PrintShip();
+	}
+
+	/// <summary>
+	/// Repairs the hull (right, left), the sails (fore, aft) and the missing cannons as far as gold pays; returns the cost.
+	/// </summary>
+	public static int Repair(Ship s, int gold)
+	{
+		Manifest m = s.manifest;
+		int cost = 0;
+		int[] has = { m.hull, m.hullLeft, m.sail, m.sailBack };
+		for (int i = 0; i < 4; i++)
+		{
+			int price = i < 2 ? Cargo.hullRepairPrice : Cargo.sailRepairPrice;
+			int n = Mathf.Min((i < 2 ? ShipData.GetHull(m) : ShipData.GetSail(m)) - has[i], (gold - cost) / price);
+			if (n < 1)
+				continue;
+			if (i < 2) s.RepairHull(i == 1, n); else s.RepairSail(i == 3, n);
+			cost += n * price;
+		}
+		int guns = m.GetTotalGunsCount();
+		s.RepairCannons((gold - cost) / Cargo.cannonMountPrice);
+		return cost + (m.GetTotalGunsCount() - guns) * Cargo.cannonMountPrice;
+	}
+
 	public IEnumerator ShowCargo()
 	{
 		yield return null;

@@ -7,7 +7,7 @@ using Object = UnityEngine.Object;
 
 public class MapMissionTests {
 	/// <summary>Main menu → Play → the sea at the first island (area 267, task 0), with its own PlayerPrefs file.</summary>
-	static void NewGame() {
+	internal static void NewGame() {
 		TestGame.Start();
 		Time.timeScale = 10;
 		TestGame.PlayToSea();
@@ -39,7 +39,7 @@ public class MapMissionTests {
 		Host.Scenes.Click("Location_" + area);
 	}
 
-	static void SailTo(int area) {
+	internal static void SailTo(int area) {
 		Choose(area);
 		ClickAndLoad("Button_SetSail");
 		Assert.Equal(area, Player.area);
