@@ -119,7 +119,7 @@ namespace Host {
 			f.mainScreen = hud;
 			f.fightButton = B.Label(B.Target(B.Button("Button_Fight", go), go, "StartFight"), "FIGHT");
 			f.fightButton.transform.localPosition = new Vector3(3, -6, 5);
-			f.fightScreen = B.Go("FightScreen", go);
+			f.fightScreen = B.Go("FightScreen", go, typeof(LockGameInput));
 			f.fightScreen.transform.localPosition = new Vector3(0, 0, 5);
 			f.name1 = B.Text("Name1", f.fightScreen);
 			f.crew1 = B.Text("Crew1", f.fightScreen);

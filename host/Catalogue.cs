@@ -46,6 +46,7 @@ namespace Host {
 			Battery(go, 3, k > 5 ? 1 : 0, new Vector3(0, 1, -6));
 			go.AddComponent<ShipAI>();
 			BattleParts.Ship(go);
+			DisplayParts.Ship(go);
 		}
 
 		static void Battery(GameObject ship, int dir, int guns, Vector3 pos) {

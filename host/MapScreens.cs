@@ -26,6 +26,7 @@ namespace Host {
 				g.startEnemy = B.Go("StartEnemy", go).transform;
 				g.fort = Fort(go);
 				Town(go);
+				B.Quad("Fort_Info", go).AddComponent<Fort_Info>();	// the fort's HP bar during an attack
 			});
 			EngineHost.Prefab("Area/Area_base", go => {
 				var g = go.AddComponent<Location_GenerateBase>();
@@ -34,6 +35,8 @@ namespace Host {
 				g.startPlayer = B.Tagged("StartPlayer", go, "Start_Player", new Vector3(0, 0, 40)).transform;
 				g.startPlayerAttack = B.Tagged("StartPlayerAttack", go, "Start_Player_AttackBase", Vector3.zero).transform;
 				g.startEnemy = B.Go("StartEnemy", go).transform;
+				B.Quad("Flag", go).AddComponent<Flag>().@base = true;
+				B.Quad("FlagHomeParty", go).AddComponent<FlagHomeParty>();
 			});
 			foreach (string part in new[] { "base", "floor", "roof", "balcony_short", "balcony_long", "chimney", "door", "window", "wall_long", "wall_short" })
 				for (int i = 0; i < 3; i++)
@@ -86,6 +89,7 @@ namespace Host {
 			h.blockWall = B.Quad("PartWall", t.block);
 			t.root = B.Go("Root", go, typeof(MeshMerger));
 			t.flag = B.Quad("Flag", go);
+			t.flag.AddComponent<Flag>().town = true;
 			t.bank = new[] { B.Quad("Bank0", go), B.Quad("Bank1", go), B.Quad("Bank2", go) };
 			t.wall = new[] { B.Quad("Wall0", go) };
 			t.church = new[] { B.Quad("Church0", go) };
@@ -122,7 +126,7 @@ namespace Host {
 		/// <summary>TaskManager with the task window it opens, and the HUD's task button with its new-task badge.</summary>
 		public static void Tasks(GameObject ui, GameObject hud) {
 			var tm = B.Go("TaskManager", ui, typeof(TaskManager)).GetComponent<TaskManager>();
-			GameObject window = B.Go("TaskWindow", ui);
+			GameObject window = B.Go("TaskWindow", ui, typeof(LockGameInput));
 			window.transform.localPosition = new Vector3(0, 0, 4);
 			GameObject close = B.Label(B.Button("Button_CloseTask", window, typeof(MUI_Button)), "CLOSE");
 			close.GetComponent<MUI_Button>().hide = window;

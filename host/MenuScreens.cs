@@ -79,6 +79,7 @@ namespace Host {
 
 			GameObject pause = B.Go("Pause", missionUI, typeof(Pause));
 			GameObject window = At(B.Quad("PauseWindow", pause), 0, 0);
+			window.AddComponent<LockGameInput>();
 			window.transform.localPosition += new Vector3(0, 0, -0.5f);
 			B.Text("Text", window, "PAUSE");
 			B.Label(B.Target(At(B.Button("Button_Pause", hud), 13, 3.5f), pause, "PauseOn"), "PAUSE").GetComponent<MUI_Button>().show = window;
@@ -94,7 +95,7 @@ namespace Host {
 		}
 
 		static GameIAPShop Shop(GameObject parent, GameObject hud) {
-			GameObject go = B.Go("IAPShop", parent);
+			GameObject go = B.Go("IAPShop", parent, typeof(LockGameInput));
 			go.transform.localPosition = new Vector3(0, 0, -0.5f);   // in front of the HUD
 			var shop = go.AddComponent<GameIAPShop>();
 			shop.gameCallbacks = B.Fill(go.AddComponent<GameIAPShop_Callbacks>());

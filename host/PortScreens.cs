@@ -39,7 +39,7 @@ namespace Host {
 		/// shows in a base and a town (ShowGameCondition), where the caller may narrow it.
 		/// </summary>
 		static GameObject Window(string name, GameObject ui, out GameObject open, out GameObject close) {
-			GameObject w = B.Go(name, ui);
+			GameObject w = B.Go(name, ui, typeof(LockGameInput));
 			w.transform.localPosition = new Vector3(0, 0, 4.5f);
 			open = B.Button("Button_" + name, bar);
 			open.transform.localPosition = new Vector3(count % 2 == 0 ? 10.8f : 12.6f, 4 - count / 2 * 1.4f, 5);
@@ -178,7 +178,7 @@ namespace Host {
 		static void Payment(GameObject ui, GameObject hud) {
 			GameObject go = B.Go("Payment", ui);
 			var p = go.AddComponent<Ship_UI_Payment>();
-			GameObject w = B.Go("PaymentWindow", go);
+			GameObject w = B.Go("PaymentWindow", go, typeof(LockGameInput));
 			w.transform.localPosition = new Vector3(0, 0, 4.5f);
 			p.buttonPayOnMap = Btn("Button_PayCrew", hud, -9, 7, go, "UpdatePaymentText");
 			p.buttonPayOnMap.transform.localPosition += Vector3.forward * 5;

@@ -8,7 +8,7 @@ namespace Host {
 			MapScreens.Areas();	// the areas Location.StartMission loads
 			EngineHost.Prefab("Area/Area_Multiplayer", go => { });
 
-			EngineHost.Prefab("ShipShadow", go => Art(go));
+			EngineHost.Prefab("ShipShadow", go => { Art(go); go.AddComponent<ShipShadow>(); });
 			EngineHost.Prefab("Shoot_BigSmoke", go => { });
 			foreach (string fx in new[] { "ExplBarrel", "ExplCannon", "ExplWater", "FireOnWater" })
 				EngineHost.Prefab(fx, go => { });

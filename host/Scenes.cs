@@ -47,6 +47,8 @@ namespace Host {
 				case "tilt": EngineHost.Acceleration = new Vector3(Num(w[1]), Num(w[2]), Num(w[3])); break;
 				case "send": Send(w[1], w[2], w.Length > 3 ? w[3] : null); break;
 				case "click": Click(line.Trim().Substring(5).Trim()); break;   // the rest of the line: paths may hold spaces
+				case "hold": Hold(w[1], Num(w[2])); break;
+				case "release": EngineHost.SetMouse(Input.mousePosition, false); EngineHost.Step(); break;
 				case "show": Show(o); break;
 				default: o.WriteLine("unknown command: " + w[0]); break;
 				}
@@ -90,6 +92,13 @@ namespace Host {
 			EngineHost.SetMouse(p, true);
 			EngineHost.Step();
 			EngineHost.SetMouse(p, false);
+			EngineHost.Step();
+		}
+
+		/// <summary>The pointer down at the object's point x (-1..1 of its half-width) right of its centre, kept down until release.</summary>
+		public static void Hold(string path, float x) {
+			GameObject go = Find(path);
+			EngineHost.SetMouse(CameraOf(go).WorldToScreenPoint(go.transform.TransformPoint(new Vector3(x / 2, 0, 0))), true);
 			EngineHost.Step();
 		}
 

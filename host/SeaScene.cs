@@ -5,7 +5,7 @@ namespace Host {
 	static class SeaScene {
 		public static void Build() {
 			// Party first: its Awake fills the party table that Player.Init writes to.
-			B.Fill(B.Go("Party", (Transform)null, typeof(Party)).GetComponent<Party>());
+			B.Fill(B.Go("Party", (Transform)null, typeof(Party)).GetComponent<Party>(), 22);	// a flag for each party
 
 			// The camera: CameraMovement.t is read by many scripts from their first Update.
 			GameObject cam = B.Go("Main Camera", (Transform)null, typeof(Camera), typeof(CameraMovement));
@@ -35,9 +35,11 @@ namespace Host {
 			ctl.sailOnBackButton = B.Label(B.Target(At(B.Button("Button_SailOnBack", hud), -11, -4), sc, "SetSailBack", 1f), "AFT +");
 			ctl.sailOffBackButton = B.Label(B.Target(At(B.Button("Button_SailOffBack", hud), -11, -6), sc, "SetSailBack", -1f), "AFT -");
 			B.Fill(ctl);
+			B.Label(At(B.Button("Button_Wheel", hud, typeof(SteeringWheel)), 8, -6), "WHEEL").transform.localScale = new Vector3(4, 1.5f, 1);
 			B.Label(B.Target(At(B.Button("Button_ExitGame", hud), -13, 7), sc, "ExitGame"), "MENU");
 			BuildAbordage(ui, hud);
 			BattleParts.Sea(ui, hud);
+			DisplayParts.Sea(hud);
 			PortScreens.Build(ui, hud);
 
 			GameObject msg = At(B.Quad("Message", ui), 0, 5);
@@ -79,6 +81,7 @@ namespace Host {
 			var port = B.Go("PortName", hud, typeof(PortName)).GetComponent<PortName>();
 			port.text = B.Text("Text", port.gameObject);
 			port.bkg = B.Quad("Bkg", port.gameObject).transform;
+			hud.AddComponent<ReadyToSailCheck>();	// its Start asks whether the ship is in port
 		}
 
 		/// <summary>A HUD button's place on the MUI camera's screen plane.</summary>
@@ -94,7 +97,7 @@ namespace Host {
 			a.mainScreen = hud;
 			a.abordageButton = B.Target(At(B.Button("Button_Board", go), 0, -6), go, "StartAbordage");
 			B.Label(a.abordageButton, "BOARD");
-			a.abordageScreen = B.Go("AbordageScreen", go);
+			a.abordageScreen = B.Go("AbordageScreen", go, typeof(LockGameInput));
 			a.cargo1 = At(B.Go("Cargo1", a.abordageScreen), -12, 3).transform;
 			a.cargo2 = At(B.Go("Cargo2", a.abordageScreen), 2, 3).transform;
 			a.name1 = B.Text("Name1", a.cargo1.gameObject);
@@ -121,6 +124,7 @@ namespace Host {
 			mu.mapButton.GetComponent<MUI_Button>().show = map;
 			B.Label(mu.mapButton, "MAP");
 			GameObject box = At(B.Quad("MessageBoxWindow", go), 0, 0);
+			box.AddComponent<LockGameInput>();
 			string[] buttons = { "ButtonNo", "ButtonClose", "ButtonYes" };
 			for (int i = 0; i < buttons.Length; i++) {
 				GameObject b = B.Label(B.Target(B.Button(buttons[i], box), go, "OnClickMessageBox" + buttons[i].Substring(6)), buttons[i].Substring(6).ToUpper());
@@ -144,7 +148,7 @@ namespace Host {
 
 		/// <summary>The map window: Map, its scroll, map parts holding the Location icons, and the trip controls Location.Click finds.</summary>
 		static GameObject BuildMap(GameObject ui) {
-			GameObject go = B.Go("Map_UI", ui, typeof(Map));
+			GameObject go = B.Go("Map_UI", ui, typeof(Map), typeof(LockGameInput));
 			go.transform.localPosition = new Vector3(0, 0, 6);
 			var map = go.GetComponent<Map>();
 			GameObject scroll = B.Go("Scroll", go, typeof(MUI_Scroll));

@@ -3,9 +3,9 @@ using UnityEngine;
 /// <summary>
 /// Turns the pointer into UI events. Sits on the MUI camera ("MUI_Camera"). A press is raycast
 /// through that camera: the hit object gets Down, and on release without a drag Click; a pressed
-/// MUI_Slider gets MoveSlider while the pointer moves. Movement past a few pixels is a drag (drag,
-/// vDrag in pixels this frame); two touches pinching, or the mouse wheel, are a zoom (zoomVal,
-/// positive when spreading).
+/// MUI_Slider or SteeringWheel gets MoveSlider while the pointer moves over it. Movement past a
+/// few pixels is a drag (drag, vDrag in pixels this frame); two touches pinching, or the mouse
+/// wheel, are a zoom (zoomVal, positive when spreading).
 /// </summary>
 public class MUI_Input : MonoBehaviour
 {
@@ -105,7 +105,7 @@ public class MUI_Input : MonoBehaviour
 			if (!moved && (pos - pressPos).magnitude > dragThreshold) moved = true;
 			if (moved)
 			{
-				if (downObject && downObject.GetComponent<MUI_Slider>())
+				if (downObject && (downObject.GetComponent<MUI_Slider>() || downObject.GetComponent<SteeringWheel>()))
 				{
 					if (HitTest(pos) == downObject) downObject.SendMessage("MoveSlider");
 				}

@@ -18,6 +18,12 @@ public class BattleTests {
 		return ShipControl.GetShip();
 	}
 
+	/// <summary>The task window a new game opens two seconds after the load, closed: while it is open, keys and tilt do nothing.</summary>
+	static void CloseTaskWindow() {
+		EngineHost.Wait(2);
+		Host.Scenes.Click("Button_CloseTask");
+	}
+
 	/// <summary>A ship of another party as Mission spawns one, placed beside the player's ship and heading the same way.</summary>
 	static Ship Spawn(int id, eParty party, eAI ai, float right, float ahead) {
 		Transform me = ShipControl.GetShip().transform;
@@ -56,6 +62,7 @@ public class BattleTests {
 	public void SailsDriveTheShipAndTheTiltSteersIt() {
 		Ship me = NewGameAtSea("Button_Options", "Check_Tilt", "Button_Back");
 		Assert.True(MUI_data.Get(eCheck.gyroscope));
+		CloseTaskWindow();
 		Vector3 start = me.transform.position;
 		EngineHost.Acceleration = new Vector3(0.2f, 0, 0);
 		Host.Scenes.Send("ShipControl", "SetSail", "1");
@@ -82,6 +89,7 @@ public class BattleTests {
 	[Fact]
 	public void ABroadsideAtAnEnemyInRangeDamagesIt() {
 		Ship me = NewGameAtSea("Button_Options", "Check_Aim", "Button_Back");	// auto-aim off: the key fires
+		CloseTaskWindow();
 		Ship enemy = Spawn(ShipData.GetPirateShip(1), eParty.pirate1, eAI.stay, 30, 0);
 		me.manifest.hold.Add(eCargo.ball, 10);
 		Host.Scenes.Send("ShipControl", "ChangeShipMode", "-1");	// guns

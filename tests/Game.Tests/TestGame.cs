@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Reflection;
 using System.Threading;
 using UnityEngine;
 
@@ -43,6 +44,8 @@ static class TestGame {
 	public static void Start(string prefs = null, Action before = null) {
 		Fresh(prefs);
 		Player.ClearAllMembers();
+		foreach (string f in new[] { "lockedInputKeysCounter", "lockedCameraCounter" })	// no window is open in a new process
+			typeof(LockGameInput).GetField(f, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, 0);
 		before?.Invoke();
 		Host.Scenes.Start();
 	}
