@@ -76,6 +76,12 @@ namespace Host {
 			Loc(part0, "Port Royal", eLoc.town, eParty.british, 101, -2.5f, -1);
 			Loc(part0, "Santa Cruz", eLoc.@base, eParty.player, 0, 1, 2);
 			Loc(part0, "Fort Rocher", eLoc.@base, eParty.player, 1, -1, 2.5f);
+			// Bases 2..11 (Pirates.GetPirateLocation, Player.Victory), each held by the pirate band that operates from it.
+			string[] names = { "Isla Negra", "Cayo Hueso", "Bahia Roja", "Punta Sombra", "Roca Verde", "Ile Noire", "Cayo Lobos", "Fort Sable", "Bahia Muerta", "Punta Calavera" };
+			eParty[] bands = { eParty.pirate3, eParty.pirate4, eParty.pirate5, eParty.pirate3, eParty.pirate5, eParty.pirate6, eParty.pirate4, eParty.pirate6, eParty.pirate4, eParty.pirate7 };
+			float[] x = { -3, 3, -1, 2.5f, 5, 8, 6.5f, 9, 8, 10 }, y = { 1.5f, -1, -2.5f, 2.5f, 2, -1, -2, 1.5f, 3, -0.5f };
+			for (int a = 2; a < 12; a++)
+				Loc(a < 6 ? part0 : part1, names[a - 2], eLoc.@base, bands[a - 2], a, x[a - 2], y[a - 2]);
 			Loc(part1, "Mission 210", eLoc.mission, eParty.player, 210, 6, 0);
 			Loc(part1, "Tortuga", eLoc.town, eParty.french, 102, 7, 1);
 			return new[] { part0, part1 };

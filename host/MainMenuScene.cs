@@ -1,4 +1,5 @@
-// Scene "mainmenu": the Play button (into the game through the shipyard), the daily reward button and the cloud status line; the services (MenuScreens).
+// Scene "mainmenu": the Play button (into the game through the shipyard), the daily reward button, the cloud status line and the
+// connection test; the services (MenuScreens).
 using UnityEngine;
 
 namespace Host {
@@ -16,8 +17,15 @@ namespace Host {
 			daily.GetComponent<DailyReward>().rewardInfoText = B.Text("Text", daily);
 			B.Target(daily, daily, "OnClickDailyReward");
 			B.Text("Cloud_Status_Text", B.Go("Anchor Lower Left", screen));
+			// ConnectionTest shows the page at CONNECTION_TEST_URL (unset: no label).
+			string url = System.Environment.GetEnvironmentVariable("CONNECTION_TEST_URL");
+			if (!string.IsNullOrEmpty(url)) {
+				TextMesh test = B.Text("ConnectionTest", screen);
+				test.transform.localPosition = new Vector3(0, -6, 5);
+				test.gameObject.AddComponent<ConnectionTest>().url = url;
+			}
 			B.Go("CloudConflictMessage", ui).SetActive(false);
-			B.Fill(B.Go("MusicManager", (Transform)null, typeof(AudioSource), typeof(MusicManager)).GetComponent<MusicManager>());
+			Scenes.Music();
 			MenuScreens.MainMenu(ui);
 			BattleParts.Options(ui);
 		}

@@ -41,9 +41,17 @@ namespace Host {
 		}
 
 		static GameObject Island(GameObject area, Vector3 pos, float radius) {
-			GameObject go = B.Go("Island", area, typeof(IslandGenerator));
+			GameObject go = B.Quad("Island", area);
+			go.AddComponent<IslandGenerator>();
+			go.tag = "Island";
 			go.transform.localPosition = pos;
-			go.AddComponent<SphereCollider>().radius = radius;
+			// A low dome: the shore (its radius at sea level) as given, the top 50 up, flat enough there for palms and bushes.
+			var dome = go.AddComponent<SphereCollider>();
+			dome.radius = (radius * radius + 50 * 50) / 100f;
+			dome.center = new Vector3(0, 50 - dome.radius, 0);
+			go.GetComponent<MeshFilter>().mesh.bounds = new Bounds(Vector3.up * 25, new Vector3(2 * radius, 50, 2 * radius));
+			B.Quad("Palms", go).AddComponent<Tangent>().gameObject.AddComponent<PalmGenerator>();
+			B.Quad("Bushes", go).AddComponent<Tangent>().gameObject.AddComponent<BushGenerator>();
 			return go;
 		}
 
@@ -89,6 +97,7 @@ namespace Host {
 			t.bank = new[] { B.Quad("Bank0", go), B.Quad("Bank1", go), B.Quad("Bank2", go) };
 			t.wall = new[] { B.Quad("Wall0", go) };
 			t.church = new[] { B.Quad("Church0", go) };
+			t.church[0].SetActive(false);	// a template: TownGenerator switches the others off itself
 			t.side = new[] { B.Quad("SideL", go), B.Quad("SideR", go) };
 		}
 

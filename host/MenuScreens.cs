@@ -6,17 +6,24 @@ using UnityEngine;
 namespace Host {
 	static class MenuScreens {
 		/// <summary>Language buttons: the codes the game knows; one without a language file leaves English.</summary>
-		public static readonly string[] languages = { "EN", "DE", "ES", "FR", "PL", "RU" };
+		public static readonly string[] languages = { "EN", "GE", "ES", "FR", "PL", "RU" };
 
 		public static void MainMenu(GameObject ui) {
 			GameObject screen = ui.transform.Find("MainScreen").gameObject;
-			B.Fill(B.Go("GameAdsController", (Transform)null, typeof(GameAdsController)).GetComponent<GameAdsController>());
-			B.Go("GameAnalytics", (Transform)null, typeof(GameAnalytics));
-			GameObject cloud = B.Go("CloudSave_Controller", (Transform)null, typeof(CloudSave_Controller));
+			// The services keep themselves across loads: built in the first scene the start loads only.
+			GameObject cloud = GameObject.Find("CloudSave_Controller");
+			if (!cloud) {
+				B.Fill(B.Go("GameAdsController", (Transform)null, typeof(GameAdsController)).GetComponent<GameAdsController>());
+				B.Go("GameAnalytics", (Transform)null, typeof(GameAnalytics));
+				cloud = B.Go("CloudSave_Controller", (Transform)null, typeof(CloudSave_Controller));
+			}
 
 			// The conflict box (CloudSave_Game shows it, hiding the screens): take the cloud save or keep the local one.
 			GameObject box = ui.transform.Find("CloudConflictMessage").gameObject;
 			B.Text("Text", box, "tCloudNewerSave").gameObject.AddComponent<hy>();
+			// The two saves side by side (CloudSave_Controller fills them): the labels, the local and the cloud save's values.
+			string[] preview = { "Labels", "LocalSave", "CloudSave" };
+			for (int i = 0; i < preview.Length; i++) At(B.Text(preview[i], box).gameObject, 4 * i - 6, 2);
 			B.Label(B.Target(At(B.Button("Button_UseCloud", box), -2, -2), cloud, "UseCloudSave"), "CLOUD").GetComponent<MUI_Button>().hide = box;
 			var local = B.Label(B.Target(At(B.Button("Button_UseLocal", box), 2, -2), cloud, "UseLocalSave"), "LOCAL").GetComponent<MUI_Button>();
 			local.hide = box;
@@ -71,6 +78,10 @@ namespace Host {
 			var openShop = B.Label(At(B.Button("Button_Shop", hud, typeof(MUI_Button)), 9, 7), "SHOP").GetComponent<MUI_Button>();
 			openShop.show = mu.iapShopScript.gameObject;
 			openShop.hide = hud;
+			// The upgrades window's get-gold button opens it the same way.
+			var getGold = missionUI.transform.parent.Find("Upgrades/Description/Button_GetGold").GetComponent<MUI_Button>();
+			getGold.show = openShop.show;
+			getGold.hide = hud;
 			// The shop's hints blink beside its button: free gold (a daily reward or a video is ready), a sale.
 			var tip = B.Go("ShopTooltip", hud, typeof(GameIAPShop_Tooltip)).GetComponent<GameIAPShop_Tooltip>();
 			tip.shopScript = mu.iapShopScript;
@@ -126,7 +137,7 @@ namespace Host {
 			p.priceDisabled = B.Text("PriceDisabled", p.buttondisabled);
 			p.priceGoldDisabled = B.Text("PriceGoldDisabled", p.buttondisabled);
 			p.iconGoldDisabled = B.Quad("IconGoldDisabled", p.buttondisabled);
-			p.descriptionButton = B.Target(In(B.Button("Button_Description", p.group), 9, 0), go, "OnShowDescription");
+			p.descriptionButton = B.Label(B.Target(In(B.Button("Button_Description", p.group), 9, 0), go, "OnShowDescription"), "INFO");
 			shop.itemPrefab = p;
 
 			shop.description = Description(new IAPItemDescription(), go, "Description");

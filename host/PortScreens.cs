@@ -288,7 +288,7 @@ namespace Host {
 			for (int i = 0; i < 3; i++) {
 				GameObject b = At(B.Target(B.Button("Button_Rumour" + i, list), w, "Rummors", i), -4, 2 - 1.5f * i);
 				m.buttons[i] = B.Text("Text", b);
-				m.bText[i] = Txt("Rumour" + i, list, 0, 2 - 1.5f * i);
+				m.bText[i] = Txt("Rumour" + i, b, 4, 0);	// part of the button, which MissionManager shows and hides
 			}
 			m.result = Txt("Text", res, 0, 4);
 			m.newMissionText = B.Text("NewMission", w).gameObject;

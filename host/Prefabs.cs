@@ -9,9 +9,9 @@ namespace Host {
 			EngineHost.Prefab("Area/Area_Multiplayer", go => { });
 
 			EngineHost.Prefab("ShipShadow", go => Art(go));
-			EngineHost.Prefab("Shoot_BigSmoke", go => { });
-			foreach (string fx in new[] { "ExplBarrel", "ExplCannon", "ExplWater", "FireOnWater" })
-				EngineHost.Prefab(fx, go => { });
+			foreach (string fx in new[] { "Shoot_BigSmoke", "ExplBarrel", "ExplCannon", "ExplWater" })
+				EngineHost.Prefab(fx, Sound);
+			EngineHost.Prefab("FireOnWater", go => { });
 			foreach (string b in new[] { "Barrel_Trap", "Barrel_Trap_Extra", "Barrel_Trap_Oil" })
 				EngineHost.Prefab(b, go => { Art(go); Body(go, typeof(BoxCollider)); B.Fill(go.AddComponent<BarrelTrap>()).oil = b.EndsWith("Oil"); });
 			EngineHost.Prefab("FloatingCrate", go => { Art(go); Body(go, typeof(BoxCollider)); B.Fill(go.AddComponent<FloatingCrate>()); });
@@ -47,6 +47,14 @@ namespace Host {
 		static void Art(GameObject go) {
 			go.AddComponent<MeshFilter>().mesh = new Mesh();
 			go.AddComponent<MeshRenderer>().material = B.Mat();
+		}
+
+		/// <summary>The shot's or explosion's sound (a blank clip): RandomPitch plays it, at a random pitch, when sound is on.</summary>
+		static void Sound(GameObject go) {
+			var a = go.AddComponent<AudioSource>();
+			a.clip = new AudioClip();
+			a.playOnAwake = false;
+			go.AddComponent<RandomPitch>();
 		}
 
 		static void Body(GameObject go, Type collider) {

@@ -24,13 +24,22 @@ namespace Host {
 
 		/// <summary>The MUI camera, far below the sea so that its rays meet only the UI; MUI_Input turns taps on it into Click.</summary>
 		public static GameObject UICamera() {
-			GameObject ui = B.Go("MUI_Camera", (Transform)null, typeof(Camera), typeof(MUI_Input));
+			GameObject ui = B.Go("MUI_Camera", (Transform)null, typeof(Camera), typeof(MUI_Input), typeof(AudioSource));
 			ui.transform.position = new Vector3(0, -1000, 0);
+			ui.AddComponent<MUI_Sound>().clips = new[] { new AudioClip() };	// the click (a blank clip)
 			// Orthographic: the screen shows 16 units from bottom to top and about 28 across; screens lie at z 5.
 			Camera cam = ui.GetComponent<Camera>();
 			cam.orthographic = true;
 			cam.orthographicSize = 8;
 			return ui;
+		}
+
+		/// <summary>The music (it keeps itself across loads): a blank clip for the menu, exploration and battle each.</summary>
+		public static void Music() {
+			var m = B.Go("MusicManager", (Transform)null, typeof(AudioSource), typeof(MusicManager)).GetComponent<MusicManager>();
+			m.clipMenu = new[] { new AudioClip() };
+			m.clipExploration = new[] { new AudioClip() };
+			m.clipBattle = new[] { new AudioClip() };
 		}
 
 		/// <summary>Runs one typed command; false on quit.</summary>

@@ -19,6 +19,9 @@ namespace Host {
 
 			B.Go("ShipsManager", (Transform)null, typeof(ShipsManager));
 
+			// Before the HUD, so that its Start (Player.Init, the map's locations) comes before theirs; its fields are set below.
+			GameObject sb = B.Go("SceneBuilder", (Transform)null, typeof(SceneBuilder));
+
 			// The 3D UI under its camera.
 			GameObject ui = Scenes.UICamera();
 			GameObject hud = B.Go("IngameUI", ui, typeof(IngameUI));
@@ -56,7 +59,7 @@ namespace Host {
 			B.Fill(q);
 			GameObject time = B.Label(B.Target(At(B.Button("Button_Time", hud), 13, 5.5f), null, "ChangeTime"), "TIME");
 			B.Fill(time.AddComponent<TimeManager>());
-			B.Fill(B.Go("MusicManager", (Transform)null, typeof(AudioSource), typeof(MusicManager)).GetComponent<MusicManager>());
+			Scenes.Music();
 
 			GameObject cube = B.Go("Cubemap", (Transform)null, typeof(fd));
 			cube.GetComponent<fd>().cubeCamera = B.Go("CubeCamera", cube).transform;
@@ -67,8 +70,6 @@ namespace Host {
 			B.Go("SceneFog", (Transform)null, typeof(SceneFogMove));
 			B.Quad("WaterSpecular", null).AddComponent<WaterSpecularMove>();
 
-			// Last, so that everything above has woken before its Start.
-			GameObject sb = B.Go("SceneBuilder", (Transform)null, typeof(SceneBuilder));
 			var s = sb.GetComponent<SceneBuilder>();
 			s.cubemap = cube;
 			s.Map_UI = ui.transform.Find("Map_UI").gameObject;
