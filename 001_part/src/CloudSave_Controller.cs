@@ -4,13 +4,17 @@ using UnityEngine;
 /// <summary>
 /// The cloud-save module: it makes the game's CloudSave_Game and keeps the account's save in step
 /// with the local one. At start it reads the cloud save; a newer cloud save is offered in the
-/// game's conflict box (the box's buttons send UseCloudSave or UseLocalSave here). A changed local
-/// save is sent at most once per sendInterval seconds, at once after ResetLastSendTime.
+/// game's conflict box with both saves' previews (the box's buttons send UseCloudSave or
+/// UseLocalSave here). A changed local save is sent at most once per sendInterval seconds, at
+/// once after ResetLastSendTime.
 /// </summary>
 [Serializable]
 public class CloudSave_Controller : MonoBehaviour
 {
 	public float sendInterval = 60;
+
+	// The conflict box's texts: the preview labels, then the local and the cloud save's values.
+	private const string previewPath = "MUI_Camera/CloudConflictMessage/";
 
 	[NonSerialized]
 	private static CloudSave_Controller inst;
@@ -63,6 +67,9 @@ public class CloudSave_Controller : MonoBehaviour
 			{
 				game.PlaySound(CloudSave_GameInterface.SoundType.messageBox);
 				SetStatus("tCloudNewerSave");
+				SetText(GameObject.Find(previewPath + "Labels"), game.GetSavePreviewLabels());
+				SetText(GameObject.Find(previewPath + "LocalSave"), game.GetSavePreview(game.ExportGameSave()));
+				SetText(GameObject.Find(previewPath + "CloudSave"), game.GetSavePreview(offered));
 				offered = null;
 				waitChoice = true;
 			}
@@ -101,13 +108,17 @@ public class CloudSave_Controller : MonoBehaviour
 
 	private void SetStatus(string key)
 	{
-		GameObject obj = game.GetCloudStatusLineObject();
+		SetText(game.GetCloudStatusLineObject(), game.TranslateText(key));
+	}
+
+	private static void SetText(GameObject obj, string text)
+	{
 		if (!obj)
 			return;
 		TextMesh t = (TextMesh)obj.GetComponent(typeof(TextMesh));
 		if (!t)
 			return;
-		t.text = game.TranslateText(key);
+		t.text = text;
 		obj.SendMessage("TextChanged", SendMessageOptions.DontRequireReceiver);
 	}
 }

@@ -220,15 +220,15 @@ public class DiceGame : MonoBehaviour
 		if(DailyReward.rewardGold > 0)
 			text.text += DailyReward.rewardGold + " " + Trl.Get("tcoins");
 
-		// A game already loaded in this run takes the reward now; else the gold goes into the save (or the new game's gold)
-		// and Player.Init adds the rest.
-		if(Player.initialized)
-			Player.ClaimDailyReward();
-		else
+		// The gold goes into the save (and a game already loaded in this run), or into the new game's gold; a loaded game
+		// takes the rest now (all of it when it has no save yet), else Player.Init adds it.
+		if(!Player.initialized || PlayerPrefs.HasKey(Player.saveGameName))
 		{
 			Player.AddRewardFromMainMenu(DailyReward.rewardGold);
 			DailyReward.rewardGold = 0;
 		}
+		if(Player.initialized)
+			Player.ClaimDailyReward();
 
 		text.gameObject.SendMessage("TextChanged");
 	}

@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// An upgrade button of the upgrades screen: Click opens the description of upgrade id (which needs
-/// upgrade prev, and costs price) with this button's icon material.
+/// upgrade prev, and costs price scaled by the shown ship's class) with this button's icon material.
 /// </summary>
 public class MUI_click_Upgrade : MonoBehaviour
 {
@@ -13,6 +13,7 @@ public class MUI_click_Upgrade : MonoBehaviour
 	
 	public virtual void Click()
 	{
-		screen.OpenDescripion(id, prev, price, renderer ? renderer.material : null);
+		int shipPrice = (int)(price * ShipData.GetUpgradePriceMul(ShipControl.GetShip().manifest.typeID));
+		screen.OpenDescripion(id, prev, shipPrice, renderer ? renderer.material : null);
 	}
 }
