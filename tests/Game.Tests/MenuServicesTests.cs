@@ -8,13 +8,13 @@ using Xunit;
 
 public class MenuServicesTests {
 	/// <summary>Prefs of a player who first played days ago (daily reward and ads are on).</summary>
-	static string OldPlayerPrefs() {
+	internal static string OldPlayerPrefs() {
 		string past = DateTime.Now.AddDays(-5).ToString("s");
 		return TestGame.NewFile("DailyReward_FirstTime\ts\t" + past + "\nAds_FirstTime\ts\t" + past + "\n");
 	}
 
 	/// <summary>A fresh run of the start: the world, the player and the language table as a new process has them.</summary>
-	static void Run(string prefs, Action before = null) {
+	internal static void Run(string prefs, Action before = null) {
 		TestGame.Start(prefs, () => {
 			ResetDailyReward();
 			Trl.Test("EN");
@@ -28,7 +28,7 @@ public class MenuServicesTests {
 			typeof(DailyReward).GetField(f, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, false);
 	}
 
-	static void Play() {
+	internal static void Play() {
 		TestGame.PlayToSea();
 		Assert.Equal("sea", Application.loadedLevelName);
 		EngineHost.Wait(1);
@@ -72,7 +72,7 @@ public class MenuServicesTests {
 		Assert.Equal("mainmenu", Application.loadedLevelName);
 	}
 
-	static int Gold(int sum) {
+	internal static int Gold(int sum) {
 		return sum == 4 || sum == 5 ? 250 : sum == 6 || sum == 7 ? 100 : sum == 8 || sum == 9 ? 150 : sum == 10 ? 200 : sum == 11 ? 300 : 0;
 	}
 
