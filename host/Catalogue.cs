@@ -34,7 +34,8 @@ namespace Host {
 			e.sail = 10 + 5 * k;
 			e.Crew = 10 + 8 * k + (suffix >= 50 ? 10 : 0);
 			e.cargo = k == 0 ? 400 : 100 * k + (suffix < 50 ? 150 : 50);	// goods weigh 30 to 60 a unit, shot 1
-			e.speed = new Vector3(12.5f - 0.2f * k, 9 - 0.2f * k, 1);	// knots before and close to the wind, and rudder
+			float civil = k > 0 && suffix < 50 ? 2 : 0;	// civil ships sail slower than the warships of their class
+			e.speed = new Vector3(12.5f - 0.2f * k - civil, 9 - 0.2f * k - civil, 1);	// knots before and close to the wind, and rudder
 			e.upgrade = new eUpgrade[0];
 			e.blockUpgrade = new eUpgrade[0];
 			var ship = go.AddComponent<Ship>();

@@ -30,7 +30,7 @@ namespace Host {
 		}
 
 		/// <summary>A button sending function (with param) to target, with a caption.</summary>
-		static GameObject Btn(string name, GameObject parent, float x, float y, GameObject target, string function, object param = null) {
+		public static GameObject Btn(string name, GameObject parent, float x, float y, GameObject target, string function, object param = null) {
 			return At(B.Label(B.Target(B.Button(name, parent), target, function, param), name.Replace("Button_", "").ToUpper()), x, y);
 		}
 

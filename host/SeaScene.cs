@@ -34,6 +34,7 @@ namespace Host {
 			ctl.sailOffButton = B.Label(B.Target(At(B.Button("Button_SailOff", hud), -13, -6), sc, "SetSail", -1f), "FORE -");
 			ctl.sailOnBackButton = B.Label(B.Target(At(B.Button("Button_SailOnBack", hud), -11, -4), sc, "SetSailBack", 1f), "AFT +");
 			ctl.sailOffBackButton = B.Label(B.Target(At(B.Button("Button_SailOffBack", hud), -11, -6), sc, "SetSailBack", -1f), "AFT -");
+			BattleParts.FireControls(ctl, hud);
 			B.Fill(ctl);
 			B.Label(B.Target(At(B.Button("Button_ExitGame", hud), -13, 7), sc, "ExitGame"), "MENU");
 			BuildAbordage(ui, hud);
@@ -63,6 +64,7 @@ namespace Host {
 			B.Fill(cube.GetComponent<fd>(), 1);
 			cm.cubemap = cube.transform;
 
+			B.Go("MissionManagerNew", (Transform)null, typeof(MissionManagerNew));	// the port's missions
 			B.Quad("SeaBottom", null).AddComponent<SeaBottom>();
 			B.Go("SceneFog", (Transform)null, typeof(SceneFogMove));
 			B.Quad("WaterSpecular", null).AddComponent<WaterSpecularMove>();
@@ -120,6 +122,9 @@ namespace Host {
 			At(mu.mapButton, 13, 7);
 			mu.mapButton.GetComponent<MUI_Button>().show = map;
 			B.Label(mu.mapButton, "MAP");
+			// The map lock (DisableMap) lies over the map button and takes its taps.
+			mu.noMapButton = B.Label(B.Button("Button_NoMap", go), "NO MAP");
+			mu.noMapButton.transform.localPosition = new Vector3(13, 7, 4.9f);
 			GameObject box = At(B.Quad("MessageBoxWindow", go), 0, 0);
 			string[] buttons = { "ButtonNo", "ButtonClose", "ButtonYes" };
 			for (int i = 0; i < buttons.Length; i++) {

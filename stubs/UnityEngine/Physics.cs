@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine): colliders, rigidbodies and plain physics (ray/sphere casts against boxes and spheres, overlap events, no collision response).
+// Stand-in for the Unity engine (UnityEngine): colliders, rigidbodies and plain physics (ray/sphere casts against boxes and spheres, overlap events but for layers set to ignore each other, no collision response).
 using System;
 using System.Collections.Generic;
 
@@ -113,7 +113,10 @@ namespace UnityEngine {
 			public override bool Equals(object o) { return o is PairKey k && Equals(k); }
 			public override int GetHashCode() { return System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(a) * 31 + System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(b); }
 		}
-		static HashSet<PairKey> touching = new HashSet<PairKey>(), ignored = new HashSet<PairKey>();
+		static HashSet<PairKey> touching = new HashSet<PairKey>();
+		static readonly int[] ignoredLayers = new int[32];   // per layer, the mask of the layers it does not collide with
+
+		public static void IgnoreLayerCollision(int layer1, int layer2) { ignoredLayers[layer1] |= 1 << layer2; ignoredLayers[layer2] |= 1 << layer1; }
 
 		// one physics step: moves the non-kinematic rigidbodies, then sends OnTriggerEnter / OnCollisionEnter for pairs that begin to overlap
 		public static void StepFrame(float dt) {
@@ -141,11 +144,11 @@ namespace UnityEngine {
 			HashSet<PairKey> now = new HashSet<PairKey>(); List<Action> events = new List<Action>();
 			for (int i = 0; i < n; i++) for (int j = i + 1; j < n; j++) {
 				Collider a = cs[i], b = cs[j]; Rigidbody ra = bodies[i], rb = bodies[j];
-				if (ra == null && rb == null || ReferenceEquals(ra, rb)) continue;
+				if (ra == null && rb == null || ReferenceEquals(ra, rb) || (ignoredLayers[a.gameObject.layer] & (1 << b.gameObject.layer)) != 0) continue;
 				bool trigger = a.isTrigger || b.isTrigger;
 				if (!trigger && (ra == null || ra.isKinematic || !ra.detectCollisions) && (rb == null || rb.isKinematic || !rb.detectCollisions)) continue;
 				PairKey key = new PairKey(a, b);
-				if (!boxes[i].Intersects(boxes[j]) || ignored.Contains(key) || !Shape.Overlap(shapes[i], shapes[j])) continue;
+				if (!boxes[i].Intersects(boxes[j]) || !Shape.Overlap(shapes[i], shapes[j])) continue;
 				now.Add(key);
 				if (touching.Contains(key)) continue;
 				if (trigger) { events.Add(() => { Send(a, ra, "OnTriggerEnter", b); Send(b, rb, "OnTriggerEnter", a); }); continue; }
