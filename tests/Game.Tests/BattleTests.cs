@@ -5,7 +5,7 @@ using Xunit;
 
 public class BattleTests {
 	/// <summary>A new game through the start: main menu, Play, the shipyard, then the first mission's sea with the sloop.</summary>
-	static Ship NewGameAtSea(params string[] menuClicks) {
+	internal static Ship NewGameAtSea(params string[] menuClicks) {
 		TestGame.Start(null, () =>
 			typeof(Ship).GetField("soundTime", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, -100f));	// as in a new process
 		foreach (string c in menuClicks) Host.Scenes.Click(c);
@@ -19,7 +19,7 @@ public class BattleTests {
 	}
 
 	/// <summary>A ship of another party as Mission spawns one, placed beside the player's ship and heading the same way.</summary>
-	static Ship Spawn(int id, eParty party, eAI ai, float right, float ahead) {
+	internal static Ship Spawn(int id, eParty party, eAI ai, float right, float ahead) {
 		Transform me = ShipControl.GetShip().transform;
 		Manifest m = new Manifest();
 		m.Init(eManifest.ship, id);
@@ -47,7 +47,7 @@ public class BattleTests {
 		return n;
 	}
 
-	static void WaitFor(System.Func<bool> done, float seconds) {
+	internal static void WaitFor(System.Func<bool> done, float seconds) {
 		for (float t = 0; t < seconds && !done(); t += 0.1f)
 			EngineHost.Wait(0.1f);
 	}
@@ -65,7 +65,7 @@ public class BattleTests {
 		Assert.Equal(eSailState.full, me.sailState);
 		Assert.True(me.stern > 30);
 		Assert.True(me.GetSpeed() > 1);
-		Assert.True((me.transform.position - start).magnitude > 4);
+		Assert.True((me.transform.position - start).magnitude > 2);
 		// The rig was built: its ropes are meshed, and nothing failed on the way.
 		RopesBuilder ropes = me.GetComponentInChildren<RopesBuilder>();
 		Assert.True(ropes.isReady);

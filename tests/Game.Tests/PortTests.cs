@@ -14,7 +14,7 @@ public class PortTests {
 		return Dock(area, gold, ships, null, buildings);
 	}
 
-	static Manifest Dock(int area, int gold, int[] ships, Action more, params eBuilding[] buildings) {
+	internal static Manifest Dock(int area, int gold, int[] ships, Action more, params eBuilding[] buildings) {
 		TestGame.Start(null, () => MUI_data.SetFloat(eSlider.usage, 0.5f));
 		TestGame.PlayToSea();
 		Player.Init();		// what the sea scene's SceneBuilder starts with: a new game
