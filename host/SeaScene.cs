@@ -37,10 +37,11 @@ namespace Host {
 			ctl.sailOffButton = B.Label(B.Target(At(B.Button("Button_SailOff", hud), -13, -6), sc, "SetSail", -1f), "FORE -");
 			ctl.sailOnBackButton = B.Label(B.Target(At(B.Button("Button_SailOnBack", hud), -11, -4), sc, "SetSailBack", 1f), "AFT +");
 			ctl.sailOffBackButton = B.Label(B.Target(At(B.Button("Button_SailOffBack", hud), -11, -6), sc, "SetSailBack", -1f), "AFT -");
+			BattleParts.FireControls(ctl, hud);
 			B.Fill(ctl);
 			// The repair kit, at sea only (a port removes it).
 			B.Label(B.Target(At(B.Button("Button_RepairKit", hud, typeof(HideWhenNoRepairKit)), -9, -4), sc, "UseRepairKit"), "REPAIR KIT");
-			B.Label(At(B.Button("Button_Wheel", hud, typeof(SteeringWheel)), 8, -6), "WHEEL").transform.localScale = new Vector3(4, 1.5f, 1);
+			B.Label(At(B.Button("Button_Wheel", hud, typeof(SteeringWheel)), -3, -7.2f), "WHEEL").transform.localScale = new Vector3(4, 1, 1);
 			B.Label(B.Target(At(B.Button("Button_ExitGame", hud), -13, 7), sc, "ExitGame"), "MENU");
 			BuildAbordage(ui, hud);
 			BattleParts.Sea(ui, hud);
@@ -70,6 +71,7 @@ namespace Host {
 			B.Fill(cube.GetComponent<fd>(), 1);
 			cm.cubemap = cube.transform;
 
+			B.Go("MissionManagerNew", (Transform)null, typeof(MissionManagerNew));	// the port's missions
 			B.Quad("SeaBottom", null).AddComponent<SeaBottom>();
 			B.Go("SceneFog", (Transform)null, typeof(SceneFogMove));
 			B.Quad("WaterSpecular", null).AddComponent<WaterSpecularMove>();
@@ -126,6 +128,9 @@ namespace Host {
 			At(mu.mapButton, 13, 7);
 			mu.mapButton.GetComponent<MUI_Button>().show = map;
 			B.Label(mu.mapButton, "MAP");
+			// The map lock (DisableMap) lies over the map button and takes its taps.
+			mu.noMapButton = B.Label(B.Button("Button_NoMap", go), "NO MAP");
+			mu.noMapButton.transform.localPosition = new Vector3(13, 7, 4.9f);
 			GameObject box = At(B.Quad("MessageBoxWindow", go), 0, 0);
 			box.AddComponent<LockGameInput>();
 			string[] buttons = { "ButtonNo", "ButtonClose", "ButtonYes" };
