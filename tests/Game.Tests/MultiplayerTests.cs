@@ -137,10 +137,10 @@ public class MultiplayerTests : IDisposable {
 		Assert.True(Until(() => b.Has("NetLANDiscovery: found") && b.Has("NetSession: joined as player 1"), 20000, a, b), b.Output);
 		AssertMatchLoaded(a, b);
 
-		// The client leaves the match (MENU): back at its base; the host sees it go, its fleet with it, and wins.
+		// The client leaves the match (MENU): back at its base; the host sees it go (its message may be hidden at once by the victory window), its fleet with it, and wins.
 		b.Type("click Button_ExitGame");
 		a.pump = b.pump = new[] { "wait 0.3", "show" };
-		Assert.True(Until(() => a.Has("Captain left the game.") && a.Shown("Mission_UI/MultiplayerVictoryWindow/Title") == "VICTORY"
+		Assert.True(Until(() => a.Has("Event_playerDisconnected playerID=1 cause=ClientLeft") && a.Shown("Mission_UI/MultiplayerVictoryWindow/Title") == "VICTORY"
 			&& b.Has("Game received Event_destroyedNetworking") && b.Shown("IngameUI/PortName/Text") == "Port of San Lucas", 20000, a, b),
 			a.Output + "\n=====\n" + b.Output);
 	}
