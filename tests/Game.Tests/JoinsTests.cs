@@ -9,22 +9,11 @@ using Xunit;
 using Object = UnityEngine.Object;
 
 public class JoinsTests {
-	/// <summary>A new game through the start docked at area (as the sea scene's first frame begins) with the extra ships.</summary>
-	static void Docked(int area, params int[] ships) {
-		TestGame.Start();
-		TestGame.PlayToSea();
-		Player.Init();
-		Player.area = Player.manifest[0].area = area;
-		if (area < 100) Player.maxBaseArea = area;
-		foreach (int id in ships) Player.AddShip(id);
-		EngineHost.Step(12);
-	}
-
 	static string Text(string path) { return EngineHost.FindByPath(path).GetComponent<TextMesh>().text; }
 
 	[Fact]
 	public void BuildingsButtonStaysInABaseAndPointsTheCameraAtTheTown() {
-		Docked(0);
+		PortTests.Dock(0, 10, null, null);
 		Host.Scenes.Click("Button_Buildings");
 		Assert.Same(GameObject.Find("TownCenter").transform, CameraMovement.town);
 	}
@@ -41,7 +30,7 @@ public class JoinsTests {
 
 	[Fact]
 	public void ABiggerShipsUpgradeCostsMore() {
-		Docked(100, 1251);
+		PortTests.Dock(100, 10, new[] { 1251 }, null);
 		Player.gold = 100000;
 		int sloop = UpgradeCost();
 		Host.Scenes.Run("key N", TextWriter.Null);

@@ -4,15 +4,9 @@ using UnityEngine;
 using Xunit;
 
 public class SkillsPassengerTests {
-	/// <summary>A new game through the start docked in San Lucas (100) at task 19 (PortTests' Dock), more set up as the port is built.</summary>
-	static void Dock(Action more = null) {
-		TestGame.Start();
-		TestGame.PlayToSea();
-		Player.Init();
-		Player.area = Player.manifest[0].area = 100;
-		Player.task = 19;
-		more?.Invoke();
-		EngineHost.Step(12);
+	/// <summary>A new game through the start docked in San Lucas (100) at task 19, more set up as the port is built.</summary>
+	static void Dock(Action more) {
+		PortTests.Dock(100, 10, null, more);
 	}
 
 	static void Click(string path) { Host.Scenes.Click(path); }

@@ -4,18 +4,6 @@ using UnityEngine;
 using Xunit;
 
 public class TradeRepairTests {
-	/// <summary>A new game docked in Port Royal (101) with the given gold, as the sea scene's first frame begins.</summary>
-	static Manifest Dock(int gold) {
-		TestGame.Start();
-		TestGame.PlayToSea();
-		Player.Init();
-		Player.area = Player.manifest[0].area = 101;
-		Player.task = 19;
-		Player.gold = gold;
-		EngineHost.Step(12);
-		return Player.manifest[0];
-	}
-
 	/// <summary>A tap on a cargo icon of the market screen (Sell: the ship's hold, Buy: the market's), by its text as show lists it.</summary>
 	static void ClickIcon(string function, eCargo c) {
 		const string path = "New Game Object/cargo_icon(Clone)/Text";
@@ -77,7 +65,7 @@ public class TradeRepairTests {
 
 	[Fact]
 	public void BallsAreBoughtWithTheGoldIntoTheFreeSpaceElseRefused() {
-		Manifest sloop = Dock(5);
+		Manifest sloop = PortTests.Dock(101, 5, null, null);
 		sloop.hold.Clear();
 		MUI_data.SetFloat(eSlider.usage, 1);
 		Host.Scenes.Click("Button_Market");
@@ -104,7 +92,7 @@ public class TradeRepairTests {
 
 	[Fact]
 	public void RepairInPortGoesAsFarAsTheGoldPays() {
-		Manifest sloop = Dock(7);
+		Manifest sloop = PortTests.Dock(101, 7, null, null);
 		int hull = sloop.hullLeft, sail = sloop.sail, guns = sloop.GetTotalGunsCount();
 		sloop.hullLeft -= 10;
 		sloop.sail -= 5;
