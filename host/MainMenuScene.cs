@@ -20,7 +20,7 @@ namespace Host {
 			// ConnectionTest shows the page at CONNECTION_TEST_URL (unset: no label).
 			string url = System.Environment.GetEnvironmentVariable("CONNECTION_TEST_URL");
 			if (!string.IsNullOrEmpty(url)) {
-				TextMesh test = B.Text("ConnectionTest", screen);
+				TextMesh test = B.Text("ConnectionTest", ui);	// not on MainScreen, which the options switch off
 				test.transform.localPosition = new Vector3(0, -6, 5);
 				test.gameObject.AddComponent<ConnectionTest>().url = url;
 			}

@@ -170,7 +170,7 @@ namespace Host {
 			string[] buttons = { "Checkbox_SailOptimal", "Button_AttackTown", "Button_NoAttackTown" };
 			for (int i = 0; i < buttons.Length; i++) B.Button(buttons[i], go).transform.localPosition = new Vector3(i - 3, -6.5f, 0);
 			GameObject close = B.Button("Button_CloseMap", go, typeof(MUI_Button));
-			close.transform.localPosition = new Vector3(-3.5f, 2.8f, 0);
+			close.transform.localPosition = new Vector3(-3.5f, 7, 0);	// above the icons, as the trip controls lie below them
 			close.GetComponent<MUI_Button>().hide = go;
 			B.Label(close, "CLOSE");
 			GameObject pivot = B.Go("Button_SetSailPivot", go);

@@ -221,14 +221,17 @@ public class DiceGame : MonoBehaviour
 			text.text += DailyReward.rewardGold + " " + Trl.Get("tcoins");
 
 		// The gold goes into the save (and a game already loaded in this run), or into the new game's gold; a loaded game
-		// takes the rest now (all of it when it has no save yet), else Player.Init adds it.
+		// takes the rest now (all of it when it has no save yet) and is saved, else Player.Init adds it.
 		if(!Player.initialized || PlayerPrefs.HasKey(Player.saveGameName))
 		{
 			Player.AddRewardFromMainMenu(DailyReward.rewardGold);
 			DailyReward.rewardGold = 0;
 		}
 		if(Player.initialized)
+		{
 			Player.ClaimDailyReward();
+			Player.SaveAfterBoughtPaidSku();
+		}
 
 		text.gameObject.SendMessage("TextChanged");
 	}

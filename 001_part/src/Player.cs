@@ -187,6 +187,7 @@ public class Player : MonoBehaviour
 		tmpMission = null;
 		passenger = null;
 		isSailing = false;
+		savedDocked = false;
 		canShowAdsInCurrentTrip = false;
 		addInitGold = 0;
 		attackingEnemyBase = false;
@@ -223,11 +224,12 @@ public class Player : MonoBehaviour
 
 	/// <summary>
 	/// Progress is written only while docked in a base or town; calls made at sea or in battle are
-	/// ignored and the last docked state stays on disk.
+	/// ignored and the last docked state stays on disk. The menus have no map to ask, so there a game
+	/// that was docked at its last save is saved again.
 	/// </summary>
 	private static void Save ()
 	{
-		if (IsInBaseOrTown ()) {
+		if (Map.instance ? (savedDocked = IsInBaseOrTown ()) : savedDocked) {
 			PlayerPrefs.SetString (saveGameName, GetSaveString ());
 		}
 	}
@@ -862,6 +864,7 @@ public class Player : MonoBehaviour
 	public static Passenger passenger = null;
 
 	public static bool isSailing = false;
+	static bool savedDocked;
 	public static bool canShowAdsInCurrentTrip = false;
 	public static int addInitGold = 0;
 	public static bool attackingEnemyBase = false;

@@ -1080,8 +1080,8 @@ public class ShipControl : MonoBehaviour
     {
         if (ship == null || Player.special.GetRepairKitCount() < 1)
             return;
-        Player.special.AddRepairKit(-1);
-        Ship_Info.Repair(ship, int.MaxValue);
+        if (Ship_Info.Repair(ship, int.MaxValue) > 0)
+            Player.special.AddRepairKit(-1);
     }
 
     public virtual bool  ZoomIsOn()

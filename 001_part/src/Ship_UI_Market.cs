@@ -38,6 +38,14 @@ public class Ship_UI_Market : MonoBehaviour {
 		if(shop != null) shop.Hide();
 	}
 
+	// The tutorial may swap the active ship while the market is open; the market then shows and trades with the new one.
+	public virtual void Update () {
+		if(ShipControl.GetShip() && ShipControl.GetShip().manifest != m) {
+			OnDisable();
+			OnEnable();
+		}
+	}
+
 	public virtual void ShowName () {
 		name1.text = m.myName + "\n" + m.hold.GetTotalWeight() + "/" + m.hold.GetSize();
 	}

@@ -46,7 +46,7 @@ public class JoinsTests {
 		Player.area = 100;	// docked in town: leaving saves
 		Host.Scenes.Click("Button_ExitGame");
 		EngineHost.Step(3);
-		int gold = Player.gold;
+		int kits = Player.special.GetRepairKitCount();
 		Host.Scenes.Click("Button_DailyReward");
 		EngineHost.Step(3);
 		Host.Scenes.Send("DiceGame", "Throw", null);
@@ -55,13 +55,13 @@ public class JoinsTests {
 		EngineHost.Wait(2.5f);
 		Dice[] dice = Object.FindObjectOfType<DiceGame>().dice;
 		FieldInfo face = typeof(Dice).GetField("face", BindingFlags.NonPublic | BindingFlags.Instance);
-		face.SetValue(dice[0], 5);
-		face.SetValue(dice[1], 6);	// 11: 300 gold
+		face.SetValue(dice[0], 1);
+		face.SetValue(dice[1], 2);	// 3: a repair kit
 		Host.Scenes.Send("DiceGame", "Claim", null);
 
 		MenuServicesTests.Run(prefs);
 		MenuServicesTests.Play();
-		Assert.Equal(gold + 300, Player.gold);
+		Assert.Equal(kits + 1, Player.special.GetRepairKitCount());
 	}
 
 	[Fact]

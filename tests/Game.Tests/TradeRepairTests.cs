@@ -46,15 +46,22 @@ public class TradeRepairTests {
 		Host.Scenes.Click("Button_OK");
 		Assert.Equal(gold + n * Cargo.SellPrice((int)c), Player.gold);
 		Assert.Equal(0, sloop.hold.GetTotalWeight());
-		Host.Scenes.Click("Button_CloseMarket");
-		Assert.True(TestGame.StepUntil(() => Player.task == 4, 100));
+		Assert.True(TestGame.StepUntil(() => Player.task == 4, 100));	// the tutorial swaps the ship while the market is open
 		Assert.Equal(60, Player.gold);
-
 		Ship dhow = ShipControl.GetShip();
+		EngineHost.Step();
+		MUI_data.SetFloat(eSlider.usage, 0);	// one ball, into the new ship's hold
+		ClickIcon("Buy", eCargo.ball);
+		EngineHost.Wait(0.5f);
+		Host.Scenes.Click("Button_OK");
+		Assert.Equal(1, dhow.manifest.hold.GetCount(eCargo.ball));
+		Host.Scenes.Click("Button_CloseMarket");
+		EngineHost.Step();
+
 		Assert.True(dhow.HullCondition(false) < 0.95f);
 		Host.Scenes.Click("Button_ShipInfo");
 		Host.Scenes.Click("Button_Repair");
-		Assert.Equal(60 - 25 * Cargo.hullRepairPrice, Player.gold);
+		Assert.Equal(59 - 25 * Cargo.hullRepairPrice, Player.gold);
 		Assert.Equal(1f, dhow.HullCondition(false));
 		Assert.False(EngineHost.FindByPath("Button_Repair"));
 		Host.Scenes.Click("Button_CloseShipInfo");
