@@ -229,7 +229,9 @@ public class Player : MonoBehaviour
 	/// </summary>
 	private static void Save ()
 	{
-		if (Map.instance ? (savedDocked = IsInBaseOrTown ()) : savedDocked) {
+		if (Map.instance)
+			savedDocked = IsInBaseOrTown ();
+		if (savedDocked) {
 			PlayerPrefs.SetString (saveGameName, GetSaveString ());
 		}
 	}
