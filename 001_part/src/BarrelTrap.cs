@@ -107,6 +107,7 @@ public class BarrelTrap : MonoBehaviour {
 			GameObject obj = (GameObject)Instantiate(fx, transform.position, Quaternion.identity);
 			obj.SetActive(true);
 			Object.Destroy(gameObject);
+			ShipsManager.RemoveBarrel(this);
 		} else {
 			Object.Destroy((GameObject)Instantiate(waterExpl, transform.position, Quaternion.identity), 3f);
 			EndFly();

@@ -54,7 +54,7 @@ public class Building : MonoBehaviour {
 				} else 
 					progress.gameObject.SetActive(false);
 				level.gameObject.SetActive(true);
-				level.text = string.Empty;
+				level.text = "" + m.b_level;
 				box.enabled = true;
 			} else {
 				eBuilding prev = BData.PrevRequired(type);

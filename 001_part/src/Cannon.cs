@@ -95,10 +95,10 @@ public class Cannon: MonoBehaviour {
 		// The static multiplier is set just before Instantiate, because each ball's Awake reads it
 		// once.
 		CannonBall.damageMul = damageMul;
+		GameObject ammo = ball;
 		for(int i=0; i<k; i++) {
-			// The second iteration clones the first spawned ball, not the prefab. The smoke uses
-			// the rotation of the last ball.
-			ball = (GameObject)Instantiate(ball, pos.position + transform.forward*5, transform.parent.rotation);
+			// Each ball is made from the ammo prefab. The smoke uses the rotation of the last ball.
+			ball = (GameObject)Instantiate(ammo, pos.position + transform.forward*5, transform.parent.rotation);
 			// Pitch is raised by the cannon's world height plus up to 0.5 degrees of random
 			// spread.
 			float b =  -angle + UnityEngine.Random.Range(-0.5f, 0.5f) + transform.position.y;

@@ -319,7 +319,7 @@ public class CannonBattery : MonoBehaviour
 		
 		foreach (Cannon obj in cannon)
 		if (obj)
-			StartCoroutine(obj.Fire(angle[(int)ammoType], doubleAmmo));
+			StartCoroutine(obj.Fire(angle[(int)ammoType], IsDouble()));
 		
 		// Reloads right after the shot; Load resets delay to maxDelay so another Fire is refused
 		// until it counts down.
@@ -361,8 +361,9 @@ public class CannonBattery : MonoBehaviour
 				cannonsCopy[index].gameObject.SetActive(false);
 			}
 			
-			// Only the loaded count drops; the other loaded cannons can still fire.
-			cannonsCount--;
+			// Only a loaded cannon lowers the loaded count; the other loaded cannons can still fire.
+			if (cannon[index].HasAmmo())
+				cannonsCount--;
 			
 			cannonsDest[index] = cannon[index].MakeDestroyed();
 			StartCoroutine(cannon[index].FlyAway());

@@ -96,8 +96,10 @@ public class ChangeResolution : MonoBehaviour
 	{
 		int cheetah = Screen.width;
 		int leopard = Screen.height;
-		// Uses the same scale as Change, so the text matches the render texture size.
+		// Uses the same scale as Change, so the text matches the render texture size; screens 480
+		// pixels high or less render at full size.
 		float f =  0.5f*(1+resolution);
+		if (Screen.height <= 480) f = 1;
 		
 		cheetah = (int)(cheetah * f);
 		leopard = (int)(leopard * f);

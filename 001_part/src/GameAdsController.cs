@@ -109,14 +109,16 @@ public class GameAdsController : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// The first instance becomes the singleton and survives scene loads.
+	/// The first instance becomes the singleton and survives scene loads; a later copy destroys
+	/// itself.
 	/// </summary>
 	public virtual void Awake()
 	{
 		if (!instance) {
 			instance = this;
 			DontDestroyOnLoad(gameObject);
-		}
+		} else
+			Destroy(gameObject);
 	}
 	
 	public virtual void OnDestroy()
@@ -483,7 +485,8 @@ public class GameAdsController : MonoBehaviour
 				GameAnalytics.LogAnalyticsEvent("Ads", "RewardVideoStarted", "AppLovin", 1);
 				
 				// The cache is cleared so the next check asks the SDK. IsAvailableRewardVideoAd
-				// stays false until appLovinIncentRequested is set again.
+				// stays false until appLovinIncentRequested is set again, when the preload below
+				// requests the next video.
 				instance.lastAppLovinIncentReadyCheckResult = false;
 				instance.lastAppLovinIncentReadyCheckTime = 0;
 				instance.appLovinIncentRequested = false;
@@ -491,6 +494,7 @@ public class GameAdsController : MonoBehaviour
 				instance.rewardedCallback = rewardCallback;
 				instance.rewardedParam = rewardParam;
 				AppLovin.ShowRewardedInterstitial();
+				instance.appLovinPreloadDelay = 3;
 				return true;
 			}
 		}

@@ -546,6 +546,9 @@ public class GameIAPShop: MonoBehaviour
 		}
 		
 		closeTimeout = 0;
+		// A close held for a pending purchase took the wait message down with it.
+		if(fromTimeout)
+			itemInfoText.gameObject.SetActive(false);
 		if(shopScreen)
 			shopScreen.SetActive(false);
 			

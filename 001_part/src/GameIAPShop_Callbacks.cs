@@ -314,7 +314,7 @@ public class GameIAPShop_Callbacks : MonoBehaviour
     /// </summary>
     public virtual void PurchaseNonConsumable(IAPShopItem item)
     {
-    	if (item.sku == "sku_pirates_all_maps") Player.maxMap = 7;
+    	if (item.sku == "sku_pirates_all_maps") Player.maxMap = Mathf.Max(Player.maxMap, 10);
     	else if (item.sku == "sku_pirates_premium_towns") Player.special.SetPremiumTowns();
     	else if (item.sku == "sku_pirates_premium_houses") Player.special.SetPremiumHouses();
     	else if (item.sku == "sku_pirates_remove_ads") Player.special.SetRemovedAds();

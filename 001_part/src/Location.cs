@@ -216,6 +216,7 @@ public class Location : UnityEngine.MonoBehaviour {
         }
         description += "\n";
         var hour = Map.GetDistanceInMiles(Player.area, area);
+        showOptimal = false;
         if(hour > 0) {
             description += "\n" + Trl.Get("tDistance") + ":  " + hour + " " + Trl.Get("tMiles");
             int fTotalHours;

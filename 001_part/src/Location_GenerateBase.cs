@@ -24,8 +24,9 @@ public class Location_GenerateBase : UnityEngine.MonoBehaviour {
     public virtual UnityEngine.Vector3  GetRandomPointAround (UnityEngine.Vector3 pos, float radius){
         var u = new UnityEngine.Vector3(UnityEngine.Random.Range(1.0f, 100.0f), 0, UnityEngine.Random.Range(1.0f, 100.0f));
         u = u.normalized * radius;
-        // The x part is always positive, so points only fall on the +x half; z is flipped at
-        // random.
+        // x and z are each flipped at random, so points fall all around the centre.
+        if(UnityEngine.Random.Range(0, 2) > 0)
+            u.x *= -1;
         if(UnityEngine.Random.Range(0, 2) > 0)
             u.z *= -1;
         return pos + u;

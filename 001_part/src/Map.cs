@@ -140,7 +140,7 @@ public class Map : MonoBehaviour
 				cargoColor = new Color(0.7f, 1, 0.7f, 1);
 			}
 			if (cargoBouns != null) {
-				GameObject cargo = (GameObject)Instantiate(cargoIcon, loc.transform.position + new Vector3(0, 0.41f * textScale, 0), Quaternion.identity);
+				GameObject cargo = (GameObject)Instantiate(cargoIcon, loc.transform.position + new Vector3(cargoOffset, 0.41f * textScale, 0), Quaternion.identity);
 				cargo.transform.localScale = cargo.transform.localScale * textScale;
 				cargo.renderer.material = cargoBouns;
 				cargo.renderer.material.SetColor("_Color", cargoColor);

@@ -33,8 +33,8 @@ public class Mission_AttackBase : MonoBehaviour
 			if(IngameUI.IsVisible() && Player.GetNumberOfManifestsInThisArea() < 1) 
 			{			
 				Message.Hide();
-				// The tutorial is stopped only at task 10.
-				if(Player.task == 10)
+				// The tutorial runs, and is stopped, while task is 10 or lower.
+				if(Player.task <= 10)
 					StopCoroutine("Tutorial");
 				Mission_UI.Defeat();
 				GameAnalytics.LogMissionDefeat("AttackBase");
@@ -45,7 +45,7 @@ public class Mission_AttackBase : MonoBehaviour
 			if(IngameUI.IsVisible() && !ShipsManager.IsEnemyShip(eParty.player)) 
 			{
 				Message.Hide();
-				if(Player.task == 10)
+				if(Player.task <= 10)
 					StopCoroutine("Tutorial");
 				Player.Victory();
 				Mission_UI.Victory();  

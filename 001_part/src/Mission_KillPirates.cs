@@ -9,9 +9,7 @@ public virtual   void  Awake (){
 }
 
 public   virtual  void  Start (){
-		// Start is logged under "KillAll" while defeat and victory here are logged under
-		// "KillPirates".
-		GameAnalytics.LogMissionStarted ("KillAll");
+		GameAnalytics.LogMissionStarted ("KillPirates");
 		Mission_UI.DisableMap ();
 		StartCoroutine (Idle ());
 }

@@ -62,8 +62,11 @@ public class MultiplayerSession : MonoBehaviour {
 	/// are detached.
 	/// </summary>
 	public virtual void OnDestroy() {
+		// A copy that Awake destroyed leaves the first instance's networking alone.
 		if (instance == this)
 			instance = null;
+		else
+			return;
 		
 		if (!MultiplayerGame.instance) {
 			// Destroyed from quick start screen, concider as going back from multi to SP

@@ -312,7 +312,7 @@ public class Player : MonoBehaviour
 		res += "" + lastPaymentDay + ";";
 		res += "" + (int)netParty + ";";
 		res += "" + (int)homeParty + ";";
-		res += "" + netName + ";";
+		res += "" + System.Uri.EscapeDataString (netName) + ";";
 		res += "" + skillPoints + ";";
 		res += "" + level + ";";
 		res += "" + upgrade.GetSaveString () + ";";
@@ -373,7 +373,7 @@ public class Player : MonoBehaviour
 		lastPaymentDay = int.Parse (strs [10]);
 		netParty = (eParty)int.Parse (strs [11]);
 		homeParty = (eParty)int.Parse (strs [12]);
-		netName = strs [13];
+		netName = System.Uri.UnescapeDataString (strs [13]);
 		skillPoints = int.Parse (strs [14]);
 		level = int.Parse (strs [15]);
 		// From here positions are counted with n because the manifest, mission and town sections
@@ -442,9 +442,12 @@ public class Player : MonoBehaviour
 	public static void AddRewardFromMainMenu (int reward)
 	{
 		// Without a save the reward is held in addInitGold and added to the starting gold of the
-		// new game in Init.
+		// new game in Init, or, for a game already started, added to its gold.
 		if (!PlayerPrefs.HasKey (saveGameName))
-			addInitGold += reward;
+			if (initialized)
+				gold += reward;
+			else
+				addInitGold += reward;
 
 		string ss = PlayerPrefs.GetString (saveGameName);
 

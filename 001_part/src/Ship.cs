@@ -189,6 +189,7 @@ public class Ship : MonoBehaviour {
 	public virtual void OnRemoteMoveMortar (float angle)
 	{
 		mortarAngle = angle;
+		if(mortar) RegisterMortar(mortar);
 	}
 	//################################################################################
 	public virtual Mortar GetMortar ()
@@ -1135,10 +1136,11 @@ public class Ship : MonoBehaviour {
 		// non-surrendered ships keep 0–30% of the crew and strike the flag.
 		if(manifest.crew <= ShipData.GetMinCrew(manifest.typeID))
 		{
-			// The player's ship is removed from the fleet before the party is changed below.
-			if(Party.IsPlayer(party)) RemovePlayerShip();
+			// The crew is cut before the player's ship is removed from the fleet, which strikes
+			// its flag.
 			if(party != eParty.whiteFlag)
 			 manifest.crew = (int)(manifest.crew*Random.Range(0, 0.3f));
+			if(Party.IsPlayer(party)) RemovePlayerShip();
 			
 			if(Party.IsPirate(party))
 			{
@@ -1757,9 +1759,11 @@ public class Ship : MonoBehaviour {
 	
 		
 		// A direction of 5 is the "all batteries" marker written by SetAmmoAll. It must stay
-		// outside the range 0..3 so it is never treated as a real battery index.
+		// outside the range 0..3 so it is never treated as a real battery index. A packet without
+		// ammo (-1) only repeats a stale marker.
 		if(netFireDir==5)
 		{
+			if(netAmmo>-1)
 			for(int i=0; i<4; i++)
 			if(battery[i])
 			{

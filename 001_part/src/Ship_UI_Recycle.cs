@@ -57,7 +57,7 @@ public class Ship_UI_Recycle : MonoBehaviour {
 
 		}
 
-		ShipControl.SelectShip (m.ship);
+		if(m != null) ShipControl.SelectShip (m.ship);
 
 		// An amount over woodCargo is shown as the salvage from the ship plus the shipyard's
 		// extra, for example "10+4".

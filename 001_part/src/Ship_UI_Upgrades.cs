@@ -22,9 +22,10 @@ using UnityEngine;
 	public  void OnEnable() {
 		buttons.SetActive(true);
 		descriptionWindow.SetActive(false);
-		// A missing active ship leaves m null, so the title shows a fallback and UpdateText, which
-		// reads m, is skipped.
+		// A missing active ship leaves m null, so the title shows a fallback, the upgrade buttons,
+		// which read m, are hidden and UpdateText, which reads m too, is skipped.
 		m = ShipControl.GetShip() ? ShipControl.GetShip().manifest : null;
+		buttons.SetActive(m != null);
 		if(m == null) title.text = "No active ship"; else UpdateText();
 	}
 

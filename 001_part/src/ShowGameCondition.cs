@@ -111,8 +111,8 @@ using System.Collections.Generic;
 			return;
 		}
 		
-		// world has been changed
-		Destroy(gameObject);
+		// world has been changed: hidden until the condition holds again
+		EnableCollidersAndRenderers(false);
 	}
 	
 //  CheckShowOnlyIfCallback
@@ -152,6 +152,7 @@ using System.Collections.Generic;
 			// local components 
 			foreach(BoxCollider o in GetComponents(typeof(BoxCollider))) {
 				box = o; 
+				if(!box.enabled) continue; // stays off when shown again
 				box.enabled=false;
 				disabledColliders.Add(box);
 			}
@@ -159,6 +160,7 @@ using System.Collections.Generic;
 			// included objects
 			foreach(BoxCollider o in GetComponentsInChildren(typeof(BoxCollider), true)) {
 				box = o;
+				if(!box.enabled) continue; // stays off when shown again
 				box.enabled=false;
 				disabledColliders.Add(box);
 			}
@@ -169,6 +171,7 @@ using System.Collections.Generic;
 			// locals
 			foreach(Renderer o in GetComponents(typeof(Renderer))) {
 				rend = o;
+				if(!rend.enabled) continue; // stays off when shown again
 				rend.enabled=false;
 				disabledRenderers.Add(rend);
 			}
@@ -176,6 +179,7 @@ using System.Collections.Generic;
 			// childs
 			foreach(Renderer o in GetComponentsInChildren(typeof(Renderer), true)) {
 				rend = o;
+				if(!rend.enabled) continue; // stays off when shown again
 				rend.enabled=false;
 				disabledRenderers.Add(rend);
 			}

@@ -83,11 +83,11 @@ public class fd : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Both objects are created at runtime, and ExecuteInEditMode needs DestroyImmediate, so they
-	/// are released when the component is disabled.
+	/// The camera's object and the cubemap are created at runtime, and ExecuteInEditMode needs
+	/// DestroyImmediate, so they are released when the component is disabled.
 	/// </summary>
 	public void OnDisable () {
-		DestroyImmediate( cam );
+		if( cam ) DestroyImmediate( cam.gameObject );
 		DestroyImmediate( cubemap );
 	}
 }

@@ -50,7 +50,7 @@ public partial class Trl : MonoBehaviour
 		else if (systemLanguage2 == SystemLanguage.English)
 			result = "EN";
 		else if (systemLanguage2 == SystemLanguage.Estonian)
-			result = "ES";
+			result = "ET";
 		else if (systemLanguage2 == SystemLanguage.Faroese)
 			result = "FA";
 		else if (systemLanguage2 == SystemLanguage.Finnish)

@@ -338,6 +338,7 @@ namespace HomeNet
 				if(packetBytes != null && packetBytes.Length > 0 && !stop)
 				{
 					NetByteStream receivePacket = new NetByteStream(packetBytes);
+					bool replied = false;
 					lock(mutex)
 					{
 						UInt16 packetSignature = receivePacket.Read<UInt16>();
@@ -356,7 +357,7 @@ namespace HomeNet
 									// Moves the stream's start past the 6-byte header so handlers
 									// see only the payload.
 									receivePacket.SetStartReadPos(receivePacket.GetReadPos());
-									stop = true;
+									stop = replied = true;
 								}
 								else
 								{
@@ -377,8 +378,9 @@ namespace HomeNet
 						}
 					}
 
-					// Runs outside the lock so the callback scheduling does not hold the mutex.
-					if(stop)
+					// Runs outside the lock so the callback scheduling does not hold the mutex; only
+					// for this packet's matching reply, not for a stop set by the game thread.
+					if(replied)
 					{
 						StepReceiveReply(replyPacketType, receivePacket);
 					}
