@@ -121,14 +121,15 @@ namespace Host {
 			return cam && v.z > 0 && v.x >= 0 && v.x <= 1 && v.y >= 0 && v.y <= 1 ? cam : Camera.main;
 		}
 
-		/// <summary>The screen: the scene's name, then each active TextMesh that shows some text (#N after a path that several share).</summary>
+		/// <summary>The screen: the scene's name, then each active TextMesh that shows some text, its renderer on (#N after a path that several share).</summary>
 		public static void Show(TextWriter o) {
 			o.WriteLine("scene: " + Application.loadedLevelName);
 			var seen = new System.Collections.Generic.Dictionary<string, int>();
 			foreach (TextMesh t in EngineHost.ActiveTextMeshes()) {
 				string path = EngineHost.PathOf(t.transform);
 				seen[path] = seen.TryGetValue(path, out int n) ? n + 1 : 1;
-				if (!string.IsNullOrEmpty(t.text))
+				Renderer r = t.GetComponent<Renderer>();
+				if (!string.IsNullOrEmpty(t.text) && (!r || r.enabled))
 					o.WriteLine(path + (seen[path] > 1 ? "#" + seen[path] : "") + ": " + t.text.Replace("\n", " | "));
 			}
 		}

@@ -161,6 +161,49 @@ public class BattleTests {
 	}
 
 	[Fact]
+	public void ACannonLostUnloadedLeavesTheLoadedOneReloading() {
+		NewGameAtSea();
+		Ship brig = Spawn(681, eParty.british, eAI.stay, 60, 0);
+		CannonBattery right = brig.GetActiveBattery(batteryDirection.right);
+		right.SetAmmo(eCargo.chainball);		// unloaded
+		brig.manifest.hold.Clear();
+		brig.manifest.hold.Add(eCargo.ball, 1);		// shot for one cannon of the battery
+		right.SetAmmo(eCargo.ball);
+		int empty = System.Array.FindIndex(right.cannon, c => c && !c.HasAmmo());
+		// A hit on the hull takes a cannon picked at random: the seed that picks an empty one.
+		Random.seed = Enumerable.Range(0, 1000).First(s => { Random.seed = s; return Random.Range(0, right.cannon.Length) == empty; });
+		Assert.True(right.Hit());
+		Assert.Null(right.cannon[empty]);
+		WaitFor(() => brig.CanFire(batteryDirection.right), 40);
+		Assert.True(brig.CanFire(batteryDirection.right));
+	}
+
+	/// <summary>The other run's copy of the ship takes the ammo order and the mortar's turn from what this run sends.</summary>
+	[Fact]
+	public void AnotherRunsCopyOfTheShipFollowsItsAmmoOrderAndMortar() {
+		Ship me = NewGameAtSea();
+		me.manifest.hold.Add(eCargo.chainball, 20);
+		Manifest m = new Manifest();
+		m.Init(eManifest.ship, me.manifest.typeID);
+		m.upgrade.Add(24);	// the mortar
+		m.SpawnShip(me.transform.position + me.transform.right * 40, me.transform.eulerAngles.y);
+		Ship copy = m.ship;
+		copy.SetParty(eParty.netPlayer1);
+		copy.InitMultiplayer(true);
+		EngineHost.Step(2);
+
+		me.SetAmmoAll((int)eCargo.chainball);	// the fleet screen's order to every battery
+		copy.SetPacketEvents(me.GetPacketEvents().Split(','));
+		Assert.Equal(eCargo.chainball, copy.GetActiveBattery(batteryDirection.left).GetAmmo());
+		me.Hit(5, hpType.hull);			// the next events packet carries the hit alone
+		copy.SetPacketEvents(me.GetPacketEvents().Split(','));
+		Assert.Equal(eCargo.chainball, copy.GetActiveBattery(batteryDirection.left).GetAmmo());
+
+		copy.OnRemoteMoveMortar(315);		// what MultiplayerGame does when the other run turns its mortar
+		Assert.Equal(315, copy.GetMortar().transform.localEulerAngles.y, 1);
+	}
+
+	[Fact]
 	public void RammingAShipDamagesItsHull() {
 		Ship me = NewGameAtSea();
 		Ship enemy = Spawn(ShipData.GetPirateShip(1), eParty.pirate1, eAI.stay, 0, 12);

@@ -71,6 +71,19 @@ public class PortTests {
 	}
 
 	[Fact]
+	public void APortButtonGoesWhileItsConditionFailsAndComesBackWhenItHolds() {
+		Dock(100, 0, new[] { 401 });
+		BoxCollider cargo = EngineHost.FindByPath("Button_Cargo").GetComponent<BoxCollider>();
+		Assert.True(cargo.enabled);		// two ships in the town
+		Player.manifest[1].area = 101;	// one sails for Port Royal
+		EngineHost.Wait(0.5f);
+		Assert.False(cargo.enabled);
+		Player.manifest[1].area = 100;	// and comes back
+		EngineHost.Wait(0.5f);
+		Assert.True(cargo && cargo.enabled);
+	}
+
+	[Fact]
 	public void CargoAndCrewMoveBetweenShipsAndTheWarehouseWithinSpaceAndBerths() {
 		Manifest sloop = Dock(0, 0, new[] { 401 }, eBuilding.Warehouse);
 		Manifest other = Player.manifest[1], w = Player.GetWarehouseManifestInThisBase();

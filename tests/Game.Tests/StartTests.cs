@@ -36,6 +36,7 @@ public class StartTests {
 		TestGame.Start(prefs);
 		Play();
 		Assert.False(PlayerPrefs.HasKey(Player.saveGameName));
+		Player.netName = "Anne;B";	// a multiplayer name (the lobby's) with the save's separator
 
 		// Sail to the town: the map (its button comes back as at the end of the tutorial), the town's icon, and the set-sail
 		// button, which saves on docking and loads the game scene.
@@ -59,6 +60,7 @@ public class StartTests {
 		Assert.Equal(gold, Player.gold);
 		Assert.Equal(day, Player.day);
 		Assert.Equal(hour, Player.hour);
+		Assert.Equal("Anne;B", Player.netName);
 		Assert.Equal(fleet, string.Join(",", Player.manifest.Select(m => m.typeID + ":" + m.myName + ":" + m.area)));
 		Assert.Equal(missions, string.Join(",", (Player.mis ?? new Mission[0]).Where(m => m != null).Select(m => m.area + ":" + m.type)));
 		Assert.NotNull(ShipControl.GetShip());
