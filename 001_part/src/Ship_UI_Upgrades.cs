@@ -25,8 +25,7 @@ using UnityEngine;
 		// A missing active ship leaves m null, so the title shows a fallback, the upgrade buttons,
 		// which read m, are hidden and UpdateText, which reads m too, is skipped.
 		m = ShipControl.GetShip() ? ShipControl.GetShip().manifest : null;
-		buttons.SetActive(m != null);
-		if(m == null) title.text = "No active ship"; else UpdateText();
+		if(m == null) { title.text = "No active ship"; buttons.SetActive(false); } else UpdateText();
 	}
 
 	///////////////////////////////////////////////////////////////////////////////
