@@ -94,17 +94,17 @@ public class ChangeResolution : MonoBehaviour
 	
 	public static string GetResolutionText()
 	{
-		int cheetah = Screen.width;
-		int leopard = Screen.height;
+		int width = Screen.width;
+		int height = Screen.height;
 		// Uses the same scale as Change, so the text matches the render texture size; screens 480
 		// pixels high or less render at full size.
 		float f =  0.5f*(1+resolution);
 		if (Screen.height <= 480) f = 1;
 		
-		cheetah = (int)(cheetah * f);
-		leopard = (int)(leopard * f);
+		width = (int)(width * f);
+		height = (int)(height * f);
 		
-		return "" +cheetah + "x"+leopard;
+		return "" +width + "x"+height;
 	}
 
 	
