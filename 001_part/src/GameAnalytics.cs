@@ -1,7 +1,5 @@
 using UnityEngine;
 
-using Boo.Lang;
-
 [System.Serializable]
 public class GameAnalytics : MonoBehaviour
 {

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using Boo.Lang.Runtime;
 
 /// <summary>
 /// Component that builds the shop lists and applies each bought item to the player's save.

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Boo.Lang.Runtime; 
 
 /// <summary>
 /// One offer-wall entry, where goldReward is paid once and rewarded marks that it was paid.

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using System.Collections;
-using UnityScript.Lang;
 
 /// <summary>
 /// Inspector helper that lists every ship type so a chosen one can be spawned.
