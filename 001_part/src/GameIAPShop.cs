@@ -374,7 +374,6 @@ public class GameIAPShop: MonoBehaviour
 	
 	public void UpdateItem(IAPItemObject item)
 	{
-		var adf = this;
 		int iVal;
 		string reignPriceInfo;
 		
@@ -479,7 +478,7 @@ public class GameIAPShop: MonoBehaviour
 			item.button.SetActive(true);
 			item.buttondisabled.SetActive(false);
 			
-			reignPriceInfo = adf.GetReignRealPriceInfo(item.sku);
+			reignPriceInfo = GetReignRealPriceInfo(item.sku);
 			if(reignPriceInfo.Length > 0)
 				item.price.text = item.priceDisabled.text = reignPriceInfo;
 			else if(IsSaleNow() && item.shopItem.salesku.Length > 0)
