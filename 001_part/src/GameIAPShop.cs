@@ -1063,8 +1063,8 @@ public class GameIAPShop: MonoBehaviour
 		if(last.Length == 0)
 			return true;
 		
-		DateTime now = System.DateTime.Parse(last);
-		if((DateTime.Now - now).TotalMinutes < GetWatchRewardVideoAdDelayInMinutes())
+		DateTime lastWatchTime = System.DateTime.Parse(last);
+		if((DateTime.Now - lastWatchTime).TotalMinutes < GetWatchRewardVideoAdDelayInMinutes())
 			return false;
 		
 		return true;
