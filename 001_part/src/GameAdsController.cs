@@ -142,12 +142,12 @@ public class GameAdsController : MonoBehaviour
 				DevConsole.Log("Ads: FirstCheckDate 1 -> active=false");
 			}
 		} else {
-			System.DateTime exitedTimeDate = System.DateTime.Parse(firstTime);
-			System.TimeSpan deltaDate = currentTimeDate - exitedTimeDate;
+			System.DateTime firstTimeDate = System.DateTime.Parse(firstTime);
+			System.TimeSpan deltaDate = currentTimeDate - firstTimeDate;
 			// Counts as the first day only when less than a full day has passed and the day of the
 			// month is the same. Example: a first run at 23:00 and a restart at 01:00 give Days 0
 			// but a different Day, so ads stay on.
-			if (deltaDate.Days <= 0 && exitedTimeDate.Day == currentTimeDate.Day) {
+			if (deltaDate.Days <= 0 && firstTimeDate.Day == currentTimeDate.Day) {
 				if (GameConfig.GetConfigValueAsInt("NoAdsFirstDay") != 0) {
 					adsAreActive = false;
 					DevConsole.Log("Ads: FirstCheckDate 2 -> active=false");
