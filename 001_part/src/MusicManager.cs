@@ -142,17 +142,17 @@ public class MusicManager : UnityEngine.MonoBehaviour
         SetTypeIfDifferent(MusicType.exploration);
     }
 
-    public static void SetTypeIfDifferent(MusicType i)
+    public static void SetTypeIfDifferent(MusicType type)
     {
-        if (clipType != i)
+        if (clipType != type)
         {
-            SetType(i);
+            SetType(type);
         }
     }
 
-    public static void SetType(MusicType i)
+    public static void SetType(MusicType type)
     {
-        clipType = i;
+        clipType = type;
         if (instance)
         {
             instance.UpdateClip();
@@ -166,16 +166,15 @@ public class MusicManager : UnityEngine.MonoBehaviour
     public void UpdateClip()
     {
         change = true;
-        var type = clipType;
-        if (type == MusicType.menu)
+        if (clipType == MusicType.menu)
         {
                 clip = clipMenu;
         }
-        else if (type == MusicType.exploration)
+        else if (clipType == MusicType.exploration)
         {
                 clip = clipExploration;
         }
-        else if (type == MusicType.battle)
+        else if (clipType == MusicType.battle)
         {
                 clip = clipBattle;
         }
