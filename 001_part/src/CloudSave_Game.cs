@@ -173,45 +173,45 @@ public class CloudSave_Game : CloudSave_GameInterface
 	}
 	
 	/// <summary>
-	/// save1 is the local save and save2 is the cloud save. The newer format version wins; at equal
+	/// cloudSave is the cloud save and localSave the local one. The newer format version wins; at equal
 	/// versions, elapsed play time decides.
 	/// </summary>
-	public override CloudSave_GameInterface.CompareSaveResult CompareSave( string save1, string save2 )
+	public override CloudSave_GameInterface.CompareSaveResult CompareSave( string cloudSave, string localSave )
 	{
-		save1 = save1.Trim();
-		save2 = save2.Trim();
-		if ( save1 == save2 ) return CloudSave_GameInterface.CompareSaveResult.equal;
-		// An empty local save with a cloud save present returns cloudOlderThanLocal. The
+		cloudSave = cloudSave.Trim();
+		localSave = localSave.Trim();
+		if ( cloudSave == localSave ) return CloudSave_GameInterface.CompareSaveResult.equal;
+		// An empty cloud save with a local save present returns cloudOlderThanLocal. The
 		// empty-versus-empty case is already caught by the equality check.
-		if ( save1.Length == 0 ) return save2.Length > 0 ? CloudSave_GameInterface.CompareSaveResult.cloudOlderThanLocal : CloudSave_GameInterface.CompareSaveResult.equal;
-		if ( save2.Length == 0 ) return CloudSave_GameInterface.CompareSaveResult.localOlderThanCloud;
+		if ( cloudSave.Length == 0 ) return localSave.Length > 0 ? CloudSave_GameInterface.CompareSaveResult.cloudOlderThanLocal : CloudSave_GameInterface.CompareSaveResult.equal;
+		if ( localSave.Length == 0 ) return CloudSave_GameInterface.CompareSaveResult.localOlderThanCloud;
 		
-		var savesArray = save1.Split (';');
-		var version1 = int.Parse (savesArray[0]);
-		var day1 = int.Parse (savesArray[3]);
-		var hour1 = int.Parse (savesArray[4]);
-		var minute1 = int.Parse (savesArray[5]);
+		var savesArray = cloudSave.Split (';');
+		var cloudVersion = int.Parse (savesArray[0]);
+		var cloudDay = int.Parse (savesArray[3]);
+		var cloudHour = int.Parse (savesArray[4]);
+		var cloudMinute = int.Parse (savesArray[5]);
 
-		savesArray = save2.Split (';');
-		var version2 = int.Parse (savesArray[0]);
-		var day2 = int.Parse (savesArray[3]);
-		var hour2 = int.Parse (savesArray[4]);
-		var minute2 = int.Parse (savesArray[5]);
+		savesArray = localSave.Split (';');
+		var localVersion = int.Parse (savesArray[0]);
+		var localDay = int.Parse (savesArray[3]);
+		var localHour = int.Parse (savesArray[4]);
+		var localMinute = int.Parse (savesArray[5]);
 
 		// Day and hour are folded into total hours. For example, day 2 hour 5 becomes 53.
-		hour1 += day1 * 24;
-		hour2 += day2 * 24;
+		cloudHour += cloudDay * 24;
+		localHour += localDay * 24;
 
-		// A later cloud version, more cloud hours, or more cloud minutes at the same hour all
+		// A later local version, more local hours, or more local minutes at the same hour all
 		// return cloudOlderThanLocal. Otherwise the result is localOlderThanCloud, or equal when
 		// the times match.
-		return version1 <= version2 ?
-				version2 == version1 ?
-					(hour1 == hour2 ?
-						(minute1 <= minute2 ? 
-							(minute1 >= minute2 ? CloudSave_GameInterface.CompareSaveResult.equal	: CloudSave_GameInterface.CompareSaveResult.cloudOlderThanLocal)
+		return cloudVersion <= localVersion ?
+				localVersion == cloudVersion ?
+					(cloudHour == localHour ?
+						(cloudMinute <= localMinute ? 
+							(cloudMinute >= localMinute ? CloudSave_GameInterface.CompareSaveResult.equal	: CloudSave_GameInterface.CompareSaveResult.cloudOlderThanLocal)
 							: CloudSave_GameInterface.CompareSaveResult.localOlderThanCloud)
-					:	(hour1 <= hour2 ? CloudSave_GameInterface.CompareSaveResult.cloudOlderThanLocal : CloudSave_GameInterface.CompareSaveResult.localOlderThanCloud))
+					:	(cloudHour <= localHour ? CloudSave_GameInterface.CompareSaveResult.cloudOlderThanLocal : CloudSave_GameInterface.CompareSaveResult.localOlderThanCloud))
 				: CloudSave_GameInterface.CompareSaveResult.cloudOlderThanLocal
 			: CloudSave_GameInterface.CompareSaveResult.localOlderThanCloud;
 	}

@@ -51,7 +51,7 @@ public abstract class CloudSave_GameInterface
 	/// Orders two saves; the first is the cloud one, the second the local one (the way
 	/// CloudSave_Game's branches answer).
 	/// </summary>
-	public abstract CompareSaveResult CompareSave(string save1, string save2);
+	public abstract CompareSaveResult CompareSave(string cloudSave, string localSave);
 
 	public virtual string TranslateText(string text)
 	{
