@@ -175,15 +175,15 @@ public class DiceGame : MonoBehaviour
 		buttonClaim.SetActive(false);
 		buttonClose.SetActive(true);
 		
-		int result = 0;
+		int total = 0;
 		foreach(Dice d in dice)
-			result += d.Result();
+			total += d.Result();
 		
 		text.text = Trl.Get("tRewardReceived") + " ";
 		// Only gold is cleared here, and the message is built only when gold is above zero, so a
 		// total of 2, 3 or 12 shows no coin amount.
 		DailyReward.rewardGold = 0;
-		switch(result)
+		switch(total)
 		{
 			case 2:
 				text.text += Trl.Get("tTwoRepairKits");
