@@ -577,17 +577,17 @@ public class GameAdsController : MonoBehaviour
 	}
 	
 	#region CreateReignBanner
-	protected Reign.Ad CreateReignBanner(int num)
+	protected Reign.Ad CreateReignBanner(int slot)
 	{
 		// Slot 2 exists only on the Amazon stores with a non-empty Amazon key. Slot 1 then uses
 		// Amazon Ads and slot 2 uses AdMob. The key must not be null because Length is read.
 		if (Platform.amazonAppstore || Platform.amazonUnderground) {
 			if (bannerConfigAmazon.applicationKey.Length > 0) {
 				
-			} else if (num == 2) {
+			} else if (slot == 2) {
 				return null;
 			}
-		} else if (num == 2) {
+		} else if (slot == 2) {
 			return null;
 		}
 		
@@ -595,7 +595,7 @@ public class GameAdsController : MonoBehaviour
 		adDesc.Testing = testingAds;
 		// Created hidden. UpdateBannerVisibility alone decides when it shows.
 		adDesc.Visible = false;
-		if (num == 1) {
+		if (slot == 1) {
 			adDesc.EventCallback = ReignBanner1EventCallback;
 		} else {
 			adDesc.EventCallback = ReignBanner2EventCallback;
@@ -614,7 +614,7 @@ public class GameAdsController : MonoBehaviour
 		adDesc.WinRT_MicrosoftAdvertising_UnitID = bannerConfigWinRTMicrosoft.unitID;
 		adDesc.WinRT_MicrosoftAdvertising_AdGravity = bannerConfigWinRTMicrosoft.position;
 		adDesc.WinRT_MicrosoftAdvertising_AdSize = bannerConfigWinRTMicrosoft.size;
-		if (num == 1) {
+		if (slot == 1) {
 			adDesc.WP8_AdAPI = Reign.AdAPIs.MicrosoftAdvertising;
 		} else {
 			adDesc.WP8_AdAPI = Reign.AdAPIs.AdMob;
@@ -627,7 +627,7 @@ public class GameAdsController : MonoBehaviour
 		adDesc.WP8_AdMob_AdGravity = bannerConfigWP8AdMob.position;
 		adDesc.WP8_AdMob_AdSize = bannerConfigWP8AdMob.size;
 		if (Platform.amazonAppstore || Platform.amazonUnderground) {
-			if (num == 1 && bannerConfigAmazon.applicationKey.Length > 0) {
+			if (slot == 1 && bannerConfigAmazon.applicationKey.Length > 0) {
 				adDesc.Android_AdAPI = Reign.AdAPIs.AmazonAds;
 			} else {
 				adDesc.Android_AdAPI = Reign.AdAPIs.AdMob;
@@ -642,8 +642,8 @@ public class GameAdsController : MonoBehaviour
 		adDesc.Android_AmazonAds_AdSize = bannerConfigAmazon.size;
 		adDesc.Android_AmazonAds_AdGravity = bannerConfigAmazon.position;
 		
-		DevConsole.Log("Ads: Creating banner " + num);
-		if (num == 1) {
+		DevConsole.Log("Ads: Creating banner " + slot);
+		if (slot == 1) {
 			return Reign.AdManager.CreateAd(adDesc, ReignBanner1CreatedCallback);
 		} else {
 			return Reign.AdManager.CreateAd(adDesc, ReignBanner2CreatedCallback);
@@ -691,21 +691,21 @@ public class GameAdsController : MonoBehaviour
 	#endregion CreateReignBanner
 	
 	#region CreateReignInterstitial
-	protected Reign.InterstitialAd CreateReignInterstitial(int num)
+	protected Reign.InterstitialAd CreateReignInterstitial(int slot)
 	{
 		if (Platform.amazonAppstore || Platform.amazonUnderground) {
 			if (interstitialConfigAmazon.applicationKey.Length > 0) {
 				
-			} else if (num == 2) {
+			} else if (slot == 2) {
 				return null;
 			}
-		} else if (num == 2) {
+		} else if (slot == 2) {
 			return null;
 		}
 		
 		Reign.InterstitialAdDesc adDesc = new Reign.InterstitialAdDesc();
 		adDesc.Testing = testingAds;
-		if (num == 1) {
+		if (slot == 1) {
 			adDesc.EventCallback = ReignInterstitial1EventCallback;
 		} else {
 			adDesc.EventCallback = ReignInterstitial2EventCallback;
@@ -717,7 +717,7 @@ public class GameAdsController : MonoBehaviour
 		adDesc.WP8_AdAPI = Reign.InterstitialAdAPIs.AdMob;
 		adDesc.WP8_AdMob_UnitID = interstitialConfigWP8AdMob.unitID;
 		if (Platform.amazonAppstore || Platform.amazonUnderground) {
-			if (num == 1 && interstitialConfigAmazon.applicationKey.Length > 0) {
+			if (slot == 1 && interstitialConfigAmazon.applicationKey.Length > 0) {
 				adDesc.Android_AdAPI = Reign.InterstitialAdAPIs.AmazonAds;
 			} else {
 				adDesc.Android_AdAPI = Reign.InterstitialAdAPIs.AdMob;
@@ -728,8 +728,8 @@ public class GameAdsController : MonoBehaviour
 		adDesc.Android_AdMob_UnitID = interstitialConfigAndroidAdMob.unitID;
 		adDesc.Android_Amazon_ApplicationKey = interstitialConfigAmazon.applicationKey;
 		
-		DevConsole.Log("Ads: Creating interstitial " + num);
-		if (num == 1) {
+		DevConsole.Log("Ads: Creating interstitial " + slot);
+		if (slot == 1) {
 			return Reign.InterstitialAdManager.CreateAd(adDesc, ReignInterstitial1CreatedCallback);
 		} else {
 			return Reign.InterstitialAdManager.CreateAd(adDesc, ReignInterstitial2CreatedCallback);
