@@ -22,12 +22,12 @@ public class Killwater : UnityEngine.MonoBehaviour {
         }
         // The left stream is a runtime copy of the right one, mirrored across local x, so only the
         // right system needs setting up.
-        var tmp = ((UnityEngine.GameObject)(UnityEngine.Object.Instantiate(right.gameObject, right.transform.position, right.transform.rotation)));
-        tmp.transform.parent = this.transform;
-        var localPos = tmp.transform.localPosition;
+        var copy = ((UnityEngine.GameObject)(UnityEngine.Object.Instantiate(right.gameObject, right.transform.position, right.transform.rotation)));
+        copy.transform.parent = this.transform;
+        var localPos = copy.transform.localPosition;
         localPos.x = localPos.x * -1;
-        tmp.transform.localPosition = localPos;
-        left = ((UnityEngine.ParticleSystem)(tmp.GetComponent(typeof(UnityEngine.ParticleSystem))));
+        copy.transform.localPosition = localPos;
+        left = ((UnityEngine.ParticleSystem)(copy.GetComponent(typeof(UnityEngine.ParticleSystem))));
         speed = ((int)(left.startSpeed));
         // The copy's start speed is negated so it sprays to the other side.
         left.startSpeed = left.startSpeed * -1;
@@ -37,9 +37,9 @@ public class Killwater : UnityEngine.MonoBehaviour {
             return;
         // Degrees to radians, so the particle start rotation follows the ship's heading; the left
         // side is turned a further half turn.
-        var angle = 0.017453292f * this.transform.eulerAngles.y;
+        var angle = UnityEngine.Mathf.Deg2Rad * this.transform.eulerAngles.y;
         right.startRotation = angle;
-        left.startRotation = angle + 3.1415927f;
+        left.startRotation = angle + UnityEngine.Mathf.PI;
         var v = ship.GetSpeed();
         int n;
         // Below 0.4 there is no spray; above it the rate is speed halved and truncated, e.g. speed
@@ -48,11 +48,11 @@ public class Killwater : UnityEngine.MonoBehaviour {
             n = 0;
         else
             n = ((int)(v / 2));
-        right.emissionRate = ((float)(n));
-        left.emissionRate = ((float)(n));
-        center.emissionRate = ((float)(n));
-        bowRight.emissionRate = ((float)(n * 25));
-        bowLeft.emissionRate = ((float)(n * 25));
+        right.emissionRate = n;
+        left.emissionRate = n;
+        center.emissionRate = n;
+        bowRight.emissionRate = n * 25;
+        bowLeft.emissionRate = n * 25;
         // Particle speed scales with ship speed, e.g. 16 gives 0.5 to the right and -0.5 to the
         // left.
         right.startSpeed = v / 32;
