@@ -33,16 +33,12 @@ public class FloatingCrate : MonoBehaviour {
  }
 
  public virtual void  Update (){
-  float y;
-  Vector3 p;
   // Bobs between -0.2 and 0 at a random phase, so crates don't move in step.
-  y=-.1f+.1f*Mathf.Sin(1.8f*Time.time+offset);
-  p=transform.position;
-  p.y=y;
+  Vector3 p=transform.position;
+  p.y=-.1f+.1f*Mathf.Sin(1.8f*Time.time+offset);
   transform.position=p;
-  y=.1f;
   p=fx.transform.position;
-  p.y=y;
+  p.y=.1f;
   fx.transform.position=p;
  }
 

@@ -74,12 +74,9 @@ public class Fort : MonoBehaviour {
   Destroy((GameObject)Instantiate(expl,explPivot.position,explPivot.rotation),5.8f);
   yield return new WaitForSeconds(1);
   GameObject go=(GameObject)Instantiate(smoke,transform.position,transform.rotation);
-  int angle;
-  Vector3 euler;
-  angle=270;
-  euler=go.transform.eulerAngles;
+  Vector3 euler=go.transform.eulerAngles;
   // Turns the smoke to x = 270 degrees.
-  euler.x=angle;
+  euler.x=270;
   go.transform.eulerAngles=euler;
  }
 

@@ -12,11 +12,8 @@ public class Fort_Info : MonoBehaviour {
  public virtual void  Awake (){
   time=Time.time+3;
   renderer.material.SetFloat("_progress",1);
-  float y;
-  Vector3 p;
-  y=-100;
-  p=transform.position;
-  p.y=y;
+  Vector3 p=transform.position;
+  p.y=-100;
   transform.position=p;
  }
 

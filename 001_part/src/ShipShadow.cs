@@ -12,10 +12,8 @@ public class ShipShadow : MonoBehaviour
 		p+=Weather.sunDir*1.5f;
 		p.y=-0.1f;
 		transform.position=p;
-		float rot=transform.parent.eulerAngles.y;
-		Vector3 e;
-		e=transform.eulerAngles;
-		e.y=rot;
+		Vector3 e=transform.eulerAngles;
+		e.y=transform.parent.eulerAngles.y;
 		transform.eulerAngles=e;
 	}
 }

@@ -39,9 +39,8 @@
 		public virtual void Update ()
 		{
 			// The rudder angle is the negated ship stern value, written each frame.
-			float y = - ship.stern;
 			Vector3 angles = transform.localEulerAngles;
-			angles.y = y;
+			angles.y = - ship.stern;
 			transform.localEulerAngles = angles;
 		}
 

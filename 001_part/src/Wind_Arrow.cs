@@ -14,10 +14,9 @@ public class Wind_Arrow : MonoBehaviour
 		{
 			// Wind angle relative to the ship's heading, plus 180 so the arrow points with the
 			// wind flow.
-			float a = -Weather.windAngle + ShipControl.GetShip().transform.eulerAngles.y + 180;
-			var vector3 = transform.localEulerAngles;
-			vector3.z = a;
-			transform.localEulerAngles = vector3;
+			var angles = transform.localEulerAngles;
+			angles.z = -Weather.windAngle + ShipControl.GetShip().transform.eulerAngles.y + 180;
+			transform.localEulerAngles = angles;
 		}
 	}
 
