@@ -91,7 +91,7 @@ public class BarrelTrap : MonoBehaviour {
 
 	public virtual IEnumerator FlyAway ()
 	{
-		Vector3 rot = new Vector3((float)Random.Range(100, 200),(float)Random.Range(100, 200),(float)Random.Range(100, 200));
+		Vector3 rot = new Vector3(Random.Range(100, 200),Random.Range(100, 200),Random.Range(100, 200));
 		// Throw goes forward and up with random sideways drift; the loop applies gravity of 15
 		// until the barrel reaches the water line.
 		Vector3 speed = transform.forward * 10f + new Vector3(0.0f, 10f, 0.0f) + transform.right * Random.Range(-2f, 2f);

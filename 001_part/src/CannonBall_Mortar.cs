@@ -48,21 +48,21 @@ public class CannonBall_Mortar : MonoBehaviour
 	{
 		Vector3 pos = transform.position;
 		pos.y = 0.3f;
-		Destroy((GameObject)Instantiate(waterExpl, pos, Quaternion.identity) as GameObject, 2.9f);
+		Destroy((GameObject)Instantiate(waterExpl, pos, Quaternion.identity), 2.9f);
 		
 		Destroy(gameObject);
 	}
 	
 	public void Bum()
 	{
-		Destroy((GameObject)Instantiate(expl, transform.position, Quaternion.identity) as GameObject, 3);
+		Destroy((GameObject)Instantiate(expl, transform.position, Quaternion.identity), 3);
 		
 		Destroy(gameObject);
 	}
 	
 	public void BumSail()
 	{
-		Destroy((GameObject)Instantiate(sailExpl, transform.position, Quaternion.identity) as GameObject, 3);
+		Destroy((GameObject)Instantiate(sailExpl, transform.position, Quaternion.identity), 3);
 		
 		Destroy(gameObject);
 	}

@@ -34,7 +34,7 @@ public class CannonFort : MonoBehaviour
 		renderer.enabled = true;
 		if (!cannonExpl)
 			cannonExpl = (GameObject)Resources.Load("ExplCannon");
-		Destroy((GameObject)Instantiate(cannonExpl, transform.position + Vector3.up, transform.rotation) as GameObject, 5);
+		Destroy((GameObject)Instantiate(cannonExpl, transform.position + Vector3.up, transform.rotation), 5);
 		
 		Destroy(gameObject);
 	}
@@ -65,7 +65,7 @@ public class CannonFort : MonoBehaviour
 					Quaternion quatPos = Quaternion.LookRotation(target.transform.position - transform.position + addPos);
 					
 					Instantiate(ammoPrefab, pos.position, quatPos);
-					Destroy((GameObject)Instantiate(shootDistant, pos.position, quatPos) as GameObject, 11);
+					Destroy((GameObject)Instantiate(shootDistant, pos.position, quatPos), 11);
 					// After a shot the fort waits 15 to 25 seconds plus the 2.9 to 3.5 second poll
 					// below.
 					yield return new WaitForSeconds(UnityEngine.Random.Range(15f, 25f));

@@ -17,7 +17,7 @@ if(upgrade!=eUpgrade.none){
 		while (tr&&!s) { tr=tr.parent;if(tr)s=(Ship)tr.GetComponent(typeof(Ship)); }
 	// Upgrade parts are destroyed outright when no Ship is above the builder or the ship lacks
 	// that upgrade.
-	if(!s||!s.manifest.upgrade.Has((int)upgrade)){Destroy(gameObject);yield break;}
+	if(!s||!s.manifest.upgrade.Has(upgrade)){Destroy(gameObject);yield break;}
 }
 if (hook != null) { foreach (var h in hook)if (h) h.gameObject.SetActive(false); }
 rb.Register(this);

@@ -23,11 +23,9 @@ readyRopesStatic.transform.parent=transform;
 ropesStatic=null;
 ropesDynamic=null;
 }public void  RegisterEnd (  ){
-var rb=this;
 isReady=true;
-rb.Compute(ropesStatic,readyRopesStatic);
+Compute(ropesStatic,readyRopesStatic);
 }public void  LateUpdate (  ){
-var rb=this;
 if(!isReady) return;
 // When LOD reports the ship as distant, both meshes are hidden and dynamic ropes are not
 // recomputed.
@@ -37,7 +35,7 @@ if(CameraMovement.LOD(transform.position)){
 } else {
 	readyRopesDynamic.renderer.enabled=true;
 	readyRopesStatic.renderer.enabled=true;
-	rb.Compute(ropesDynamic,readyRopesDynamic);
+	Compute(ropesDynamic,readyRopesDynamic);
 }
 }
 public void  AddRope ( Transform  from , Transform  to , float  width , bool  dynamic  ){
@@ -105,7 +103,7 @@ triangles[i12+9]=i6+2;
 triangles[i12+10]=i6+3;
 triangles[i12+11]=i6+5;
 }
-var mesh=(Mesh)((MeshFilter)go.GetComponent(typeof(MeshFilter))).mesh;
+var mesh=((MeshFilter)go.GetComponent(typeof(MeshFilter))).mesh;
 ((MeshFilter)go.GetComponent(typeof(MeshFilter))).mesh=null;
 mesh.Clear();
 mesh.vertices = vertices;
