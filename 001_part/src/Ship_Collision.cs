@@ -19,15 +19,15 @@ public class Ship_Collision : MonoBehaviour
             gameObject.tag="ColHull";
     if (type==hpType.bow)	// если тип проинициализирован как модуль, назначем тег для быстрого поиска
             gameObject.tag="ColBow";
-    	Transform parant=transform;
+    	Transform p=transform;
       // Walks up the parents to the first Ship; without one this component removes itself.
-      while(parant && !ship)
+      while(p && !ship)
       {
-        parant=parant.parent;
-        if (parant)
-					ship=(Ship)parant.GetComponent(typeof(Ship));
+        p=p.parent;
+        if (p)
+					ship=(Ship)p.GetComponent(typeof(Ship));
       }
-    if(!parant || !ship)
+    if(!p || !ship)
       Destroy(this);
   }
   
