@@ -36,7 +36,7 @@ public class Cannon: MonoBehaviour {
 
 	public void SetDelay(float a) { delay = a; }
 
-	public void SetDamgeMul(float a) { damageMul = a; }
+	public void SetDamageMul(float a) { damageMul = a; }
 
 	public void Start() {
 		myZ = transform.localPosition.z;
@@ -101,14 +101,12 @@ public class Cannon: MonoBehaviour {
 			ball = (GameObject)Instantiate(ammo, pos.position + transform.forward*5, transform.parent.rotation);
 			// Pitch is raised by the cannon's world height plus up to 0.5 degrees of random
 			// spread.
-			float b =  -angle + UnityEngine.Random.Range(-0.5f, 0.5f) + transform.position.y;
 			Vector3 rot = ball.transform.localEulerAngles;
-			rot.x = b;
+			rot.x = -angle + UnityEngine.Random.Range(-0.5f, 0.5f) + transform.position.y;
 			ball.transform.localEulerAngles = rot;
 			
-			float a =  ball.transform.localEulerAngles.y + addAngle;
 			Vector3 rot2 = ball.transform.localEulerAngles;
-			rot2.y = a;
+			rot2.y = ball.transform.localEulerAngles.y + addAngle;
 			ball.transform.localEulerAngles = rot2;
 		}
 		GameObject f = (GameObject)Instantiate(prefab, pos.position, ball.transform.rotation);
@@ -158,9 +156,8 @@ public class Cannon: MonoBehaviour {
 				speed.y -= 15*Time.deltaTime;
 				yield return null;
 			}
-			float b = 0.3f;
 			Vector3 v = transform.position;
-			v.y = b;
+			v.y = 0.3f;
 			transform.position = v;
 			Destroy((GameObject)Instantiate(waterExpl, transform.position, Quaternion.identity), 3);
 			Destroy(gameObject);
