@@ -44,48 +44,43 @@ public class CannonBattery : MonoBehaviour
 		for (int i = 0; i < comps.Length; i++)
 			cannon[i] = (Cannon)comps[i];
 		
-		foreach (Cannon obj2 in cannon)
+		foreach (Cannon c in cannon)
 		{
-			obj2.transform.parent = null;
+			c.transform.parent = null;
 		}
 		
-		float x = transform.localPosition.x * -1;
 		Vector3 vec = transform.localPosition;
-		vec.x = x;
+		vec.x = transform.localPosition.x * -1;
 		transform.localPosition = vec;
 		
 		transform.Rotate(0, 180, 0);
 		
-		foreach (Cannon obj2 in cannon)
+		foreach (Cannon c in cannon)
 		{
-			obj2.transform.parent = transform;
+			c.transform.parent = transform;
 			
 			
-			x = obj2.transform.localPosition.z * -1;
-			vec = obj2.transform.localPosition;
-			vec.z = x;
-			obj2.transform.localPosition = vec;
+			vec = c.transform.localPosition;
+			vec.z = c.transform.localPosition.z * -1;
+			c.transform.localPosition = vec;
 			
 			
 			// Offsets each cannon by twice the battery's new x so it lands on the mirrored side.
-			x = obj2.transform.localPosition.z + transform.localPosition.x * 2;
-			vec = obj2.transform.localPosition;
-			vec.z = x;
-			obj2.transform.localPosition = vec;
+			vec = c.transform.localPosition;
+			vec.z = c.transform.localPosition.z + transform.localPosition.x * 2;
+			c.transform.localPosition = vec;
 			
-			obj2.transform.Rotate(0, 180, 0);
-			
-			
-			x = obj2.transform.localEulerAngles.x * -1;
-			vec = obj2.transform.localEulerAngles;
-			vec.x = x;
-			obj2.transform.localEulerAngles = vec;
+			c.transform.Rotate(0, 180, 0);
 			
 			
-			x = obj2.transform.localEulerAngles.y * -1;
-			vec = obj2.transform.localEulerAngles;
-			vec.y = x;
-			obj2.transform.localEulerAngles = vec;
+			vec = c.transform.localEulerAngles;
+			vec.x = c.transform.localEulerAngles.x * -1;
+			c.transform.localEulerAngles = vec;
+			
+			
+			vec = c.transform.localEulerAngles;
+			vec.y = c.transform.localEulerAngles.y * -1;
+			c.transform.localEulerAngles = vec;
 		}
 	}
 	
@@ -187,8 +182,8 @@ public class CannonBattery : MonoBehaviour
 	{
 		int w = 0;
 		
-		foreach (Cannon obj in cannon)
-		if (obj) w++;
+		foreach (Cannon c in cannon)
+		if (c) w++;
 		
 		return w;
 	}
@@ -274,10 +269,10 @@ public class CannonBattery : MonoBehaviour
 		int mul;
 		if (IsDouble()) mul = 2; else mul = 1;
 		
-		foreach (Cannon obj in cannon)
-			if (obj && obj.HasAmmo())
+		foreach (Cannon c in cannon)
+			if (c && c.HasAmmo())
 			{
-				obj.Unload();
+				c.Unload();
 				ship.AddAmmo((int)ammoType, mul);
 			}
 	}
@@ -295,12 +290,12 @@ public class CannonBattery : MonoBehaviour
 		if (IsDouble()) mul = 2; else mul = 1;
 		
 		noAmmo = true;
-		foreach (Cannon cannon_ in cannon)
-		if (cannon_)
+		foreach (Cannon c in cannon)
+		if (c)
 		if (ship.GetCargoCount((int)ammoType) >= mul)
 		{
 			cannonsCount++;
-			cannon_.LoadAmmo(ammo[(int)ammoType]);
+			c.LoadAmmo(ammo[(int)ammoType]);
 			ship.AddAmmo((int)ammoType, -mul);
 			noAmmo = false;
 		}
@@ -317,9 +312,9 @@ public class CannonBattery : MonoBehaviour
 	{
 		if (!Ready()) yield break;
 		
-		foreach (Cannon obj in cannon)
-		if (obj)
-			StartCoroutine(obj.Fire(angle[(int)ammoType], IsDouble()));
+		foreach (Cannon c in cannon)
+		if (c)
+			StartCoroutine(c.Fire(angle[(int)ammoType], IsDouble()));
 		
 		// Reloads right after the shot; Load resets delay to maxDelay so another Fire is refused
 		// until it counts down.
@@ -340,7 +335,7 @@ public class CannonBattery : MonoBehaviour
 				yield return new WaitForSeconds(0.4f);
 				Vector3 vec = transform.position + transform.forward * 10 + transform.right * (center - size / 2 + size * i * div);
 				vec.y = 5;
-				Destroy((GameObject)Instantiate(bigSmoke, vec, quat) as GameObject, 9.5f);
+				Destroy((GameObject)Instantiate(bigSmoke, vec, quat), 9.5f);
 		}
 	}
 	
