@@ -85,10 +85,9 @@ public class CameraMovement: MonoBehaviour {
 			p.GetComponent<Renderer>().enabled = false;
 		}
 		//correct rotator
-		float viewOld = view;
-		Vector3 localRotOld = freeCameraRotator.localEulerAngles;
-		localRotOld.x = viewOld;
-		freeCameraRotator.localEulerAngles = localRotOld;
+		Vector3 angles = freeCameraRotator.localEulerAngles;
+		angles.x = view;
+		freeCameraRotator.localEulerAngles = angles;
 		freeCameraRotator.GetComponent<Renderer>().enabled = false;
 		freeCameraPos.GetComponent<Renderer>().enabled = false;
 
@@ -178,19 +177,19 @@ public class CameraMovement: MonoBehaviour {
 
 		if(follow != shipTr)	follow = shipTr;
 		// The follow target is raised by zoom*5 units, so zooming out also lifts the focus point.
-		Vector3 zzz = follow.position + Vector3.up*(zoom*5);
+		Vector3 followPos = follow.position + Vector3.up*(zoom*5);
 		
 		// timeSmooth grows as the rig gets closer, because 10/sqrDistance rises. It is clamped to
 		// 0.1..1, so the rig catches up at least 10% each frame.
-		float distance = (pointsGO.transform.position - zzz).sqrMagnitude;
+		float distance = (pointsGO.transform.position - followPos).sqrMagnitude;
 		float timeSmooth = Mathf.Clamp(Time.deltaTime*(3f + 10/distance), 0.1f, 1);
 		
 		// With the game nearly paused, the rig snaps to the target so the view does not freeze
 		// off-target.
 		if(Time.timeScale < 0.1f) {
-			pointsGO.transform.position = zzz;
+			pointsGO.transform.position = followPos;
 		} else {
-			if(Time.deltaTime > 0)	pointsGO.transform.position = Vector3.Lerp(pointsGO.transform.position, zzz, timeSmooth);
+			if(Time.deltaTime > 0)	pointsGO.transform.position = Vector3.Lerp(pointsGO.transform.position, followPos, timeSmooth);
 		}
 		pointsGO.transform.rotation = Quaternion.Lerp(pointsGO.transform.rotation, follow.rotation, Time.deltaTime);
 
@@ -199,7 +198,7 @@ public class CameraMovement: MonoBehaviour {
 			if(localEnemy) zoom = minZoom;
 		}
 		//kostil2
-		float kk = 100f/Screen.height;
+		float dragScale = 100f/Screen.height;
 		
 		//local enemy
 		if(zoomFrom && zoomTo && !localEnemy) {
@@ -220,8 +219,8 @@ public class CameraMovement: MonoBehaviour {
 			transform.Rotate(0, ship.turnSpeed*Time.deltaTime, 0, Space.World);
 			transform.position = ShipControl.Instance().Looker().position;
 			if(MUI_Input.drag && moveEnabled && !LockGameInput.IsLockedCamera()) {
-				transform.Rotate(0, MUI_Input.vDrag.x*kk, 0, Space.World);
-				transform.Rotate(-MUI_Input.vDrag.y*kk, 0, 0);
+				transform.Rotate(0, MUI_Input.vDrag.x*dragScale, 0, Space.World);
+				transform.Rotate(-MUI_Input.vDrag.y*dragScale, 0, 0);
 			}
 			
 			if(MUI_Input.zoom && moveEnabled && !LockGameInput.IsLockedCamera())
@@ -236,7 +235,7 @@ public class CameraMovement: MonoBehaviour {
 				// camera rotation.
 				if(Input.mousePosition.x >= Screen.width*0.75f && (Input.mousePosition.y <= Screen.height*0.25f)) {
 				} else {
-					freeCameraRotator.Rotate(0, MUI_Input.vDrag.x*kk, 0,Space.World);
+					freeCameraRotator.Rotate(0, MUI_Input.vDrag.x*dragScale, 0,Space.World);
 					
 					if(Player.IsInTown()) {
 						// In town, dict runs from 0 when facing +z to 2 when facing -z, so zoomMax
@@ -255,29 +254,27 @@ public class CameraMovement: MonoBehaviour {
 					// it would go below 0, the remainder passes to view2 (-30..0) on
 					// freeCameraPos, and the reverse happens on the way back.
 					if(lookDown) {
-						view -= MUI_Input.vDrag.y*kk;//move view, camera a little bit
+						view -= MUI_Input.vDrag.y*dragScale;//move view, camera a little bit
 						if(view > 50) view = 50;
 						if(view < 0) {
 							view2 = view;
 							view = 0;
 							lookDown = false;
 						}
-						float viewOld = view;
-						Vector3 localRotOld = freeCameraRotator.localEulerAngles;
-						localRotOld.x = viewOld;
-						freeCameraRotator.localEulerAngles = localRotOld;
+						Vector3 angles = freeCameraRotator.localEulerAngles;
+						angles.x = view;
+						freeCameraRotator.localEulerAngles = angles;
 					} else {
-						view2 -= MUI_Input.vDrag.y*kk;
+						view2 -= MUI_Input.vDrag.y*dragScale;
 						if(view2 < -30) view2 = -30;
 						if(view2 > 0) {
 							view = view2;
 							view2 = 0;
 							lookDown = true;
 						}
-						float viewOld = view2;
-						Vector3 localRotOld = freeCameraPos.localEulerAngles;
-						localRotOld.x = viewOld;
-						freeCameraPos.localEulerAngles = localRotOld;
+						Vector3 angles = freeCameraPos.localEulerAngles;
+						angles.x = view2;
+						freeCameraPos.localEulerAngles = angles;
 					}
 				}
 			}
@@ -320,20 +317,19 @@ public class CameraMovement: MonoBehaviour {
 			zoom = minZoom;
 			freeCameraRotator.localScale = new Vector3(zoom, zoom, zoom);
 		}
-		float kk = 100f/Screen.height;
+		float dragScale = 100f/Screen.height;
 		myCamera.fieldOfView = 60;
 		myCamera.rect = new Rect(0,0,1,1);
 
 		if(MUI_Input.drag && moveEnabled && !LockGameInput.IsLockedCamera()) {
 			if(Input.mousePosition.x >= Screen.width*0.75f) {
 			} else {
-				freeCameraRotator.Rotate(0, MUI_Input.vDrag.x*kk, 0,Space.World);
-				view -= MUI_Input.vDrag.y*kk;//move view, camera a little bit
+				freeCameraRotator.Rotate(0, MUI_Input.vDrag.x*dragScale, 0,Space.World);
+				view -= MUI_Input.vDrag.y*dragScale;//move view, camera a little bit
 				view = Mathf.Clamp(view, 25, 80);
-				float viewOld = view;
-				Vector3 localRotOld = freeCameraRotator.localEulerAngles;
-				localRotOld.x = viewOld;
-				freeCameraRotator.localEulerAngles = localRotOld;
+				Vector3 angles = freeCameraRotator.localEulerAngles;
+				angles.x = view;
+				freeCameraRotator.localEulerAngles = angles;
 			}
 		}
 		
