@@ -316,7 +316,7 @@ public class ShipControl : MonoBehaviour
             rangeL.parent = ship.transform;
             rangeIcon.parent = ship.transform;
             rangeIcon2.parent = ship.transform;
-            hasMortar = ship.manifest.upgrade.Has(24);
+            hasMortar = ship.manifest.upgrade.Has(eUpgrade.mortars);
             mortarRange.SetActive(hasMortar);
             mortarRange.transform.parent = ship.transform;
             // The battery is cleared so the previous ship's battery is never used. In base or town
@@ -368,7 +368,7 @@ public class ShipControl : MonoBehaviour
         }
         if (hasMortar)
         {
-            int mc = ship.GetCargoCount(3);
+            int mc = ship.GetCargoCount((int)eCargo.explball);
             ammoText[4].text = string.Empty + mc;
             ammoText[4].gameObject.SetActive(true);
         }
@@ -376,8 +376,8 @@ public class ShipControl : MonoBehaviour
         {
             ammoText[4].gameObject.SetActive(false);
         }
-        int bc = ship.GetCargoCount(7);
-        if (bc > 0 && Player.upgrade.Has(1))
+        int bc = ship.GetCargoCount((int)eCargo.barrelTrap);
+        if (bc > 0 && Player.upgrade.Has(UPGRADE.BARREL_TRAP))
         {
             extraText[0].gameObject.SetActive(true);
             extraText[0].text = string.Empty + bc;
@@ -386,8 +386,8 @@ public class ShipControl : MonoBehaviour
         {
             extraText[0].gameObject.SetActive(false);
         }
-        int oc = ship.GetCargoCount(8);
-        if (oc > 0 && Player.upgrade.Has(25))
+        int oc = ship.GetCargoCount((int)eCargo.oil);
+        if (oc > 0 && Player.upgrade.Has(UPGRADE.HEAVY_BARREL_TRAP))
         {
             extraText[1].gameObject.SetActive(true);
             extraText[1].text = string.Empty + oc;
@@ -397,7 +397,7 @@ public class ShipControl : MonoBehaviour
             extraText[1].gameObject.SetActive(false);
         }
 
-        int rc = ship.GetCargoCount(9);
+        int rc = ship.GetCargoCount((int)eCargo.rum);
         
         if (rc > 0 && !ship.UsesRum())
         {
@@ -416,7 +416,7 @@ public class ShipControl : MonoBehaviour
             buttonOpenSkills.SetActive(extraText[0].gameObject.activeSelf || extraText[1].gameObject.activeSelf || extraText[5].gameObject.activeSelf);
         }
         
-        extraText[2].text = string.Empty + ship.GetCargoCount(0);
+        extraText[2].text = string.Empty + ship.GetCargoCount((int)eCargo.ball);
     }
     public virtual void  Fire(batteryDirection i)
     {
@@ -497,9 +497,8 @@ public class ShipControl : MonoBehaviour
             if (hasMortar)
             {
                 mortarRange.transform.position = ship.GetMortar().transform.position + (ship.GetMortar().transform.forward * 170);
-                float y = 0;
                 Vector3 mp = mortarRange.transform.position;
-                mp.y = y;
+                mp.y = 0;
                 mortarRange.transform.position = mp;
             }
         }
@@ -942,10 +941,9 @@ public class ShipControl : MonoBehaviour
         // The 45 degree offset turns the battery-indicator pivot so the camera's heading lines up
         // with its quadrants.
         float angle = CameraMovement.t.eulerAngles.y - ship.transform.eulerAngles.y - 45;
-        Vector3 v3g = batteryPivot.localEulerAngles;
-        float v3;
-        v3g.z = v3 = angle;
-        batteryPivot.localEulerAngles = v3g;
+        Vector3 pivotAngles = batteryPivot.localEulerAngles;
+        pivotAngles.z = angle;
+        batteryPivot.localEulerAngles = pivotAngles;
             
         for (i = 0; i < 4; i++)
             batteryInfo[i].transform.position = batteryPos[i].position;
@@ -957,11 +955,9 @@ public class ShipControl : MonoBehaviour
             float m = ShipData.Get(ship.manifest.typeID).deadAngle;
             deadAngleMeter[2].position = ship.transform.position;
 
-            float v3z = Weather.windAngle + 180;
-            Vector3 v3p = deadAngleMeter[2].eulerAngles;
-            float v4;
-            v3p.y = v4 = v3z;
-            deadAngleMeter[2].eulerAngles = v3p;
+            Vector3 windAngles = deadAngleMeter[2].eulerAngles;
+            windAngles.y = Weather.windAngle + 180;
+            deadAngleMeter[2].eulerAngles = windAngles;
 
             // The dead-angle wedge appears 0.3 before the ship's dead-angle cosine is reached. Its
             // alpha is w - t + 0.3, so it fades in from 0 and is fully red-tinted only past the
@@ -971,17 +967,13 @@ public class ShipControl : MonoBehaviour
                 deadAngleMeter[0].position = ship.transform.position;
                 deadAngleMeter[1].position = ship.transform.position;
 
-                float w3e = Weather.windAngle + 180 + m;
-                Vector3 v3i = deadAngleMeter[0].eulerAngles;
-                float v5;
-                v3i.y = v5 = w3e;
-                deadAngleMeter[0].eulerAngles = v3i;
+                Vector3 edgeAngles = deadAngleMeter[0].eulerAngles;
+                edgeAngles.y = Weather.windAngle + 180 + m;
+                deadAngleMeter[0].eulerAngles = edgeAngles;
 
-                float w3l = Weather.windAngle + 180 - m;
-                Vector3 v3o = deadAngleMeter[1].eulerAngles;
-                float v6;
-                v3o.y = v6 = w3l;
-                deadAngleMeter[1].eulerAngles = v3o;
+                edgeAngles = deadAngleMeter[1].eulerAngles;
+                edgeAngles.y = Weather.windAngle + 180 - m;
+                deadAngleMeter[1].eulerAngles = edgeAngles;
 
                 deadAngleMaterial[0].SetColor("_TintColor", new Color(0.5f, 0, 0, w - t + 0.3f));
             }
@@ -1118,11 +1110,9 @@ public class ShipControl : MonoBehaviour
         // the keel.
         if (Mathf.Abs(wind) > 0.1f && wind * ship.head.localPosition.x > 0)
         {
-            float v3x = ship.head.localPosition.x * -1;
-            Vector3 v3c = ship.head.localPosition;
-            float v3;
-            v3c.x = v3 = v3x;
-            ship.head.localPosition = v3c;
+            Vector3 headPos = ship.head.localPosition;
+            headPos.x = ship.head.localPosition.x * -1;
+            ship.head.localPosition = headPos;
         }
 
 
