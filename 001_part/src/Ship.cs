@@ -117,9 +117,8 @@ public class Ship : MonoBehaviour {
 			{
 				GameObject b;
 				b = (GameObject)Instantiate(hullForDestruction.gameObject, hullForDestruction.transform.position, hullForDestruction.transform.rotation);
-					float x = b.transform.localScale.x*-1;
 					Vector3 v = b.transform.localScale;
-					v.x = x;
+					v.x = b.transform.localScale.x*-1;
 					b.transform.localScale = v;
 					
 				b.transform.parent = hullForDestruction.transform;
@@ -147,14 +146,14 @@ public class Ship : MonoBehaviour {
 		}
 		else
 		{
-			(head as Transform).renderer.enabled = false;
+			head.renderer.enabled = false;
 		}
 		
 		timeOffset = Random.Range(0,360f);
 		
 		// Rotation and height are frozen. Heading is set by transform.Rotate in Update, and heel
 		// only tilts the child hull.
-		rigidbody.constraints = (RigidbodyConstraints)((int)RigidbodyConstraints.FreezeRotation+(int)RigidbodyConstraints.FreezePositionY);
+		rigidbody.constraints = RigidbodyConstraints.FreezeRotation | RigidbodyConstraints.FreezePositionY;
 	}
 	
 	
@@ -728,9 +727,8 @@ public class Ship : MonoBehaviour {
 		{
 			// At anchor the ship is snapped to face into the wind and held still. No speed, sail
 			// or net code runs in this state.
-			float a1 = Weather.windAngle+180;
 			Vector3 euler = transform.localEulerAngles;
-			euler.y = a1;
+			euler.y = Weather.windAngle+180;
 			transform.localEulerAngles = euler;
 			rigidbody.velocity = Vector3.zero;
 		}
@@ -1702,7 +1700,7 @@ public class Ship : MonoBehaviour {
 			// Event packet: id,dir,ammo,fire,double,mortar. When netHit is set,
 			// crew,hull,hullLeft,sail,sailBack follow. SetPacketEvents only applies the status
 			// part when there are at least 11 fields.
-			str = str + ""+multiplayerID;
+			str = str + multiplayerID;
 			str = str + "," + netFireDir +"," + netAmmo;
 			
 			if(netFire) str = str+",1"; else str = str+",0";
