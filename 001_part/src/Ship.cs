@@ -213,15 +213,15 @@ public class Ship : MonoBehaviour {
 	//################################################################################
 	public	virtual void InitBatteries(bool fill)
 	{
-		var p = gameObject.GetComponentsInChildren(typeof(CannonBattery));
+		var comps = gameObject.GetComponentsInChildren(typeof(CannonBattery));
 		// There are always four slots indexed by batteryDirection. Without fill, the slot 0
 		// battery is cloned and mirrored into slot 1, and Init(-1) is used instead of the manifest
 		// gun counts.
 		battery = new CannonBattery[4];
-		if(!fill && p.Length!=3) Debug.LogError("Ilosc baterii !=3 na "+gameObject.name);
-		if(fill && p.Length!=4) Debug.LogError("Ilosc baterii !=4 na "+gameObject.name);
+		if(!fill && comps.Length!=3) Debug.LogError("Ilosc baterii !=3 na "+gameObject.name);
+		if(fill && comps.Length!=4) Debug.LogError("Ilosc baterii !=4 na "+gameObject.name);
 				
-		foreach(Component a in p)
+		foreach(Component a in comps)
 		{
 			CannonBattery b = (CannonBattery)a;
 			battery[(int)b.dir] = b;
@@ -516,7 +516,7 @@ public class Ship : MonoBehaviour {
 			colors[3] = hullForDestruction.material.GetColor("_Color4");
 		}
 		
-		bool b = false;
+		bool found = false;
 		Component[] c = this.gameObject.transform.GetComponentsInChildren(typeof(Transform));
 		foreach(Component a in c)
 		{
@@ -529,10 +529,10 @@ public class Ship : MonoBehaviour {
 							{
 								colors[4] = a.gameObject.renderer.materials[i].GetColor("_Color2");
 								colors[5] = a.gameObject.renderer.materials[i].GetColor("_Color4");
-								b=true;
+								found=true;
 								break;
 							}
-			if(b) break;
+			if(found) break;
 		}
 			
 		Component[] s = gameObject.GetComponentsInChildren(typeof(Sail));
@@ -1293,7 +1293,7 @@ public class Ship : MonoBehaviour {
 
 		while(val>0)
 		{
-			bool b = false;
+			bool healed = false;
 			for(int i=0; i<battery.Length && val>0;i++)
 			{
 				// The starting battery rotates on every pass, so repairs are spread across sides.
@@ -1301,12 +1301,12 @@ public class Ship : MonoBehaviour {
 				int d = (i+lastRepairStartCannon)%battery.Length;
 				if(manifest.HasBattery((batteryDirection)d) && battery[d] && battery[d].GetExistingCannons() < s.GetGunsCount(d))
 					if(battery[d].HealCannon())
-					{val --;b=true;}
+					{val --;healed=true;}
 			}
 			
 			lastRepairStartCannon++;
 			
-			if(!b)
+			if(!healed)
 			break;
 		}
 		
@@ -1458,7 +1458,7 @@ public class Ship : MonoBehaviour {
 			if(battery[i]) battery[i].Unload();
 	}
 	//################################################################################
-	public virtual CannonBattery iGetBattery(batteryDirection direction)
+	public virtual CannonBattery GetBattery(batteryDirection direction)
 	{
 		return battery==null ? null : battery[(int)direction];
 	}
@@ -1484,12 +1484,12 @@ public class Ship : MonoBehaviour {
 		
 		manifest.hold.Add(eCargo.barrelTrap,-1);
 		
-		GameObject a;
+		GameObject barrel;
 		
 		if(party == eParty.player && Player.upgrade.Has(2))
-			a = (GameObject)Instantiate(BarrelTrap.PrefabExtra(), barrelPos.position, barrelPos.rotation);
+			barrel = (GameObject)Instantiate(BarrelTrap.PrefabExtra(), barrelPos.position, barrelPos.rotation);
 		else
-			a = (GameObject)Instantiate(BarrelTrap.Prefab(), barrelPos.position, barrelPos.rotation);
+			barrel = (GameObject)Instantiate(BarrelTrap.Prefab(), barrelPos.position, barrelPos.rotation);
 		
 		if(MultiplayerGame.instance)
 		{
@@ -1498,50 +1498,50 @@ public class Ship : MonoBehaviour {
 			// players, counter 7, party 2 gives 30.
 			int barrelMultiplayerID = Party.netPlayersNum * Player.nextMultiplayerID + (int)party;
 			Player.nextMultiplayerID++;
-			((BarrelTrap)a.GetComponent(typeof(BarrelTrap))).InitMultiplayer(false, barrelMultiplayerID);
+			((BarrelTrap)barrel.GetComponent(typeof(BarrelTrap))).InitMultiplayer(false, barrelMultiplayerID);
 			MultiplayerGame.instance.OnThrowBarrel(this, barrelPos.position, barrelPos.rotation, barrelMultiplayerID, false);
 		}
 	}
 	//################################################################################
 	public virtual void ThrowOil()
 	{
-		if(GetCargoCount(8)<1) return;
+		if(GetCargoCount((int)eCargo.oil)<1) return;
 		
 		manifest.hold.Add(eCargo.oil,-1);
 		
-		GameObject a = (GameObject)Instantiate(BarrelTrap.PrefabOil(), barrelPos.position, barrelPos.rotation);
+		GameObject barrel = (GameObject)Instantiate(BarrelTrap.PrefabOil(), barrelPos.position, barrelPos.rotation);
 		
 		if(MultiplayerGame.instance)
 		{
 			int barrelMultiplayerID = Party.netPlayersNum * Player.nextMultiplayerID + (int)party;
 			Player.nextMultiplayerID++;
-			((BarrelTrap)a.GetComponent(typeof(BarrelTrap))).InitMultiplayer(false, barrelMultiplayerID);
+			((BarrelTrap)barrel.GetComponent(typeof(BarrelTrap))).InitMultiplayer(false, barrelMultiplayerID);
 			MultiplayerGame.instance.OnThrowBarrel(this, barrelPos.position, barrelPos.rotation, barrelMultiplayerID, true);
 		}
 	}
 	//################################################################################
 	public  virtual void OnRemoteThrowBarrel(Vector3 pos, Quaternion rot, int barrelMultiplayerID, bool oil)
 	{
-		GameObject a = null;
+		GameObject barrel = null;
 		
 		if(oil)
 		{
 			// The remote owner has already checked the count. Stock is decremented only if
 			// available, but the object is always spawned.
-			if(GetCargoCount(8)>=1) 
+			if(GetCargoCount((int)eCargo.oil)>=1) 
 				manifest.hold.Add(eCargo.oil,-1);
 				
-			a = (GameObject)Instantiate(BarrelTrap.PrefabOil(), pos, rot);
+			barrel = (GameObject)Instantiate(BarrelTrap.PrefabOil(), pos, rot);
 		}
 		else
 		{
 			if(BarrelsCount()>=1) 
 				manifest.hold.Add(eCargo.barrelTrap,-1);
 				
-			a = (GameObject)Instantiate(BarrelTrap.Prefab(), pos, rot);
+			barrel = (GameObject)Instantiate(BarrelTrap.Prefab(), pos, rot);
 		}
 		
-		((BarrelTrap)a.GetComponent(typeof(BarrelTrap))).InitMultiplayer(true, barrelMultiplayerID);
+		((BarrelTrap)barrel.GetComponent(typeof(BarrelTrap))).InitMultiplayer(true, barrelMultiplayerID);
 	}
 	//################################################################################
 	public virtual bool UsesRum()
@@ -1552,7 +1552,7 @@ public class Ship : MonoBehaviour {
 	public virtual void UseRum()
 	{
 		if(usesRum) return;
-		if(GetCargoCount(9)<1) return;
+		if(GetCargoCount((int)eCargo.rum)<1) return;
 		manifest.hold.Add(eCargo.rum,-1);
 		usesRum = true;
 		if(MultiplayerGame.instance)
@@ -1562,7 +1562,7 @@ public class Ship : MonoBehaviour {
 	public virtual void OnRemoteUsesRum()
 	{
 		if(usesRum) return;
-		if(GetCargoCount(9)>=1) 
+		if(GetCargoCount((int)eCargo.rum)>=1) 
 			manifest.hold.Add(eCargo.rum,-1);
 		usesRum = true;
 	}
@@ -1751,9 +1751,9 @@ public class Ship : MonoBehaviour {
 		if(s == null || s.Length<6) return;
 		netFireDir = int.Parse(s[1]);
 		netAmmo = int.Parse(s[2]);
-		int a = int.Parse(s[3]);
-		int b = int.Parse(s[4]);
-		int c = int.Parse(s[5]);	//FIRE MORTAR
+		int fire = int.Parse(s[3]);
+		int doubleShot = int.Parse(s[4]);
+		int fireMortar = int.Parse(s[5]);	//FIRE MORTAR
 	
 		
 		// A direction of 5 is the "all batteries" marker written by SetAmmoAll. It must stay
@@ -1766,23 +1766,23 @@ public class Ship : MonoBehaviour {
 			if(battery[i])
 			{
 				battery[i].SetAmmo((eCargo)netAmmo);
-				battery[i].SetDouble(b>0);
+				battery[i].SetDouble(doubleShot>0);
 			}
 		}
 		else
 		if(battery!=null && netFireDir>=0 && netFireDir<battery.Length && battery[netFireDir])
 		{
-			if(a>0) 
+			if(fire>0) 
 				battery[netFireDir].NetFire();
 			if(netAmmo>-1)
 				battery[netFireDir].SetAmmo((eCargo)netAmmo);
-			battery[netFireDir].SetDouble(b>0);
+			battery[netFireDir].SetDouble(doubleShot>0);
 		}
 		netFireDir = -1;
 		netAmmo = -1;
 		
 		//STRZAL
-		if(c!=0 && mortar)
+		if(fireMortar!=0 && mortar)
 		{
 			if(manifest.hold.GetCount(eCargo.explball)>0) 
 				manifest.hold.Add(eCargo.explball,-1);
