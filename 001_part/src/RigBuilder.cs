@@ -6,7 +6,7 @@ using System.Collections.Generic;
 public class RigBuilder : MonoBehaviour {
 public void  Awake (){
 // Fixed capacity of 256; Register logs and drops any element beyond that.
-part=new RigElement[256];;
+part=new RigElement[256];
 }
 public void  Register ( RigElement  r  ){
 if(part==null){Debug.Log("part==null");return;}int i=0;
@@ -61,10 +61,10 @@ for (int i=0;i<3;i++) {
 AddLineAndFok((RigSegment)(1+i+1),RigLevel.deck,RigType.mast,RopeHook.top,(RigSegment)(1+i),RigLevel.deck,RigType.mast,RopeHook.center,0.06f,0.15f);
 for (int level=1;level<4;level++){
 // Width shrinks by 0.01 per level: level 1 gives 0.05, level 3 gives 0.03.
-AddLineAndFok((RigSegment)(1+i+1),(RigLevel)(0+level),RigType.mast,RopeHook.top,(RigSegment)(1+i),(RigLevel)(0+level),RigType.mast,RopeHook.bottom,0.06f-level*0.01f,0.15f);
+AddLineAndFok((RigSegment)(1+i+1),(RigLevel)level,RigType.mast,RopeHook.top,(RigSegment)(1+i),(RigLevel)level,RigType.mast,RopeHook.bottom,0.06f-level*0.01f,0.15f);
 }
 }
-unchecked{AddLine((RigSegment)(1+2),RigLevel.deck,RigType.mast,RopeHook.bottom,(RigSegment)(1+2),RigLevel.deck,RigType.sail,RopeHook.center,0.03f,true);}
+AddLine(RigSegment.bezan_mast,RigLevel.deck,RigType.mast,RopeHook.bottom,RigSegment.bezan_mast,RigLevel.deck,RigType.sail,RopeHook.center,0.03f,true);
 AddLine(RigSegment.fore_mast,RigLevel.deck,RigType.mast,RopeHook.center,RigSegment.fore_mast,RigLevel.deck,RigType.sail,RopeHook.center,0.03f,true);
 for (int i=0;i<3;i++) {
 AddLine((RigSegment)(1+i),RigLevel.first,RigType.yard,RopeHook.right,(RigSegment)(1+i),RigLevel.deck,RigType.backyard,RopeHook.top,0.03f,true);
@@ -72,25 +72,25 @@ AddLine((RigSegment)(1+i),RigLevel.first,RigType.yard,RopeHook.left,(RigSegment)
 AddLine((RigSegment)(1+i),RigLevel.first,RigType.mast,RopeHook.top,(RigSegment)(1+i),RigLevel.deck,RigType.backyard,RopeHook.top,0.04f,true);
 AddLine((RigSegment)(1+i),RigLevel.deck,RigType.backyard,RopeHook.top,(RigSegment)(1+i),RigLevel.deck,RigType.backyard,RopeHook.bottom,0.04f,true);
 for (int level=0;level<4;level++){
-AddLine((RigSegment)(1+i),(RigLevel)(0+level),RigType.yard,RopeHook.right,(RigSegment)(1+i+1),(RigLevel)(0+level),RigType.mast,RopeHook.bottom,0.03f,true);
-AddLine((RigSegment)(1+i),(RigLevel)(0+level),RigType.yard,RopeHook.left,(RigSegment)(1+i+1),(RigLevel)(0+level),RigType.mast,RopeHook.bottom,0.03f,true);
-AddLine((RigSegment)(1+i),RigLevel.deck,RigType.shrouds,RopeHook.right,(RigSegment)(1+i),(RigLevel)(0+level),RigType.mast,RopeHook.top,0.03f,true);
-AddLine((RigSegment)(1+i),RigLevel.deck,RigType.shrouds,RopeHook.left,(RigSegment)(1+i),(RigLevel)(0+level),RigType.mast,RopeHook.top,0.03f,true);
+AddLine((RigSegment)(1+i),(RigLevel)level,RigType.yard,RopeHook.right,(RigSegment)(1+i+1),(RigLevel)level,RigType.mast,RopeHook.bottom,0.03f,true);
+AddLine((RigSegment)(1+i),(RigLevel)level,RigType.yard,RopeHook.left,(RigSegment)(1+i+1),(RigLevel)level,RigType.mast,RopeHook.bottom,0.03f,true);
+AddLine((RigSegment)(1+i),RigLevel.deck,RigType.shrouds,RopeHook.right,(RigSegment)(1+i),(RigLevel)level,RigType.mast,RopeHook.top,0.03f,true);
+AddLine((RigSegment)(1+i),RigLevel.deck,RigType.shrouds,RopeHook.left,(RigSegment)(1+i),(RigLevel)level,RigType.mast,RopeHook.top,0.03f,true);
 // Above deck, sail sheets go to the mast centre one level lower; at deck they go to mast bottoms
 // at the same level.
 if(level>0){
 // The i>0 branch also ties to the previous segment, which does not exist for the first mast.
 if(i>0){
-AddLine((RigSegment)(1+i),(RigLevel)(0+level),RigType.sail,RopeHook.bottom,(RigSegment)(1+i-1),(RigLevel)(0+level-1),RigType.mast,RopeHook.center,0.03f,true);
-AddLine((RigSegment)(1+i),(RigLevel)(0+level),RigType.sail,RopeHook.top,(RigSegment)(1+i),(RigLevel)(0+level-1),RigType.mast,RopeHook.center,0.03f,true);
+AddLine((RigSegment)(1+i),(RigLevel)level,RigType.sail,RopeHook.bottom,(RigSegment)(1+i-1),(RigLevel)(level-1),RigType.mast,RopeHook.center,0.03f,true);
+AddLine((RigSegment)(1+i),(RigLevel)level,RigType.sail,RopeHook.top,(RigSegment)(1+i),(RigLevel)(level-1),RigType.mast,RopeHook.center,0.03f,true);
 }else
-AddLine((RigSegment)(1+i),(RigLevel)(0+level),RigType.sail,RopeHook.top,(RigSegment)(1+i),RigLevel.deck,RigType.mast,RopeHook.bottom,0.03f,true);
+AddLine((RigSegment)(1+i),(RigLevel)level,RigType.sail,RopeHook.top,(RigSegment)(1+i),RigLevel.deck,RigType.mast,RopeHook.bottom,0.03f,true);
 }else{
 if(i>0){
-AddLine((RigSegment)(1+i),(RigLevel)(0+level),RigType.sail,RopeHook.bottom,(RigSegment)(1+i-1),(RigLevel)(0+level),RigType.mast,RopeHook.bottom,0.03f,true);
-AddLine((RigSegment)(1+i),(RigLevel)(0+level),RigType.sail,RopeHook.top,(RigSegment)(1+i),(RigLevel)(0+level),RigType.mast,RopeHook.bottom,0.03f,true);
+AddLine((RigSegment)(1+i),(RigLevel)level,RigType.sail,RopeHook.bottom,(RigSegment)(1+i-1),(RigLevel)level,RigType.mast,RopeHook.bottom,0.03f,true);
+AddLine((RigSegment)(1+i),(RigLevel)level,RigType.sail,RopeHook.top,(RigSegment)(1+i),(RigLevel)level,RigType.mast,RopeHook.bottom,0.03f,true);
 }else
-AddLine((RigSegment)(1+i),(RigLevel)(0+level),RigType.sail,RopeHook.top,(RigSegment)(1+i),RigLevel.deck,RigType.mast,RopeHook.bottom,0.03f,true);
+AddLine((RigSegment)(1+i),(RigLevel)level,RigType.sail,RopeHook.top,(RigSegment)(1+i),RigLevel.deck,RigType.mast,RopeHook.bottom,0.03f,true);
 
 }
 }
