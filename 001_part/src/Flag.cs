@@ -25,7 +25,7 @@ public class Flag : MonoBehaviour {
  /// </summary>
  public virtual IEnumerator  Start (){
   if(@base){
-   Location location =(Location)Map.GetLocation(Player.area);
+   Location location =Map.GetLocation(Player.area);
    renderer.material=Party.GetFlagMaterial(location.GetParty());
    renderer.material.SetTextureOffset("_AlphaTex",new Vector2(0,-.01f));
   }else if(town){

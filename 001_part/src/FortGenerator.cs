@@ -24,11 +24,9 @@ public class FortGenerator : MonoBehaviour {
   var pos=new Vector3(R(-500,500),R(-8,-4),R(600,700));
   transform.position=pos;
   transform.Rotate(0,Random.Range(0,360),0);
-  float newScale;
-  float newScaleH;
-  newScale=3;
+  float newScale=3;
   // Height scale cycles with the area: 0.9, 1.6, 2.3, 3.0.
-  newScaleH=0.9f+0.7f*(Player.area%4);
+  float newScaleH=0.9f+0.7f*(Player.area%4);
   transform.localScale=new Vector3(newScale,newScaleH,newScale);
   var go=(GameObject)Instantiate(fort[Player.area%fort.Length],pivot.position,pivot.rotation);
   go.name="Fort";
