@@ -115,8 +115,7 @@ public class Ship : MonoBehaviour {
 			// receives the left-side paint.
 			if(name[name.Length-1] != ')')
 			{
-				GameObject b;
-				b = (GameObject)Instantiate(hullForDestruction.gameObject, hullForDestruction.transform.position, hullForDestruction.transform.rotation);
+				GameObject b = (GameObject)Instantiate(hullForDestruction.gameObject, hullForDestruction.transform.position, hullForDestruction.transform.rotation);
 					Vector3 v = b.transform.localScale;
 					v.x = b.transform.localScale.x*-1;
 					b.transform.localScale = v;
@@ -137,8 +136,7 @@ public class Ship : MonoBehaviour {
 		head = hull.Find("Head");
 		if(!head)
 		{
-			GameObject obj;
-			obj = new GameObject();
+			GameObject obj = new GameObject();
 			head = obj.transform;
 			head.parent = hull;
 			head.position = hull.position + new Vector3(sizeV.x * (-0.3f), sizeV.y * (0.55f), 0 );
@@ -230,13 +228,11 @@ public class Ship : MonoBehaviour {
 
 		if(!fill && battery[0])
 		{
-			GameObject left;
-			GameObject right;
-			left = battery[0].gameObject;
-			right = (GameObject)Instantiate(left, left.transform.position, left.transform.rotation);
-			right.transform.parent = left.transform.parent;
-			right.name = "Battery_left";
-			battery[1] = ((CannonBattery)right.GetComponent(typeof(CannonBattery)));
+			GameObject right = battery[0].gameObject;
+			GameObject left = (GameObject)Instantiate(right, right.transform.position, right.transform.rotation);
+			left.transform.parent = right.transform.parent;
+			left.name = "Battery_left";
+			battery[1] = ((CannonBattery)left.GetComponent(typeof(CannonBattery)));
 			battery[1].FlipX();
 		}
 		
@@ -1115,8 +1111,7 @@ public class Ship : MonoBehaviour {
 				if((CameraMovement.t.position - transform.position).sqrMagnitude<(200*200))
 				{
 					soundTime = Time.time;
-					GameObject go;
-					go = (GameObject)Instantiate(screams, 
+					GameObject go = (GameObject)Instantiate(screams, 
 						transform.position, 
 						Quaternion.identity);
 							
@@ -1145,8 +1140,7 @@ public class Ship : MonoBehaviour {
 				if(!fireOnWater) fireOnWater = (GameObject)Resources.Load("FireOnWater");
 					if(fireOnWater)
 					{
-						GameObject go;
-						go = (GameObject)Instantiate(fireOnWater, transform.position, Quaternion.identity);
+						GameObject go = (GameObject)Instantiate(fireOnWater, transform.position, Quaternion.identity);
 						go.SetActive(true);
 					}
 					HitHull(10000);
