@@ -269,11 +269,11 @@ public class ShipControl : MonoBehaviour
         {
             return;
         }
-        Ship[] rShip = ships;
-        ships = new Ship[rShip.Length - 1];
-        for (int i = 0; i < (rShip.Length - 1); i++)
+        Ship[] oldShips = ships;
+        ships = new Ship[oldShips.Length - 1];
+        for (int i = 0; i < (oldShips.Length - 1); i++)
         {
-            ships[i] = rShip[i];
+            ships[i] = oldShips[i];
         }
     }
     public static void  AddShip(Ship sa)
@@ -289,14 +289,14 @@ public class ShipControl : MonoBehaviour
                 return;
             }
         }
-        Ship[] rShip = ships;
-        ships = new Ship[rShip.Length + 1];
-        int i2 = 0;
-        for (var shipsLength = rShip.Length; i2 < shipsLength; i2++)
+        Ship[] oldShips = ships;
+        ships = new Ship[oldShips.Length + 1];
+        int n = 0;
+        for (var shipsLength = oldShips.Length; n < shipsLength; n++)
         {
-            ships[i2] = rShip[i2];
+            ships[n] = oldShips[n];
         }
-        ships[i2] = sa;
+        ships[n] = sa;
     }
     public virtual void  ActivateShip()
     {
