@@ -118,10 +118,8 @@ public class Radar : MonoBehaviour {
 					i.gameObject.SetActive(true);
 					
 					// The player's own icon is parked at x 100 in local space, outside the radar.
-					var dtt = 100;
-					
 					var ownPos = icons[a].localPosition;
-					ownPos.x = dtt;
+					ownPos.x = 100;
 					icons[a].localPosition = ownPos;
 					ownPos = icons[a].localPosition;
 					ownPos.y = 0;
