@@ -5,8 +5,6 @@ using System.Collections.Generic;
 
 using UnityEngine;
 
-using Boo.Lang;
-
 /// <summary>
 /// Tavern rumour board: each day up to five rumour slots get a price, and at most three priced
 /// slots are shown as buttons.

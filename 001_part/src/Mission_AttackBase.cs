@@ -5,8 +5,6 @@ using System.Collections.Generic;
 
 using UnityEngine;
 
-using Boo.Lang;
-
 [Serializable]
 public class Mission_AttackBase : MonoBehaviour
 {
