@@ -62,8 +62,7 @@ public class Map : MonoBehaviour
 		for (int i = 0; i < locations.Length; i++) {
 			loc = locations[i];
 			var localPos = loc.transform.localPosition;
-			float _z = -0.2f;
-			localPos.z = _z;
+			localPos.z = -0.2f;
 			loc.transform.localPosition = localPos;
 			// Hidden locations get neither a label nor particles.
 			if (!locations[i].renderer.enabled) {

@@ -73,8 +73,7 @@ public class Message : MonoBehaviour
 		// Place the message from the top of the screen, lowered by half the scaled text height.
 		float height = 5.2f - size.y * MUI_data.scale * 0.5f;
 		var localPos = inst.transform.localPosition;
-		float _y = height;
-		localPos.y = _y;
+		localPos.y = height;
 		inst.transform.localPosition = localPos;
 		inst.transform.localScale = inst.transform.localScale * MUI_data.scale;
 	}

@@ -18,10 +18,9 @@ public class WarningSign : MonoBehaviour
 		transform.localPosition = Vector3.zero;
 		var parent = transform.parent;
 		transform.parent = null;
-		float position = transform.position.y + 4;
-		var vector3 = transform.position;
-		vector3.y = position;
-		transform.position = vector3;
+		var pos = transform.position;
+		pos.y += 4;
+		transform.position = pos;
 		transform.rotation = Quaternion.identity;
 		transform.parent = parent;
 	}
