@@ -169,7 +169,7 @@ public class Location : UnityEngine.MonoBehaviour {
         return lName;
     }
     public virtual void  PrepareDescription (){
-        int fHours;
+        int fee;
         if(type == eLoc.mission) {
             lName = GetName();
             mission = Player.GetMissionMission(area);
@@ -196,14 +196,14 @@ public class Location : UnityEngine.MonoBehaviour {
                 // No fee is shown for the player's own towns, the current area, or when reputation
                 // is at smuggler level or below.
                 if(party != eParty.player && area != Player.area && !(Player.GetReputation(party) <= Reputation.smuggler)) {
-                    fHours = Player.GetTownFeeForCurrentFleet(party);
-                    if(fHours > 0)
-                        if(fHours == 1)
+                    fee = Player.GetTownFeeForCurrentFleet(party);
+                    if(fee > 0)
+                        if(fee == 1)
                             description += ":  1 " + Trl.Get("tcoin");
-                        else if(fHours < 5)
-                            description += ":  " + fHours + " " + Trl.Get("tcoins24");
+                        else if(fee < 5)
+                            description += ":  " + fee + " " + Trl.Get("tcoins24");
                         else
-                            description += ":  " + fHours + " " + Trl.Get("tcoins");
+                            description += ":  " + fee + " " + Trl.Get("tcoins");
                 }
             }
             if(type == eLoc.@base)
@@ -215,12 +215,12 @@ public class Location : UnityEngine.MonoBehaviour {
                     description += "\n" + Trl.Get("tYourBase");
         }
         description += "\n";
-        var hour = Map.GetDistanceInMiles(Player.area, area);
+        var miles = Map.GetDistanceInMiles(Player.area, area);
         showOptimal = false;
-        if(hour > 0) {
-            description += "\n" + Trl.Get("tDistance") + ":  " + hour + " " + Trl.Get("tMiles");
+        if(miles > 0) {
+            description += "\n" + Trl.Get("tDistance") + ":  " + miles + " " + Trl.Get("tMiles");
             int fTotalHours;
-            fTotalHours = Player.TripHours(hour);
+            fTotalHours = Player.TripHours(miles);
             var fDestinationHour = (Player.hour + fTotalHours) % 24;
             // Arrival between 23:00 and 03:59 counts as night; that enables the optimal-sail
             // checkbox for places other than towns.
@@ -235,7 +235,7 @@ public class Location : UnityEngine.MonoBehaviour {
                 else if(fDestinationHour > 22)
                     fTotalHours += (9 + 24 - fDestinationHour);
             // One experience per 40 miles plus one, capped at 8; e.g. 130 miles gives 4.
-            var fExperience = UnityEngine.Mathf.Min(8, 1 + hour / 40);
+            var fExperience = UnityEngine.Mathf.Min(8, 1 + miles / 40);
             var fDays = fTotalHours / 24;
             fTotalHours %= 24;
             if(fDays > 0) {
