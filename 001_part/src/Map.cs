@@ -126,21 +126,21 @@ public class Map : MonoBehaviour
 			if (loc.type != eLoc.town)
 				continue;
 			float cargoOffset = 0;
-			Material cargoBouns = null;
+			Material cargoBonus = null;
 			Color cargoColor = new Color(1, 0.7f, 0.7f, 1);
 			// eCargo.num means "none"; a dear cargo takes precedence over a cheap one.
 			if (loc.GetExpensiveCargo() != eCargo.num) {
 				cargoOffset = -0.44f * textScale;
-				cargoBouns = Cargo.GetIcon(loc.GetExpensiveCargo());
+				cargoBonus = Cargo.GetIcon(loc.GetExpensiveCargo());
 			} else if (loc.GetCheapCargo() != eCargo.num) {
 				cargoOffset = 0.44f * textScale;
-				cargoBouns = Cargo.GetIcon(loc.GetCheapCargo());
+				cargoBonus = Cargo.GetIcon(loc.GetCheapCargo());
 				cargoColor = new Color(0.7f, 1, 0.7f, 1);
 			}
-			if (cargoBouns != null) {
+			if (cargoBonus != null) {
 				GameObject cargo = (GameObject)Instantiate(cargoIcon, loc.transform.position + new Vector3(cargoOffset, 0.41f * textScale, 0), Quaternion.identity);
 				cargo.transform.localScale = cargo.transform.localScale * textScale;
-				cargo.renderer.material = cargoBouns;
+				cargo.renderer.material = cargoBonus;
 				cargo.renderer.material.SetColor("_Color", cargoColor);
 				cargo.transform.transform.parent = texts[i].transform;
 			}
@@ -241,7 +241,7 @@ public class Map : MonoBehaviour
 	public static int[] GetFreeMissionLocationAround(int area, int dist)
 	{
 		int[] arr = new int[locations.Length];
-		int num = 0;
+		int count = 0;
 		for (int i = 0; i < locations.Length; i++) {
 			// Skip locations whose parent map part is inactive, meaning that part of the map is
 			// still locked.
@@ -252,14 +252,14 @@ public class Map : MonoBehaviour
 			// Only missions strictly closer than dist miles qualify.
 			if (GetDistanceInMiles(area, locations[i].area) >= dist)
 				continue;
-			arr[num] = locations[i].area;
-			num++;
+			arr[count] = locations[i].area;
+			count++;
 		}
 		// Returns null rather than an empty array when nothing matches.
-		if (num < 1)
+		if (count < 1)
 			return null;
-		int[] res = new int[num];
-		for (int i = 0; i < num; i++) {
+		int[] res = new int[count];
+		for (int i = 0; i < count; i++) {
 			res[i] = arr[i];
 		}
 		return res;
@@ -268,30 +268,30 @@ public class Map : MonoBehaviour
 	public static int GetRandomTownExept(int area)
 	{
 		int[] arr = new int[locations.Length];
-		int num = 0;
+		int count = 0;
 		for (int i = 0; i < locations.Length; i++) {
 			if (locations[i].type != eLoc.town || !locations[i].transform.parent.gameObject.activeSelf)
 				continue;
 			if (locations[i].area != area) {
 				if (locations[i].premium && !Player.special.HasPremiumTowns())
 					continue;
-				arr[num] = locations[i].area;
-				num++;
+				arr[count] = locations[i].area;
+				count++;
 			}
 		}
 		// Fall back to area 100 when no town qualifies.
-		if (num < 1) {
+		if (count < 1) {
 			Debug.LogError("Town not found!!!!");
 			return 100;
 		}
 		// Using the day as the index keeps the pick the same for the whole day.
-		return arr[Player.day % num];
+		return arr[Player.day % count];
 	}
 	
 	public static int[] GetFreeMissionLocationBetween(int area1, int area2)
 	{
 		int[] arr = new int[locations.Length];
-		int num = 0;
+		int count = 0;
 		var loc1 = GetLocation(area1);
 		if (!loc1)
 			return null;
@@ -309,13 +309,13 @@ public class Map : MonoBehaviour
 				continue;
 			if ((center - locations[i].Pos()).magnitude >= dist)
 				continue;
-			arr[num] = locations[i].area;
-			num++;
+			arr[count] = locations[i].area;
+			count++;
 		}
-		if (num < 1)
+		if (count < 1)
 			return null;
-		int[] res = new int[num];
-		for (int i = 0; i < num; i++) {
+		int[] res = new int[count];
+		for (int i = 0; i < count; i++) {
 			res[i] = arr[i];
 		}
 		return res;
