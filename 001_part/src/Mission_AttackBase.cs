@@ -110,8 +110,8 @@ public class Mission_AttackBase : MonoBehaviour
 		Player.subTask = 0;
 		yield return new WaitForSeconds(1);
 		text = Trl.Get("tTutorialAttack5" );
-		string text2 = Trl.Get("tTutorialAttack6" );
-		string text3 = Trl.Get("tTutorialAttack7" );
+		string sideText = Trl.Get("tTutorialAttack6" );
+		string fortText = Trl.Get("tTutorialAttack7" );
 		loop = true;
 		// The last hints cycle until the coroutine is stopped by victory or defeat.
 		while(loop)
@@ -120,9 +120,9 @@ public class Mission_AttackBase : MonoBehaviour
 			yield return new WaitForSeconds(8);
 			Message.Hide();			
 			yield return new WaitForSeconds(1);
-			Message.Show(text2);
+			Message.Show(sideText);
 			yield return new WaitForSeconds(5);
-			Message.Show(text3);
+			Message.Show(fortText);
 			yield return new WaitForSeconds(5);
 			Message.Hide();
 			yield return new WaitForSeconds(1);

@@ -135,11 +135,11 @@ public   virtual  IEnumerator  Tutorial (){
 		
 		
 		text = Trl.Get ("tTutorialCargo5");
-		string text2 = Trl.Get ("tTutorialCargo6");
+		string boardText = Trl.Get ("tTutorialCargo6");
 		
 		while (!Ship_UI_Abordage.abordage) {
 			if (Ship_UI_Abordage.buttonVisible)
-				Message.Show (text2);
+				Message.Show (boardText);
 			else
 				Message.Show (text);
 			yield return new WaitForSeconds (0.5f);
