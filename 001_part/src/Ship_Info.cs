@@ -326,10 +326,10 @@ public class Ship_Info : MonoBehaviour
 		
 		// The dead angle is doubled for display.
 		int deadAngle = (int)(s.GetDeadAngle(m) * 2);
-		string accuracy = "" + deadAngle;
+		string deadAngleText = "" + deadAngle;
 		
 
-		text3.text = " " + accuracy + "°";
+		text3.text = " " + deadAngleText + "°";
 		// text4 shows the second speed component and text5 the first, in reverse of SpeedText's
 		// order.
 		text4.text = "" + sr2;

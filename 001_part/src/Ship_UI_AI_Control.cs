@@ -40,10 +40,10 @@ public class Ship_UI_AI_Control : MonoBehaviour
 		
 		// The first two lines fit without scrolling; the scroll area grows by one line height for
 		// each ship beyond that.
-		int cnt2 = cnt > 2 ? cnt - 2 : 0;
+		int extraLines = cnt > 2 ? cnt - 2 : 0;
 		
-		gameObject.SendMessage("SetSize", new Vector2(0, cnt2 * height));
-		gameObject.SendMessage("SetOffset", new Vector2(0, cnt2 * height / 2));
+		gameObject.SendMessage("SetSize", new Vector2(0, extraLines * height));
+		gameObject.SendMessage("SetOffset", new Vector2(0, extraLines * height / 2));
 		gameObject.SendMessage("ResetScroll");
 		
 		// Every spawned ship in the area gets its own line, stacked downward from the prefab by

@@ -55,30 +55,30 @@ public class Ship_UI_AI_ShipLine : MonoBehaviour
 		foreach (GameObject o in ammoButton)
 			o.transform.localScale = new Vector3(0.25f, 0.25f, 0.1f);
 		
-		int a = -1;
+		int ammo = -1;
 		
-		bool bb = false;
+		bool isDouble = false;
 
 		// The ammo of the first active battery found, in direction order, is taken as the ship's
 		// current ammo.
 		for (int i = 0 ; i < 4 ; i++)
 		{
-			CannonBattery b = m.ship.GetActiveBattery((batteryDirection)i);
+			CannonBattery battery = m.ship.GetActiveBattery((batteryDirection)i);
 			
-			if (b)
+			if (battery)
 			{
-				a = (int)b.GetAmmo();
-				bb = b.IsDouble();
+				ammo = (int)battery.GetAmmo();
+				isDouble = battery.IsDouble();
 				break;
 			}
 		}
 		
-		if (bb)
-			a = 4;
+		if (isDouble)
+			ammo = 4;
 		
 		// Enlarges the button for the ammo in use; if no battery is active, none is enlarged.
-		if (a >= 0)
-			ammoButton[a].transform.localScale = new Vector3(0.38f, 0.38f, 0.1f);
+		if (ammo >= 0)
+			ammoButton[ammo].transform.localScale = new Vector3(0.38f, 0.38f, 0.1f);
 	}
 
 	public void Center()
