@@ -25,7 +25,7 @@ public   virtual  IEnumerator  Idle (){
 		for (int i = 0; i < ships.Length; i++) {
 			// Party values 1 to 5 count as merchant here; the same range is checked again for
 			// victory and for the merchant's loss.
-			if (ships[i]) if ((int)ships[i].party > 0) if ((int)ships[i].party < 6) {
+			if (ships[i]) if (ships[i].party > eParty.player) if (ships[i].party < eParty.pirate1) {
 				merchantShip = ships[i];
 				break;
 			}
@@ -60,7 +60,7 @@ public   virtual  IEnumerator  Idle (){
 			if (IngameUI.IsVisible ()) if (ShipsManager.GetNumberShipsOfPartyRange (eParty.pirate1, eParty.pirate9) < 1) {
 				// Merchant victory only if the merchant is still alive and still in party 1–5;
 				// otherwise the plain victory is given.
-				if (merchantShip && (int)merchantShip.party > 0 && (int)merchantShip.party < 6) {
+				if (merchantShip && merchantShip.party > eParty.player && merchantShip.party < eParty.pirate1) {
 					Player.VictoryMerchant ();
 					Destroy (merchantShip.gameObject);
 				}
@@ -74,7 +74,7 @@ public   virtual  IEnumerator  Idle (){
 			
 			yield return new WaitForSeconds (0.1f);
 			
-			if (IngameUI.IsVisible ()) if (!merchantShip || (int)merchantShip.party <= 0 || (int)merchantShip.party >= 6) {
+			if (IngameUI.IsVisible ()) if (!merchantShip || merchantShip.party <= eParty.player || merchantShip.party >= eParty.pirate1) {
 				Mission_UI.MessageBox ("tMerchantDestroyed", false, null);
 				Mission_UI.EnableMap ();
 				yield break;

@@ -36,7 +36,7 @@ public class Pirates : MonoBehaviour
 		string t=Trl.Get("tName_pirate"+(i+1))+" - ";
 		// Reset here because GetPirateLocation only sets state when the band has moved.
 		state=0;
-		if(Party.IsPirateAlive((eParty)(6+i)))
+		if(Party.IsPirateAlive(eParty.pirate1+i))
 		{
 			t+=Trl.Get("tOperatesFrom")+": "+Map.GetLocationName(GetPirateLocation(i));
 		}
