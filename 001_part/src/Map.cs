@@ -92,7 +92,7 @@ public class Map : MonoBehaviour
 			//location info in text
 			//passenger
 			if (Player.passenger != null && Player.passenger.Has() && Player.passenger.area == loc.area)
-				label += string.Empty + Player.passenger.GetLocationText();
+				label += Player.passenger.GetLocationText();
 			//ship info
 			int ships = Player.GetNumberOfShipsInArea(loc.area);
 			if (ships > 0)

@@ -33,7 +33,7 @@ using UnityEngine;
 			// Shown in a base or town during task 27 while the current ship lacks the mortar
 			// upgrade; it needs an active ship.
 			if(Player.task==27 && Player.IsInBaseOrTown() 
-			&& !ShipControl.GetShip().manifest.upgrade.Has((int)eUpgrade.mortar))
+			&& !ShipControl.GetShip().manifest.upgrade.Has(eUpgrade.mortar))
 				show=true;
 		
 			// set visibility
