@@ -135,9 +135,6 @@ using System.Collections.Generic;
 //
 	private  void  EnableCollidersAndRenderers (bool enable) {
 		// colliders first
-		BoxCollider box=null;
-		Renderer rend=null;
-		
 		// Repeated calls with the same state do nothing, so the saved lists are not overwritten.
 		if(enable==currEnabled)return; // no state change
 		
@@ -150,16 +147,14 @@ using System.Collections.Generic;
 			disabledColliders.Clear();
 			
 			// local components 
-			foreach(BoxCollider o in GetComponents(typeof(BoxCollider))) {
-				box = o; 
+			foreach(BoxCollider box in GetComponents(typeof(BoxCollider))) {
 				if(!box.enabled) continue; // stays off when shown again
 				box.enabled=false;
 				disabledColliders.Add(box);
 			}
 			
 			// included objects
-			foreach(BoxCollider o in GetComponentsInChildren(typeof(BoxCollider), true)) {
-				box = o;
+			foreach(BoxCollider box in GetComponentsInChildren(typeof(BoxCollider), true)) {
 				if(!box.enabled) continue; // stays off when shown again
 				box.enabled=false;
 				disabledColliders.Add(box);
@@ -169,16 +164,14 @@ using System.Collections.Generic;
 			disabledRenderers.Clear();
 			
 			// locals
-			foreach(Renderer o in GetComponents(typeof(Renderer))) {
-				rend = o;
+			foreach(Renderer rend in GetComponents(typeof(Renderer))) {
 				if(!rend.enabled) continue; // stays off when shown again
 				rend.enabled=false;
 				disabledRenderers.Add(rend);
 			}
 			
 			// childs
-			foreach(Renderer o in GetComponentsInChildren(typeof(Renderer), true)) {
-				rend = o;
+			foreach(Renderer rend in GetComponentsInChildren(typeof(Renderer), true)) {
 				if(!rend.enabled) continue; // stays off when shown again
 				rend.enabled=false;
 				disabledRenderers.Add(rend);
