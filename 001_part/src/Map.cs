@@ -324,7 +324,6 @@ public class Map : MonoBehaviour
 	public virtual void UpdateDescription()
 	{
 		activeLocation.Click();
-		return;
 	}
 
 	public float mileMul;

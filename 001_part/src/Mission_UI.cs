@@ -69,7 +69,6 @@ public class Mission_UI : MonoBehaviour {
 
 	public virtual void Start() {
 		StartCoroutine(Idle());
-		return;
 	}
 
 	public virtual void Update() {
@@ -78,8 +77,6 @@ public class Mission_UI : MonoBehaviour {
 			messageInfoHideTime = 0;
 			ingameMessageCanBeSkipped = false;
 		}
-
-		return;
 	}
 
 	/// <summary>
@@ -98,12 +95,10 @@ public class Mission_UI : MonoBehaviour {
 	public virtual void OnStartMultiplayer() {
 		Player.attackTown = false;
 		Player.StartMulti();
-		return;
 	}
 
 	public virtual void RestartMission() {
 		Player.Load();
-		return;
 	}
 
 	/// <summary>
@@ -132,18 +127,15 @@ public class Mission_UI : MonoBehaviour {
 	public virtual void OnClickMultiplayerVictory() {
 		DevConsole.Log("OnClickMultiplayerVictory");
 		StartCoroutine(BackFromMissionToBase());
-		return;
 	}
 
 	public virtual void OnClickMultiplayerDefeat() {
 		DevConsole.Log("OnClickMultiplayerDefeat");
 		StartCoroutine(BackFromMissionToBase());
-		return;
 	}
 
 	public virtual void OnClickMultiplayerLostShips() {
 		DevConsole.Log("OnClickMultiplayerLostShips");
-		return;
 	}
 
 	/// <summary>
@@ -154,13 +146,11 @@ public class Mission_UI : MonoBehaviour {
 		if (GameIAPShop.IsWatchAdvertisementRewardPossible() && GameAdsController.IsAvailableRewardVideoAd()) {
 			result.result = true;
 		}
-		return;
 	}
 
 	public virtual void OnClickRewardForViewAds() {
 		string s = Trl.GetFormat("tMessageRewardForViewAds_video", GameIAPShop.GetWatchRewardVideoAdGold().ToString());
 		MessageBoxNoTranslate(s, true, new BoolCallable(OnResultRewardForViewAds));
-		return;
 	}
 
 	public virtual void OnResultRewardForViewAds(bool yes) {
@@ -168,7 +158,6 @@ public class Mission_UI : MonoBehaviour {
 
 		// The sku string is only passed on to the watched callback.
 		GameAdsController.ShowRewardVideoAd(new BoolCallable(RewardVideoAdWatchedCallback), "sku_fake_from_buttonclick");
-		return;
 	}
 
 	/// <summary>
@@ -178,12 +167,10 @@ public class Mission_UI : MonoBehaviour {
 		iapShopScript.RewardVideoAdWatchedCallback(sku);
 		string s = Trl.GetFormat("tMessageRewardForViewAdsReceived", GameIAPShop.GetWatchRewardVideoAdGold().ToString());
 		MessageBoxNoTranslate(s, false, null);
-		return;
 	}
 
 	public static void SetVictoryText(string t) {
 		inst.victoryText.text = t;
-		return;
 	}
 
 	/// <summary>
@@ -210,7 +197,6 @@ public class Mission_UI : MonoBehaviour {
 
 	public static void HideMap() {
 		inst.mapButton.SetActive(false);
-		return;
 	}
 
 	public static void DisableMap() {
@@ -294,7 +280,6 @@ public class Mission_UI : MonoBehaviour {
 			messageBoxCallback.Call(new object[] { true });
 			messageBoxCallback = null;
 		}
-		return;
 	}
 
 	public virtual void OnClickMessageBoxYes() {
@@ -302,7 +287,6 @@ public class Mission_UI : MonoBehaviour {
 			messageBoxCallback.Call(new object[] { true });
 			messageBoxCallback = null;
 		}
-		return;
 	}
 
 	public virtual void OnClickMessageBoxNo() {
@@ -310,7 +294,6 @@ public class Mission_UI : MonoBehaviour {
 			messageBoxCallback.Call(new object[] { false });
 			messageBoxCallback = null;
 		}
-		return;
 	}
 
 	/// <summary>
@@ -340,7 +323,6 @@ public class Mission_UI : MonoBehaviour {
 		if (ingameMessageCanBeSkipped) {
 			inst.IngameMessageWindow.SetActive(false);
 		}
-		return;
 	}
 
 	public virtual void Main() {

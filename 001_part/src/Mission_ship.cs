@@ -12,7 +12,6 @@ public class Mission_ship : MonoBehaviour {
 	public virtual void Start() {
 		GameAnalytics.LogMissionStarted("ship");
 		StartCoroutine(Idle());
-		return;
 	}
 
 	public virtual IEnumerator Idle() {
