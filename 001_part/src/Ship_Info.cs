@@ -201,12 +201,12 @@ public class Ship_Info : MonoBehaviour
 	{ 
 		ShipDataElement s = ShipData.Get(m.typeID);
 		
-		// Upgrades 26 and 27 change the type's full gun count.
-		bool rapiers = m.upgrade.Has(26);
-		bool medium = m.upgrade.Has(27);
+		// The front and back cannon upgrades change the type's full gun count.
+		bool front = m.upgrade.Has(eUpgrade.cannonFront);
+		bool back = m.upgrade.Has(eUpgrade.cannonBack);
 		
 		int count = m.GetTotalGunsCount();
-		int count2 = s.GetTotalGunsCount(rapiers, medium);
+		int count2 = s.GetTotalGunsCount(front, back);
 		
 		// Fully armed: the count is split as base guns + guns added by upgrades, e.g. 20 base of
 		// 24 prints "20 + 4". Otherwise it prints "current / full".
@@ -220,7 +220,7 @@ public class Ship_Info : MonoBehaviour
 				return "" + count + " + " + count2;
 		}
 		else
-			return "" + m.GetTotalGunsCount() + " / " + s.GetTotalGunsCount(rapiers, medium);
+			return "" + m.GetTotalGunsCount() + " / " + s.GetTotalGunsCount(front, back);
 	}
 
 	public static string CargoText(Manifest m, bool addcurr)
