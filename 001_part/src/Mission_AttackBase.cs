@@ -66,7 +66,7 @@ public class Mission_AttackBase : MonoBehaviour
 	/// </summary>
 	public virtual IEnumerator Tutorial()
 	{
-		MUI_data.Set(8, false);
+		MUI_data.Set((int)eCheck.gyroscope, false);
 		string text = Trl.Get("tTutorialAttack1" );
 		bool loop  =  true;
 		Player.subTask = 1;
@@ -98,11 +98,11 @@ public class Mission_AttackBase : MonoBehaviour
 		text = Trl.Get("tTutorialAttack4" );
 		loop = true;
 		// Count of cargo slot 0 taken before the step; a lower count later ends the stage.
-		int ballsCount = ShipControl.GetShip().GetCargoCount(0);
+		int ballsCount = ShipControl.GetShip().GetCargoCount((int)eCargo.ball);
 		while(loop)
 		{
 			Message.Show(text);
-			if(ballsCount > ShipControl.GetShip().GetCargoCount(0)) loop = false;
+			if(ballsCount > ShipControl.GetShip().GetCargoCount((int)eCargo.ball)) loop = false;
 			yield return new WaitForSeconds(0.5f);
 		}
 		
