@@ -5,8 +5,6 @@ using System.Collections.Generic;
 
 using UnityEngine;
 
-using Boo.Lang;
-
 [Serializable]
 public class Mission_AttackBase : MonoBehaviour
 {
@@ -68,7 +66,7 @@ public class Mission_AttackBase : MonoBehaviour
 	/// </summary>
 	public virtual IEnumerator Tutorial()
 	{
-		MUI_data.Set(8, false);
+		MUI_data.Set((int)eCheck.gyroscope, false);
 		string text = Trl.Get("tTutorialAttack1" );
 		bool loop  =  true;
 		Player.subTask = 1;
@@ -100,11 +98,11 @@ public class Mission_AttackBase : MonoBehaviour
 		text = Trl.Get("tTutorialAttack4" );
 		loop = true;
 		// Count of cargo slot 0 taken before the step; a lower count later ends the stage.
-		int ballsCount = ShipControl.GetShip().GetCargoCount(0);
+		int ballsCount = ShipControl.GetShip().GetCargoCount((int)eCargo.ball);
 		while(loop)
 		{
 			Message.Show(text);
-			if(ballsCount > ShipControl.GetShip().GetCargoCount(0)) loop = false;
+			if(ballsCount > ShipControl.GetShip().GetCargoCount((int)eCargo.ball)) loop = false;
 			yield return new WaitForSeconds(0.5f);
 		}
 		
@@ -112,8 +110,8 @@ public class Mission_AttackBase : MonoBehaviour
 		Player.subTask = 0;
 		yield return new WaitForSeconds(1);
 		text = Trl.Get("tTutorialAttack5" );
-		string text2 = Trl.Get("tTutorialAttack6" );
-		string text3 = Trl.Get("tTutorialAttack7" );
+		string sideText = Trl.Get("tTutorialAttack6" );
+		string fortText = Trl.Get("tTutorialAttack7" );
 		loop = true;
 		// The last hints cycle until the coroutine is stopped by victory or defeat.
 		while(loop)
@@ -122,9 +120,9 @@ public class Mission_AttackBase : MonoBehaviour
 			yield return new WaitForSeconds(8);
 			Message.Hide();			
 			yield return new WaitForSeconds(1);
-			Message.Show(text2);
+			Message.Show(sideText);
 			yield return new WaitForSeconds(5);
-			Message.Show(text3);
+			Message.Show(fortText);
 			yield return new WaitForSeconds(5);
 			Message.Hide();
 			yield return new WaitForSeconds(1);
