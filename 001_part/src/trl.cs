@@ -1,8 +1,6 @@
 using System;
 using System.Collections;
-using Boo.Lang.Runtime;
 using UnityEngine;
-using UnityScript.Lang;
 
 [Serializable]
 public partial class Trl : MonoBehaviour
@@ -26,86 +24,85 @@ public partial class Trl : MonoBehaviour
 	{
 		var systemLanguage = Application.systemLanguage;
 		string result = "EN";
-		SystemLanguage systemLanguage2 = systemLanguage;
-		if (systemLanguage2 == SystemLanguage.Afrikaans)
+		if (systemLanguage == SystemLanguage.Afrikaans)
 			result = "AF";
-		else if (systemLanguage2 == SystemLanguage.Arabic)
+		else if (systemLanguage == SystemLanguage.Arabic)
 			result = "AR";
-		else if (systemLanguage2 == SystemLanguage.Basque)
+		else if (systemLanguage == SystemLanguage.Basque)
 			result = "BS";
-		else if (systemLanguage2 == SystemLanguage.Belarusian)
+		else if (systemLanguage == SystemLanguage.Belarusian)
 			result = "BL";
-		else if (systemLanguage2 == SystemLanguage.Bulgarian)
+		else if (systemLanguage == SystemLanguage.Bulgarian)
 			result = "BG";
-		else if (systemLanguage2 == SystemLanguage.Catalan)
+		else if (systemLanguage == SystemLanguage.Catalan)
 			result = "CL";
-		else if (systemLanguage2 == SystemLanguage.Chinese)
+		else if (systemLanguage == SystemLanguage.Chinese)
 			result = "CH";
-		else if (systemLanguage2 == SystemLanguage.Czech)
+		else if (systemLanguage == SystemLanguage.Czech)
 			result = "CZ";
-		else if (systemLanguage2 == SystemLanguage.Danish)
+		else if (systemLanguage == SystemLanguage.Danish)
 			result = "DN";
-		else if (systemLanguage2 == SystemLanguage.Dutch)
+		else if (systemLanguage == SystemLanguage.Dutch)
 			result = "NL";
-		else if (systemLanguage2 == SystemLanguage.English)
+		else if (systemLanguage == SystemLanguage.English)
 			result = "EN";
-		else if (systemLanguage2 == SystemLanguage.Estonian)
+		else if (systemLanguage == SystemLanguage.Estonian)
 			result = "ET";
-		else if (systemLanguage2 == SystemLanguage.Faroese)
+		else if (systemLanguage == SystemLanguage.Faroese)
 			result = "FA";
-		else if (systemLanguage2 == SystemLanguage.Finnish)
+		else if (systemLanguage == SystemLanguage.Finnish)
 			result = "FI";
-		else if (systemLanguage2 == SystemLanguage.French)
+		else if (systemLanguage == SystemLanguage.French)
 			result = "FR";
-		else if (systemLanguage2 == SystemLanguage.German)
+		else if (systemLanguage == SystemLanguage.German)
 			result = "GE";
-		else if (systemLanguage2 == SystemLanguage.Greek)
+		else if (systemLanguage == SystemLanguage.Greek)
 			result = "GR";
-		else if (systemLanguage2 == SystemLanguage.Hebrew)
+		else if (systemLanguage == SystemLanguage.Hebrew)
 			result = "IL";
-		else if (systemLanguage2 == SystemLanguage.Icelandic)
+		else if (systemLanguage == SystemLanguage.Icelandic)
 			result = "IC";
-		else if (systemLanguage2 == SystemLanguage.Indonesian)
+		else if (systemLanguage == SystemLanguage.Indonesian)
 			result = "IN";
-		else if (systemLanguage2 == SystemLanguage.Italian)
+		else if (systemLanguage == SystemLanguage.Italian)
 			result = "IT";
-		else if (systemLanguage2 == SystemLanguage.Japanese)
+		else if (systemLanguage == SystemLanguage.Japanese)
 			result = "JP";
-		else if (systemLanguage2 == SystemLanguage.Korean)
+		else if (systemLanguage == SystemLanguage.Korean)
 			result = "KO";
-		else if (systemLanguage2 == SystemLanguage.Latvian)
+		else if (systemLanguage == SystemLanguage.Latvian)
 			result = "LV";
-		else if (systemLanguage2 == SystemLanguage.Lithuanian)
+		else if (systemLanguage == SystemLanguage.Lithuanian)
 			result = "LT";
-		else if (systemLanguage2 == SystemLanguage.Norwegian)
+		else if (systemLanguage == SystemLanguage.Norwegian)
 			result = "NO";
-		else if (systemLanguage2 == SystemLanguage.Polish)
+		else if (systemLanguage == SystemLanguage.Polish)
 			result = "PL";
-		else if (systemLanguage2 == SystemLanguage.Portuguese)
+		else if (systemLanguage == SystemLanguage.Portuguese)
 			result = "PT";
-		else if (systemLanguage2 == SystemLanguage.Romanian)
+		else if (systemLanguage == SystemLanguage.Romanian)
 			result = "RO";
-		else if (systemLanguage2 == SystemLanguage.Russian)
+		else if (systemLanguage == SystemLanguage.Russian)
 			result = "RU";
-		else if (systemLanguage2 == SystemLanguage.SerboCroatian)
+		else if (systemLanguage == SystemLanguage.SerboCroatian)
 			result = "SC";
-		else if (systemLanguage2 == SystemLanguage.Slovak)
+		else if (systemLanguage == SystemLanguage.Slovak)
 			result = "SK";
-		else if (systemLanguage2 == SystemLanguage.Slovenian)
+		else if (systemLanguage == SystemLanguage.Slovenian)
 			result = "SL";
-		else if (systemLanguage2 == SystemLanguage.Spanish)
+		else if (systemLanguage == SystemLanguage.Spanish)
 			result = "ES";
-		else if (systemLanguage2 == SystemLanguage.Swedish)
+		else if (systemLanguage == SystemLanguage.Swedish)
 			result = "SE";
-		else if (systemLanguage2 == SystemLanguage.Thai)
+		else if (systemLanguage == SystemLanguage.Thai)
 			result = "TH";
-		else if (systemLanguage2 == SystemLanguage.Turkish)
+		else if (systemLanguage == SystemLanguage.Turkish)
 			result = "TR";
-		else if (systemLanguage2 == SystemLanguage.Ukrainian)
+		else if (systemLanguage == SystemLanguage.Ukrainian)
 			result = "UA";
-		else if (systemLanguage2 == SystemLanguage.Vietnamese)
+		else if (systemLanguage == SystemLanguage.Vietnamese)
 			result = "VT";
-		else if (systemLanguage2 == SystemLanguage.Hungarian)
+		else if (systemLanguage == SystemLanguage.Hungarian)
 			result = "HU";
 		else
 			result = "EN";
@@ -125,12 +122,12 @@ public partial class Trl : MonoBehaviour
 		var systemLanguageID = GetSystemLanguageID();
 		if (PlayerPrefs.HasKey("LastSystemLanguageID"))
 		{
-			string str = PlayerPrefs.GetString("LastSystemLanguageID");
-			if (str != systemLanguageID)
+			string lastSystemLanguageID = PlayerPrefs.GetString("LastSystemLanguageID");
+			if (lastSystemLanguageID != systemLanguageID)
 			{
 				PlayerPrefs.DeleteKey(GameConfig.languagePlayerProfileKey);
-				PlayerPrefs.DeleteKey((string)RuntimeServices.op_Addition((string)RuntimeServices.op_Addition((string)RuntimeServices.op_Addition(GameConfig.languageFilePrefix, str), "_"), "syschecked"));
-				PlayerPrefs.DeleteKey((string)RuntimeServices.op_Addition((string)RuntimeServices.op_Addition((string)RuntimeServices.op_Addition(GameConfig.languageFilePrefix, systemLanguageID), "_"), "syschecked"));
+				PlayerPrefs.DeleteKey(GameConfig.languageFilePrefix + lastSystemLanguageID + "_" + "syschecked");
+				PlayerPrefs.DeleteKey(GameConfig.languageFilePrefix + systemLanguageID + "_" + "syschecked");
 			}
 		}
 		PlayerPrefs.SetString("LastSystemLanguageID", systemLanguageID);
@@ -144,44 +141,37 @@ public partial class Trl : MonoBehaviour
 	public static void Test(string lan)
 	{
 		SetLanguage("EN", true, false);
-		Hashtable hashtable = data;
+		Hashtable english = data;
 		data = null;
 		initialized = false;
 		current = string.Empty;
 		SetLanguage(lan, true, false);
-		int num = 0;
-		string str = string.Empty;
-		var enumerator = UnityRuntimeServices.GetEnumerator(data);
-		while (enumerator.MoveNext())
+		int count = 0;
+		string keys = string.Empty;
+		foreach (DictionaryEntry entry in data)
 		{
-			var dictionaryEntry1 = (DictionaryEntry)enumerator.Current;
-			if (!hashtable.ContainsKey(dictionaryEntry1.Key))
+			if (!english.ContainsKey(entry.Key))
 			{
-				str = (string)RuntimeServices.op_Addition(str, (string)RuntimeServices.op_Addition(dictionaryEntry1.Key, "\n"));
-				UnityRuntimeServices.Update(enumerator, (object) dictionaryEntry1);
-				num++;
+				keys += entry.Key + "\n";
+				count++;
 			}
 		}
-		if (num > 0)
-			Debug.Log((string)RuntimeServices.op_Addition((string)RuntimeServices.op_Addition((string)RuntimeServices.op_Addition((string)RuntimeServices.op_Addition((string)RuntimeServices.op_Addition("----------- loc", lan), " - "), num), " extra keys:\n"), str));
-		str = string.Empty;
-		string str3 = string.Empty;
-		num = 0;
-		var enumerator2 = UnityRuntimeServices.GetEnumerator(hashtable);
-		while (enumerator2.MoveNext())
+		if (count > 0)
+			Debug.Log("----------- loc" + lan + " - " + count + " extra keys:\n" + keys);
+		keys = string.Empty;
+		string full = string.Empty;
+		count = 0;
+		foreach (DictionaryEntry entry in english)
 		{
-			var dictionaryEntry2 = (DictionaryEntry)enumerator2.Current;
-			if (!data.ContainsKey(dictionaryEntry2.Key))
+			if (!data.ContainsKey(entry.Key))
 			{
-				str = (string)RuntimeServices.op_Addition(str, (string)RuntimeServices.op_Addition(dictionaryEntry2.Key, "\n"));
-				UnityRuntimeServices.Update(enumerator2, (object) dictionaryEntry2);
-				str3 = (string)RuntimeServices.op_Addition(str3, (string)RuntimeServices.op_Addition((string)RuntimeServices.op_Addition((string)RuntimeServices.op_Addition(dictionaryEntry2.Key, "="), (dictionaryEntry2.Value as string).Replace("\n", "\n ")), "\n"));
-				UnityRuntimeServices.Update(enumerator2, (object) dictionaryEntry2);
-				num++;
+				keys += entry.Key + "\n";
+				full += entry.Key + "=" + (entry.Value as string).Replace("\n", "\n ") + "\n";
+				count++;
 			}
 		}
-		if (num > 0)
-			Debug.Log((string)RuntimeServices.op_Addition((string)RuntimeServices.op_Addition((string)RuntimeServices.op_Addition((string)RuntimeServices.op_Addition((string)RuntimeServices.op_Addition((string)RuntimeServices.op_Addition((string)RuntimeServices.op_Addition("----------- loc ", lan), " - "), num), " missing keys:\n"), str), "\n\n----------- Full\n"), str3));
+		if (count > 0)
+			Debug.Log("----------- loc " + lan + " - " + count + " missing keys:\n" + keys + "\n\n----------- Full\n" + full);
 		data = null;
 		initialized = false;
 		current = string.Empty;
@@ -221,14 +211,14 @@ public partial class Trl : MonoBehaviour
 			result = current;
 		else
 		{
-			string text = null;
+			string code = null;
 			if (PlayerPrefs.HasKey(GameConfig.languagePlayerProfileKey))
-				text = PlayerPrefs.GetString(GameConfig.languagePlayerProfileKey);
+				code = PlayerPrefs.GetString(GameConfig.languagePlayerProfileKey);
 			else
-				text = GetSystemLanguageID();
-			if (!GameConfig.HaveLanguageData(text))
-				text = "EN";
-			result = text;
+				code = GetSystemLanguageID();
+			if (!GameConfig.HaveLanguageData(code))
+				code = "EN";
+			result = code;
 		}
 		return result;
 	}
@@ -285,7 +275,7 @@ public partial class Trl : MonoBehaviour
 		initialized = true;
 		string languageData = GameConfig.GetLanguageData(lan);
 		if (languageData.Length == 0)
-			Debug.Log((string)RuntimeServices.op_Addition((string)RuntimeServices.op_Addition("Trl.SetLanguage ", lan), " no langauge data -> not changing"));
+			Debug.Log("Trl.SetLanguage " + lan + " no langauge data -> not changing");
 		else
 		{
 			current = lan;
@@ -315,8 +305,7 @@ public partial class Trl : MonoBehaviour
 		string result;
 		if (data.ContainsKey(key))
 		{
-			string str = data[key] as string;
-			result = str;
+			result = data[key] as string;
 		}
 		else
 			result = key;
