@@ -20,7 +20,7 @@ namespace Host {
 
 			// The conflict box (CloudSave_Game shows it, hiding the screens): take the cloud save or keep the local one.
 			GameObject box = ui.transform.Find("CloudConflictMessage").gameObject;
-			B.Text("Text", box, "tCloudNewerSave").gameObject.AddComponent<hy>();
+			B.Text("Text", box, "tCloudNewerSave").gameObject.AddComponent<TranslatedText>();
 			// The two saves side by side (CloudSave_Controller fills them): the labels, the local and the cloud save's values.
 			string[] preview = { "Labels", "LocalSave", "CloudSave" };
 			for (int i = 0; i < preview.Length; i++) At(B.Text(preview[i], box).gameObject, 4 * i - 6, 2);
@@ -112,7 +112,7 @@ namespace Host {
 			shop.gameCallbacks = B.Fill(go.AddComponent<GameIAPShop_Callbacks>());
 			shop.shopScreen = go;
 			shop.closeScreen = shop.backScreen = hud;
-			B.Text("Title", go, "tShop").gameObject.AddComponent<hy>();
+			B.Text("Title", go, "tShop").gameObject.AddComponent<TranslatedText>();
 			shop.itemInfoText = B.Text("InfoText", At(B.Go("Info", go), 0, 6));
 			B.Label(B.Target(At(B.Button("Button_Close", go), 12, 7), go, "OnClickClose"), "CLOSE");
 			B.Label(B.Target(At(B.Button("Button_Back", go), -12, 7), go, "OnClickBack"), "BACK");

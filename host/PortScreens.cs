@@ -123,7 +123,7 @@ namespace Host {
 		/// <summary>The note a hold with no space shows, closed by its button.</summary>
 		static GameObject NoSpace(GameObject w) {
 			GameObject n = At(B.Go("NoSpaceWindow", w), 0, -5);
-			B.Text("Text", n, "tNoSpaceForMoreCargo").gameObject.AddComponent<hy>();
+			B.Text("Text", n, "tNoSpaceForMoreCargo").gameObject.AddComponent<TranslatedText>();
 			Btn("Button_CloseNoSpace", n, 0, -1.5f, null, null).GetComponent<MUI_Button>().hide = n;
 			n.SetActive(false);
 			return n;
@@ -241,10 +241,10 @@ namespace Host {
 			r.valueGuns = Txt("Guns", w, 0, 1);
 			r.labelWarehouseInfo = Txt("WarehouseInfo", w, 0, -1);
 			r.labelWarehouseInfo.text = "tNoSpaceForMoreCargo";
-			r.labelWarehouseInfo.gameObject.AddComponent<hy>();
+			r.labelWarehouseInfo.gameObject.AddComponent<TranslatedText>();
 			r.shipyardInfo = Txt("ShipyardInfo", w, 0, -1);
 			r.shipyardInfo.text = "tShipyard";
-			r.shipyardInfo.gameObject.AddComponent<hy>();
+			r.shipyardInfo.gameObject.AddComponent<TranslatedText>();
 			r.buttonRecycle = Btn("Button_Recycle", w, 0, -3, w, "OnRecycle");
 			w.SetActive(false);
 		}

@@ -109,7 +109,7 @@ namespace Host {
 			a.name2 = B.Text("Name2", a.cargo2.gameObject);
 			B.Label(B.Target(At(B.Button("Button_EndAbordage", a.abordageScreen), 13, -7), go, "EndAbordage"), "CLOSE");
 			a.noSpaceWindow = B.Go("NoSpaceWindow", a.abordageScreen);
-			B.Text("Text", a.noSpaceWindow, "tNoSpaceForMoreCargo").gameObject.AddComponent<hy>();
+			B.Text("Text", a.noSpaceWindow, "tNoSpaceForMoreCargo").gameObject.AddComponent<TranslatedText>();
 			B.Target(At(B.Button("Button_CloseNoSpace", a.noSpaceWindow), 0, -4), null, null).GetComponent<MUI_Button>().hide = a.noSpaceWindow;
 			a.noSpaceWindow.SetActive(false);
 			GameObject h = B.Go("CargoHelper", a.abordageScreen, typeof(CargoHelper));

@@ -247,7 +247,7 @@ public partial class Trl : MonoBehaviour
 
 	/// <summary>
 	/// Works before Init by loading English first; setIfIsCurrent forces a reload even when lan is
-	/// already current, then every hy object, inactive ones included, is retranslated.
+	/// already current, then every TranslatedText object, inactive ones included, is retranslated.
 	/// </summary>
 	public static void SetDownloadedLanguage(string lan, bool setInPrefs)
 	{
@@ -259,7 +259,7 @@ public partial class Trl : MonoBehaviour
 			PlayerPrefs.Save();
 		}
 		SetLanguage(lan, false, true);
-		var objs = (hy[])Resources.FindObjectsOfTypeAll(typeof(hy));
+		var objs = (TranslatedText[])Resources.FindObjectsOfTypeAll(typeof(TranslatedText));
 		int index = 0;
 		for (int length = objs.Length; index < length; index++)
 			objs[index].Translate();
@@ -310,47 +310,6 @@ public partial class Trl : MonoBehaviour
 		else
 			result = key;
 		return result;
-	}
-
-	public virtual void Main()
-	{
-	}
-}
-
-[Serializable]
-public class hy : MonoBehaviour
-{
-	private string oryginalText;
-
-	public hy()
-	{
-		oryginalText = string.Empty;
-	}
-
-	public virtual void Start()
-	{
-		Translate();
-	}
-
-	public virtual void Translate()
-	{
-		var component = (TextMesh)GetComponent(typeof(TextMesh));
-		if (!component)
-			return;
-		// The first text seen is kept as the lookup key, so later translations are not fed back in
-		// as keys; TranslateFromStart resets it from the current text.
-		if (oryginalText == string.Empty)
-			oryginalText = component.text;
-		component.text = Trl.Get(oryginalText);
-		// Lets other components on the object react to the new text; no receiver is required.
-		component.gameObject.SendMessage("TextChanged", SendMessageOptions.DontRequireReceiver);
-	}
-
-	public virtual void TranslateFromStart()
-	{
-		var component = (TextMesh)GetComponent(typeof(TextMesh));
-		oryginalText = component.text;
-		Translate();
 	}
 
 	public virtual void Main()

@@ -1,4 +1,4 @@
-// Localization, scene fade, cloud save and dice: Trl with the shipped English file, hy labels on a language switch,
+// Localization, scene fade, cloud save and dice: Trl with the shipped English file, TranslatedText labels on a language switch,
 // the cloud-save module sending the local save, a die settling on a face.
 using System.IO;
 using UnityEngine;
@@ -43,11 +43,11 @@ public class LocalizationTests {
 		GameObject label = new GameObject("Label");
 		TextMesh text = label.AddComponent<TextMesh>();
 		text.text = "tGold";
-		label.AddComponent<hy>();
+		label.AddComponent<TranslatedText>();
 		GameObject hidden = new GameObject("Hidden");
 		TextMesh hiddenText = hidden.AddComponent<TextMesh>();
 		hiddenText.text = "tHull";
-		hidden.AddComponent<hy>();
+		hidden.AddComponent<TranslatedText>();
 		EngineHost.Step(2);
 		hidden.SetActive(false);
 		Assert.Equal("Gold", text.text);
