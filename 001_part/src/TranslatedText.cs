@@ -4,11 +4,11 @@ using UnityEngine;
 [Serializable]
 public class TranslatedText : MonoBehaviour
 {
-	private string oryginalText;
+	private string originalText;
 
 	public TranslatedText()
 	{
-		oryginalText = string.Empty;
+		originalText = string.Empty;
 	}
 
 	public virtual void Start()
@@ -18,22 +18,22 @@ public class TranslatedText : MonoBehaviour
 
 	public virtual void Translate()
 	{
-		var component = (TextMesh)GetComponent(typeof(TextMesh));
-		if (!component)
+		var textMesh = (TextMesh)GetComponent(typeof(TextMesh));
+		if (!textMesh)
 			return;
 		// The first text seen is kept as the lookup key, so later translations are not fed back in
 		// as keys; TranslateFromStart resets it from the current text.
-		if (oryginalText == string.Empty)
-			oryginalText = component.text;
-		component.text = Trl.Get(oryginalText);
+		if (originalText == string.Empty)
+			originalText = textMesh.text;
+		textMesh.text = Trl.Get(originalText);
 		// Lets other components on the object react to the new text; no receiver is required.
-		component.gameObject.SendMessage("TextChanged", SendMessageOptions.DontRequireReceiver);
+		textMesh.gameObject.SendMessage("TextChanged", SendMessageOptions.DontRequireReceiver);
 	}
 
 	public virtual void TranslateFromStart()
 	{
-		var component = (TextMesh)GetComponent(typeof(TextMesh));
-		oryginalText = component.text;
+		var textMesh = (TextMesh)GetComponent(typeof(TextMesh));
+		originalText = textMesh.text;
 		Translate();
 	}
 
