@@ -1,5 +1,4 @@
 using System;
-using Boo.Lang.Runtime;
 using UnityEngine;
 
 [Serializable]
@@ -25,14 +24,14 @@ public class Upgrade
 	/// </summary>
 	public virtual string GetSaveString()
 	{
-		int num = 0;
+		int bits = 0;
 		for (int i = 0; i < 32; i++)
 		{
 			if (u[i])
-				num += 1 << (i & 31);
+				bits += 1 << i;
 		}
-		Print((string)RuntimeServices.op_Addition((string)RuntimeServices.op_Addition("Upg save [", num), "] "));
-		return RuntimeServices.op_Addition(string.Empty, num);
+		Print("Upg save [" + bits + "] ");
+		return string.Empty + bits;
 	}
 
 	public virtual void LoadFromString(string str)
@@ -40,10 +39,10 @@ public class Upgrade
 		if (u == null)
 			Init();
 		// Throws on a non-numeric or out-of-range string.
-		int num = int.Parse(str);
+		int bits = int.Parse(str);
 		for (int i = 0; i < 32; i++)
-			u[i] = ((num >> (i & 31)) & 1) > 0;
-		Print((string)RuntimeServices.op_Addition((string)RuntimeServices.op_Addition("Upg Load [", str), "] "));
+			u[i] = ((bits >> i) & 1) > 0;
+		Print("Upg Load [" + str + "] ");
 	}
 
 	public virtual bool Has(int i)
