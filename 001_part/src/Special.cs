@@ -1,7 +1,5 @@
 using UnityEngine;
-using Boo.Lang.Runtime;
 using System;
-using UnityScript.Lang;
 
 /// <summary>
 /// Six integer slots saved as a pipe-separated string: 0 repair kits, 1 premium towns, 2 premium
@@ -35,7 +33,7 @@ public class Special
 		{
 			// Each slot is followed by a pipe, so six zeros save as "0|0|0|0|0|0|" with an empty
 			// trailing field.
-			str = RuntimeServices.op_Addition(str, RuntimeServices.op_Addition(u[i], "|"));
+			str += u[i] + "|";
 		}
 		return str;
 	}
@@ -48,12 +46,12 @@ public class Special
 		}
 		// A shorter string keeps the defaults for the missing slots, and empty fields are skipped;
 		// a non-numeric field throws from Int32.Parse.
-		string[] x = str.Split(new char[] { char.Parse(("|")) });
-		for ( int i = 0;(i < 6) && (i < ((Array) x).Length); i++ )
+		string[] fields = str.Split(new char[] { '|' });
+		for ( int i = 0;(i < 6) && (i < fields.Length); i++ )
 		{
-			if ( x[i].Length > 0 )
+			if ( fields[i].Length > 0 )
 			{
-				u[i] = Int32.Parse(x[i]);
+				u[i] = Int32.Parse(fields[i]);
 			}
 		}
 		// The ads controller is told again on every load, because the flag is restored here
