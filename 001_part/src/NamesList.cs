@@ -6,13 +6,13 @@ public class NamesList {
 	public string[] names;
 
 	public virtual void Init(string text){
-		string[] lines = text.Split(new char[1]{"\n"[0]});
+		string[] lines = text.Split(new char[1]{'\n'});
 		// The first line and the last two are dropped, so the text needs at least three lines.
 		names = new string[lines.Length-3];
 		for( int i = 0; i < names.Length; i++ ){
 			// Trailing spaces and carriage returns are removed, so files with Windows line endings
 			// work.
-			names[i] = lines[i+1].TrimEnd(new char[]{" "[0],"\r"[0]});
+			names[i] = lines[i+1].TrimEnd(new char[]{' ','\r'});
 		}
 	}
 
