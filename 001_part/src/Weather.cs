@@ -58,7 +58,7 @@ public class Weather : MonoBehaviour
 		float time = Time.time;
 		for (;;)
 		{
-			Debug.Log((string)Boo.Lang.Runtime.RuntimeServices.op_Addition((string)Boo.Lang.Runtime.RuntimeServices.op_Addition((string)Boo.Lang.Runtime.RuntimeServices.op_Addition("Frame ", frame), "  time "), Time.time - time));
+			Debug.Log("Frame " + frame + "  time " + (Time.time - time));
 			frame++;
 			if (frame == 8)
 				time = 0;
