@@ -13,12 +13,12 @@ public class Weather : MonoBehaviour
 	public static UnityEngine.Vector3 sunDir = new UnityEngine.Vector3(1, 0, 0);
 	[NonSerialized]
 	private static Weather instance;
-	private float vol0;
+	private float originalVolume;
 	private float change;
 
 	public Weather()
 	{
-		vol0 = 1f;
+		originalVolume = 1f;
 		change = 10f;
 	}
 
@@ -28,7 +28,7 @@ public class Weather : MonoBehaviour
 		windDir = new UnityEngine.Vector3(1, 0, 0);
 		windAngle = 0;
 		change = 2f;
-		vol0 = audio.volume;
+		originalVolume = audio.volume;
 		windDir = windDir.normalized;
 		windDir = transform.forward;
 		windAngle = transform.eulerAngles.y;
@@ -106,9 +106,9 @@ public class Weather : MonoBehaviour
 		// Ambient volume scales the clip's original volume by the slider value.
 		if (MUI_data.Get(eCheck.observer))
 		{
-			float wind = MUI_data.GetFloat(eSlider.observer);
-			if (audio.volume != wind * vol0)
-				audio.volume = wind * vol0;
+			float sliderVolume = MUI_data.GetFloat(eSlider.observer);
+			if (audio.volume != sliderVolume * originalVolume)
+				audio.volume = sliderVolume * originalVolume;
 			if (!audio.isPlaying)
 				audio.Play();
 		}
