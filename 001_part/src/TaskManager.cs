@@ -1,5 +1,4 @@
 using UnityEngine;
-using Boo.Lang.Runtime;
 using System;
 
 /// <summary>
@@ -98,14 +97,14 @@ public class TaskManager : MonoBehaviour
 					}
 					// The current ship is read before the new one is spawned, so the old manifest
 					// can still be removed afterwards.
-					Ship o = ShipControl.GetShip();
+					Ship oldShip = ShipControl.GetShip();
 					Manifest manifest = Player.AddShip(304);
 					manifest.hull = manifest.hull - 10;
 					manifest.hullLeft = manifest.hullLeft - 15;
 					Player.SpawnNewShip(manifest);
 					manifest.activeShip = true;
 					manifest.myName = Trl.Get("tFirstShipName");
-					Player.RemoveShip(o.manifest);
+					Player.RemoveShip(oldShip.manifest);
 					Message.Hide();
 					NextTask();
 				}
@@ -147,7 +146,7 @@ public class TaskManager : MonoBehaviour
 					float hm = ((Player.gold <= 50) ? ((float) 1) : ((50.0f) / Player.gold));
 					MUI_data.SetFloat(eSlider.GoldHm, hm);
 					SetTask(8);
-					Debug.Log((RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(Player.gold, "  had "), newGold), " hmul "), hm)));
+					Debug.Log(Player.gold + "  had " + newGold + " hmul " + hm);
 				}
 				break;
 			}
@@ -509,7 +508,7 @@ public class TaskManager : MonoBehaviour
 	{
 		Ship ship = ShipControl.GetShip();
 		// The ship counts as ready with 50 or more cannonballs.
-		return (( (ship && ship.manifest.hold.GetCount(eCargo.ball) > 49)) ? true : false);
+		return ship && ship.manifest.hold.GetCount(eCargo.ball) > 49;
 	}
 
 	public virtual void Main ()
