@@ -460,7 +460,7 @@ public class Player : MonoBehaviour
 
 		string intString = ss.Substring (A + 1, B - A - 1);
 
-		int new_gold = UnityScript.Lang.UnityBuiltins.parseInt (intString) + reward;
+		int new_gold = int.Parse (intString) + reward;
 
 		ss = ss.Substring (0, A + 1) + new_gold.ToString () + ss.Substring (B);
 
