@@ -1078,17 +1078,15 @@ public class Player : MonoBehaviour
 				m.ship.SetParty(eParty.player);
 				
 				if(IsInBaseOrTown ()) {
-					int p = Mathf.RoundToInt(270);
 					Vector3 e = m.ship.transform.localEulerAngles;
-					e.y = p;
+					e.y = 270;
 					m.ship.transform.localEulerAngles = e;
 					
 					m.ship.anchored = true;
 				}
 				else {
-					int q = Mathf.RoundToInt(90);
 					Vector3 e = m.ship.transform.localEulerAngles;
-					e.y = q;
+					e.y = 90;
 					m.ship.transform.localEulerAngles = e;
 				}
 			}
@@ -1145,9 +1143,8 @@ public class Player : MonoBehaviour
 			m.ship.SetParty(party);
 			
 			if(IsInBaseOrTown ()) {
-				int p = Mathf.RoundToInt(270);
 				Vector3 e = m.ship.transform.localEulerAngles;
-				e.y = p;
+				e.y = 270;
 				m.ship.transform.localEulerAngles = e;
 				
 				m.ship.anchored = true;
