@@ -278,7 +278,6 @@ public class Player : MonoBehaviour
 		bool found = false;
 		for (int i = 0; i < manifest.Length; i++)
 			if (manifest[i] == ma) {
-				Manifest temp = manifest [i];
 				manifest [i] = manifest [manifest.Length - 1];
 				found = true;
 				break;
@@ -355,7 +354,7 @@ public class Player : MonoBehaviour
 		// The save is one ';'-separated string in the fixed order written by GetSaveString; every
 		// index read here must match that order, and a version mismatch makes the whole load fail
 		// so Init starts a new game.
-		string[] strs = ss.Split (";"[0]);
+		string[] strs = ss.Split (';');
 
 		int i = int.Parse (strs [0]);
 		if (i != saveVersion)
@@ -778,8 +777,8 @@ public class Player : MonoBehaviour
 				Manifest warehouse = BData.Construct (eBuilding.Warehouse);
 				// Poorer players get more cotton. With 60 gold: (240 - 60) / 18 = 10, clamped to
 				// 8; with 200 gold it is 2.
-				int coton = Mathf.Clamp ((240 - gold) / 18, 2, 8);
-				warehouse.hold.Add (eCargo.cotton, coton);
+				int cotton = Mathf.Clamp ((240 - gold) / 18, 2, 8);
+				warehouse.hold.Add (eCargo.cotton, cotton);
 				warehouse.hold.Add (eCargo.ball, 30);
 				AddManifest (warehouse);
 				AddManifest (BData.Construct (eBuilding.Shipyard));
@@ -1586,14 +1585,14 @@ public class Player : MonoBehaviour
 
 	public static Mission GenerateMission(eMission mType)
 	{
-		int[] i = Map.GetFreeMissionLocationAround(area, 160);
-		if(i == null)
+		int[] areas = Map.GetFreeMissionLocationAround(area, 160);
+		if(areas == null)
 			return null;
-		int tmp = i[UnityEngine.Random.Range(0, i.Length)];
+		int missionArea = areas[UnityEngine.Random.Range(0, areas.Length)];
 		
 		Mission mission = new Mission();
 		
-		mission.Generate(tmp, mType);
+		mission.Generate(missionArea, mType);
 		AddMission(mission);
 		
 		return mission;
@@ -1609,14 +1608,14 @@ public class Player : MonoBehaviour
 		if(task <= 18)
 			return null;
 		
-		int[] i = Map.GetFreeMissionLocationBetween(area, nextLocation.area);
-		if(i == null)
+		int[] areas = Map.GetFreeMissionLocationBetween(area, nextLocation.area);
+		if(areas == null)
 			return null;
 		
-		int tmp = i[UnityEngine.Random.Range(0, i.Length)];
+		int missionArea = areas[UnityEngine.Random.Range(0, areas.Length)];
 		tmpMission = new Mission();
 		
-		tmpMission.Generate(tmp, eMission.meetPirates);
+		tmpMission.Generate(missionArea, eMission.meetPirates);
 		
 		return tmpMission;
 	}
@@ -2030,11 +2029,11 @@ public class Player : MonoBehaviour
 			if(m.type == eManifest.ship)
 		{
 			// Only crew above the ship's minimum can leave, up to half of that surplus at random.
-			int minC = (m.crew-ShipData.GetMinCrew(m.typeID))/2;
-			if(minC > 1) {
-				int ddd = UnityEngine.Random.Range(0, minC);
-				d += ddd;
-				m.crew -= ddd;
+			int halfSurplus = (m.crew-ShipData.GetMinCrew(m.typeID))/2;
+			if(halfSurplus > 1) {
+				int leaving = UnityEngine.Random.Range(0, halfSurplus);
+				d += leaving;
+				m.crew -= leaving;
 			}
 		}
 		
