@@ -47,18 +47,18 @@ public class Reputation : MonoBehaviour {
 	public static string GetText(eParty p) {
 		var v = Player.GetReputation(p);
 		
-		var url = "";
+		var levelName = "";
 		
-		if (v > nobleMerchant) url += Trl.Get("tReputationNobleMerchant");
+		if (v > nobleMerchant) levelName += Trl.Get("tReputationNobleMerchant");
 		else
-		if (v > merchant) url += Trl.Get("tReputationMerchant");
+		if (v > merchant) levelName += Trl.Get("tReputationMerchant");
 		else
-		if (v > sailor) url += Trl.Get("tReputationSailor");
+		if (v > sailor) levelName += Trl.Get("tReputationSailor");
 		else
-		if (v > smuggler) url += Trl.Get("tReputationSmuggler");
-		else url += Trl.Get("tReputationPirate");
+		if (v > smuggler) levelName += Trl.Get("tReputationSmuggler");
+		else levelName += Trl.Get("tReputationPirate");
 		
-		return url;
+		return levelName;
 	}
 	
 	/// <summary>
