@@ -445,7 +445,7 @@ public class CargoHold
 		int r = 0;
 		if (l < 19)
 		{
-			n = (int)l/2;
+			n = l/2;
 						
 			if (2*n >= l)
 			  r = n;
@@ -454,7 +454,7 @@ public class CargoHold
 			  
 		} else
 		{
-			n = (int)l/3;			
+			n = l/3;			
 			if (3*n >= l)
 				r = n;
 			else
@@ -474,14 +474,14 @@ public class CargoHold
 		// Even column counts shift by half a cell so the row is centred; e.g. l 4: columns -1.5 to
 		// 1.5.
 		if ((l % 2)<= 0)
-		  return (float)(i%l - l/2 + 0.5f );
+		  return i%l - l/2 + 0.5f;
 		
 		return (float)(i%l - l/2);
 	}
 	
 	public virtual float GetY(int i, int l)
 	{
-		return (float)((int)i/GetL(l));
+		return (float)(i/GetL(l));
 	}
 
 
