@@ -157,7 +157,7 @@ public class BData : MonoBehaviour {
 		if(m.type == eManifest.building && m.typeID == (int)eBuilding.Shipyard && m.b_level >= 2) {
 			// Shipyards of level 2 and above give a bonus of (level-1)*10% of count, at least
 			// level-1 items: level 3 with 5 items gives 6 by percent, raised to 7.
-			int ret = (int)(count*(9+m.b_level)/10) - count;
+			int ret = count*(9+m.b_level)/10 - count;
 			if(ret < m.b_level-1) ret = m.b_level-1;
 			return count + ret;
 		}

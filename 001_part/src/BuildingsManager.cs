@@ -14,17 +14,13 @@ public class BuildingsManager : MonoBehaviour {
 	{
 		if(time <= Time.time) {
 			time = (int)(Time.time+1);
-			GameObject[] buildings = building;
-			int i = 0;
 			// Every building is hidden first so removed ones disappear; building must be indexed
 			// by typeID.
-			for(int p = buildings.Length;i < p;++i)
-				buildings[i].SetActive(false);
-			Manifest[] arr = Player.GetBuildingsInThisBase();
-			int j = 0;
-			for(int k = arr.Length;j < k;++j)
-				if(arr[j] != null)
-					building[arr[j].typeID].SetActive(true);
+			foreach(GameObject go in building)
+				go.SetActive(false);
+			foreach(Manifest m in Player.GetBuildingsInThisBase())
+				if(m != null)
+					building[m.typeID].SetActive(true);
 		}
 	}
 }
