@@ -304,14 +304,14 @@ public class ShipData : MonoBehaviour
 	/// </summary>
 	public static int GetMerchantCivilShip(int map)
 	{
-		int max=GetCivilShip(map);
+		int smallest=GetCivilShip(map);
 		for (int i=0;i<3;++i)
 		{
 			int s=GetCivilShip(map);
-			if(max!=s && Get(max).cargo>Get(s).cargo)
-				max=s;
+			if(smallest!=s && Get(smallest).cargo>Get(s).cargo)
+				smallest=s;
 		}
-		return max;
+		return smallest;
 	}
 	
 	/// <summary>
@@ -319,14 +319,14 @@ public class ShipData : MonoBehaviour
 	/// </summary>
 	public static int GetEscortedCivilShip(int map)
 	{
-		int min=GetCivilShip(map);
+		int largest=GetCivilShip(map);
 		for (int i=0;i<4;++i)
 		{
 			int s=GetCivilShip(map);
-			if(min!=s && Get(min).cargo<Get(s).cargo)
-				min=s;
+			if(largest!=s && Get(largest).cargo<Get(s).cargo)
+				largest=s;
 		}
-		return min;
+		return largest;
 	}
 	
 	/// <summary>
@@ -334,14 +334,14 @@ public class ShipData : MonoBehaviour
 	/// </summary>
 	public static int GetEscortMilitaryShip(int map)
 	{
-		int min=GetMilitaryShip(map);
+		int largest=GetMilitaryShip(map);
 		for (int i=0;i<3;++i)
 		{
 			int s=GetMilitaryShip(map);
-			if(min!=s && Get(min).hull<Get(s).hull)
-				min=s;
+			if(largest!=s && Get(largest).hull<Get(s).hull)
+				largest=s;
 		}
-		return min;
+		return largest;
 	}
 	
 	public static int GetMilitaryShip(int map)
