@@ -27,7 +27,7 @@ public class ShipDataElement : MonoBehaviour
 			return;
 		prefab=this.gameObject;
 		// The id suffix after the last '_' in the object name, e.g. "brig_12" gives 12.
-		string[] s=(this.gameObject.name.Split("_"[0]));
+		string[] s=(this.gameObject.name.Split('_'));
 		id=Int32.Parse(s[s.Length-1]);
 
 		// The suffix sets purpose: below 50 civil, below 80 military, otherwise premium; the cargo
@@ -37,11 +37,11 @@ public class ShipDataElement : MonoBehaviour
 		else if (id<80) purpose=eShipPurpose.military;
 		else purpose=eShipPurpose.premium;
 		
-		int type2=(int)type;
+		int typeIndex=(int)type;
 
 		// Adds the class base, e.g. type index 3 and suffix 12 give 312.
-		id+=ShipData.shipTypeID[type2];
-		portFee=ShipData.portFee[type2];
+		id+=ShipData.shipTypeID[typeIndex];
+		portFee=ShipData.portFee[typeIndex];
 	}
 	
 	public  bool HasUpgrade(eUpgrade type)
