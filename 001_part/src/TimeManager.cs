@@ -45,7 +45,7 @@ public class TimeManager : MonoBehaviour
 		// Each press steps through normal speed 1, fast 2.5 and pause 0, then back to 1.
 		if (Time.timeScale > 1)
 		{
-			Time.timeScale = ((float) 0);
+			Time.timeScale = 0;
 		}
 		else
 		{
@@ -72,7 +72,7 @@ public class TimeManager : MonoBehaviour
 			}
 			else
 			{
-				Time.timeScale = ((float) 0);
+				Time.timeScale = 0;
 			}
 			UpdateMaterial();
 		}
