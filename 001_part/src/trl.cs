@@ -12,7 +12,7 @@ public partial class Trl : MonoBehaviour
 	[NonSerialized]
 	private static bool initialized;
 	[NonSerialized]
-	public static bool updatedCHangedSystemLanguageID;
+	public static bool updatedChangedSystemLanguageID;
 	[NonSerialized]
 	private static string current = string.Empty;
 
@@ -116,9 +116,9 @@ public partial class Trl : MonoBehaviour
 	/// </summary>
 	public static void UpdateChangedSystemLanguageID()
 	{
-		if (updatedCHangedSystemLanguageID)
+		if (updatedChangedSystemLanguageID)
 			return;
-		updatedCHangedSystemLanguageID = true;
+		updatedChangedSystemLanguageID = true;
 		var systemLanguageID = GetSystemLanguageID();
 		if (PlayerPrefs.HasKey("LastSystemLanguageID"))
 		{
