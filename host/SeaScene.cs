@@ -66,9 +66,9 @@ namespace Host {
 			B.Fill(time.AddComponent<TimeManager>());
 			Scenes.Music();
 
-			GameObject cube = B.Go("Cubemap", (Transform)null, typeof(fd));
-			cube.GetComponent<fd>().cubeCamera = B.Go("CubeCamera", cube).transform;
-			B.Fill(cube.GetComponent<fd>(), 1);
+			GameObject cube = B.Go("Cubemap", (Transform)null, typeof(SkyCubemapRenderer));
+			cube.GetComponent<SkyCubemapRenderer>().cubeCamera = B.Go("CubeCamera", cube).transform;
+			B.Fill(cube.GetComponent<SkyCubemapRenderer>(), 1);
 			cm.cubemap = cube.transform;
 
 			B.Go("MissionManagerNew", (Transform)null, typeof(MissionManagerNew));	// the port's missions

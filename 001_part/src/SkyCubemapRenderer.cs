@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections;
 
 [ExecuteInEditMode]
-public class fd : MonoBehaviour {
+public class SkyCubemapRenderer : MonoBehaviour {
 
 	public Transform cubeCamera;		
 	public int cubemapSize = 128;
