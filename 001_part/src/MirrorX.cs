@@ -1,7 +1,4 @@
 using System;
-using UnityScript.Lang;
-using Boo.Lang;
-using Boo.Lang.Runtime;
 using UnityEngine;
 
 [Serializable]
@@ -20,16 +17,11 @@ public class MirrorX : MonoBehaviour
 			GameObject gm = (GameObject)Instantiate(gameObject, gameObject.transform.position, gameObject.transform.rotation);
 			gm.transform.parent = gameObject.transform.parent;
 			var scale = gm.transform.localScale;
-			float _x = gm.transform.localScale.x * -1;
-			scale.x = _x;
+			scale.x = gm.transform.localScale.x * -1;
 			gm.transform.localScale = scale;
-			Transform item;
-			var enumerator = UnityRuntimeServices.GetEnumerator(gm.transform);
-			while (enumerator.MoveNext()) {
-				item = (Transform)RuntimeServices.Coerce(enumerator.Current, typeof(Transform));
+			foreach (Transform item in gm.transform) {
 				// Rename the copy's direct children to "-".
 				item.name = "-";
-				UnityRuntimeServices.Update(enumerator, item);
 			}
 			clone = true;
 		}
