@@ -2,8 +2,6 @@ using System;
 
 using UnityEngine;
 
-using Boo.Lang.Runtime;
-
 using Object = UnityEngine.Object;
 
 [Serializable]
@@ -155,7 +153,7 @@ public class MultiplayerQuickStartScreen : MonoBehaviour {
 		if (gameConfig.localPlayerShip.uid < 0) {
 			selectedShipName.text = string.Empty;
 		} else {
-			selectedShipName.text = RuntimeServices.op_Addition(RuntimeServices.op_Addition(shipName, " - "), Trl.Get(RuntimeServices.op_Addition("tShipType_", Enum.GetName(typeof(eShipType), gameConfig.localPlayerShip.type))));
+			selectedShipName.text = shipName + " - " + Trl.Get("tShipType_" + Enum.GetName(typeof(eShipType), gameConfig.localPlayerShip.type));
 		}
 		// The text notification is sent only while active; unlike Show, it has no
 		// DontRequireReceiver option.
@@ -169,7 +167,7 @@ public class MultiplayerQuickStartScreen : MonoBehaviour {
 		} else {
 			playersCntValue.text = Trl.GetFormat("tNetPlayerCountFormat", (gameConfig.playersCount / 2).ToString(), (gameConfig.playersCount / 2).ToString());
 		}
-		gameTypeValue.text = Trl.Get(RuntimeServices.op_Addition("tNetGameType_", Enum.GetName(typeof(eMultiGameType), gameConfig.gameType)));
+		gameTypeValue.text = Trl.Get("tNetGameType_" + Enum.GetName(typeof(eMultiGameType), gameConfig.gameType));
 		lanOnlyCheckbox.isChecked = gameConfig.onlyLANSession;
 	}
 	
