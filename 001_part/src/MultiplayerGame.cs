@@ -1110,12 +1110,12 @@ public class MultiplayerGame : MonoBehaviour
 		SetThrowBarrel (party, multiplayerID, pos, rot, barrelMultiplayerID, oil);
 	}
 
-	public virtual void SetThrowBarrel (int party, int multiplayerID, Vector3 pos, Quaternion rot, int barrelMultiplayerID, object oil)
+	public virtual void SetThrowBarrel (int party, int multiplayerID, Vector3 pos, Quaternion rot, int barrelMultiplayerID, bool oil)
 	{
 		Ship ship = ShipsManager.FindMultiplayerShip ((eParty)party, multiplayerID);
 		if (ship == null)
 			return;
-		ship.OnRemoteThrowBarrel (pos, rot, barrelMultiplayerID, (bool)oil);
+		ship.OnRemoteThrowBarrel (pos, rot, barrelMultiplayerID, oil);
 	}
 
 	public virtual void OnDestroyedShip (Ship ship)
