@@ -492,9 +492,9 @@ public class MultiplayerGame : MonoBehaviour
 	void Event_playerDisconnected (NetSession session, short playerID, SessionDestroyCause cause)
 	{
 		DevConsole.Log ("Game received Event_playerDisconnected playerID=" + playerID + " cause=" + cause);
-		int num = playerID;
+		int playerNum = playerID;
 		for (int i = 0; i < players.Count; i++)
-			if (players [i].networkNum == num) {
+			if (players [i].networkNum == playerNum) {
 				if (levelLoaded && !Mission_UI.IsVictoryOrDefeatWindowVisible ())
 					Mission_UI.MessageInfo (Trl.GetFormat ("tNetPlayerLeftInGame",players [i].name), 4, true);
 				ShipsManager.RemovePartyShips (players [i].party);
@@ -502,8 +502,8 @@ public class MultiplayerGame : MonoBehaviour
 				break;
 			}
 		if (IsServer ()) {
-			DevConsole.Log ("  sending OnRemovedPlayer " + num);
-			sendStream.ClearWrite (num);
+			DevConsole.Log ("  sending OnRemovedPlayer " + playerNum);
+			sendStream.ClearWrite (playerNum);
 			if (session != null)
 				session.SendR (SendTarget.All, (short)MultiplayerMessages.OnRemovedPlayer, sendStream);
 		}
