@@ -410,7 +410,7 @@ public class MultiplayerGame : MonoBehaviour
 		// 0..16 NPC, 16..32 IAS
 		int maxPlayers = MultiplayerConfig.playersCount [MultiplayerConfig.playersCount.Length - 1];
 		for (i = 0; i < maxPlayers; i++)
-			availableParties.Add ((eParty)(16 + i));
+			availableParties.Add (eParty.netPlayer1 + i);
 			
 
 		for (i = 0; i < players.Count; i++) {
