@@ -186,15 +186,15 @@ public class PlayerMulti : MonoBehaviour {
 		return count >= 1 ? count+";"+str : String.Empty;
 	}
 	
-	public static void SetPacketPosition(eParty party, string startData) {
-		if (String.IsNullOrEmpty(startData)) return;
+	public static void SetPacketPosition(eParty party, string packet) {
+		if (String.IsNullOrEmpty(packet)) return;
 		
 		Ship[] ships = GetPartyShips(party);
 		if (ships == null) return;
 		
 		// Splitting on ';' turns the trailing separator into an empty last element, which the
 		// empty check below skips.
-		string[] arr = startData.Split(";"[0]);
+		string[] arr = packet.Split(";"[0]);
 		int number = int.Parse(arr[0]);
 		if (number < 1) return;
 		// Clamps the declared count to the entries actually present, so a truncated packet cannot
@@ -203,15 +203,15 @@ public class PlayerMulti : MonoBehaviour {
 		
 		for(var i=0; i<number; i++) {
 			if (arr[i+1] != String.Empty) {
-				string[] arr2 = arr[i+1].Split(","[0]);
-				if (arr2.Length > 0) {
+				string[] fields = arr[i+1].Split(","[0]);
+				if (fields.Length > 0) {
 					// The first comma-separated field is the sender's multiplayer ID, matched
 					// against local ships of that party.
-					int multiID = int.Parse(arr2[0]);
+					int multiID = int.Parse(fields[0]);
 					
 					foreach (Ship ship in ships) {
 						if (ship && ship.multiplayerID == multiID) {
-							ship.SetPacketPosition(arr2);
+							ship.SetPacketPosition(fields);
 							break;
 						}
 					}
@@ -220,26 +220,26 @@ public class PlayerMulti : MonoBehaviour {
 		}
 	}
 	
-	public static void SetPacketEvents(eParty party, string startData) {
-		if (String.IsNullOrEmpty(startData)) return;
+	public static void SetPacketEvents(eParty party, string packet) {
+		if (String.IsNullOrEmpty(packet)) return;
 		
 		Ship[] ships = GetPartyShips(party);
 		if (ships == null) return;
 		
-		string[] arr = startData.Split(";"[0]);
+		string[] arr = packet.Split(";"[0]);
 		int number = int.Parse(arr[0]);
 		if (number < 1) return;
 		if (number > arr.Length - 1) number = arr.Length - 1;
 		
 		for(var i=0; i<number; i++) {
 			if (arr[i+1] != String.Empty) {
-				string[] arr2 = arr[i+1].Split(","[0]);
-				if (arr2.Length > 0) {
-					int multiID = int.Parse(arr2[0]);
+				string[] fields = arr[i+1].Split(","[0]);
+				if (fields.Length > 0) {
+					int multiID = int.Parse(fields[0]);
 					
 					foreach (Ship ship in ships) {
 						if (ship && ship.multiplayerID == multiID) {
-							ship.SetPacketEvents(arr2);
+							ship.SetPacketEvents(fields);
 							break;
 						}
 					}
