@@ -113,8 +113,8 @@ public class PlayerMulti : MonoBehaviour {
 		}
 		
 		// The cache is recreated after spawning, so the first lookup per party sees the newly
-		// spawned ships; 22 slots must cover every eParty value used as an index.
-		partyShips = new PartyShips[22];
+		// spawned ships; eParty.num slots must cover every eParty value used as an index.
+		partyShips = new PartyShips[(int)eParty.num];
 	}
 	
 	public static void EndMultiMission() {
