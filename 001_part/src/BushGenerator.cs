@@ -90,12 +90,12 @@ public class BushGenerator : UnityEngine.MonoBehaviour
             i = (i + spread);
         }
 
-        int valid_ = valid;
-        palmPos = new UnityEngine.Vector3[valid_];
-        palmSI = new UnityEngine.Vector2[valid_];
-        palmDist = new float[valid_];
+        int validCount = valid;
+        palmPos = new UnityEngine.Vector3[validCount];
+        palmSI = new UnityEngine.Vector2[validCount];
+        palmDist = new float[validCount];
         valid = 0;
-        while ((valid < valid_))
+        while ((valid < validCount))
         {
             palmPos[valid] = tempPos[valid];
             palmSI[valid] = tempSI[valid];

@@ -159,14 +159,14 @@ public class PalmGenerator : UnityEngine.MonoBehaviour
             i = (i + spread);
         }
 
-        int valid_ = valid;
-        palmPos = new UnityEngine.Vector3[valid_];
-        palmShow = new bool[valid_];
-        palmNormal = new UnityEngine.Vector3[valid_];
-        palmSI = new UnityEngine.Vector2[valid_];
-        palmDist = new float[valid_];
+        int validCount = valid;
+        palmPos = new UnityEngine.Vector3[validCount];
+        palmShow = new bool[validCount];
+        palmNormal = new UnityEngine.Vector3[validCount];
+        palmSI = new UnityEngine.Vector2[validCount];
+        palmDist = new float[validCount];
         valid = 0;
-        while ((valid < valid_))
+        while ((valid < validCount))
         {
             palmPos[valid] = tempPos[valid];
             palmNormal[valid] = tempNormal[valid];
@@ -325,7 +325,7 @@ public class PalmGenerator : UnityEngine.MonoBehaviour
         UnityEngine.Vector3[] ver = new UnityEngine.Vector3[(showNum * 8)];
         int[] tris = new int[(showNum * 12)];
         UnityEngine.Vector2[] uvs = new UnityEngine.Vector2[(showNum * 8)];
-        int number = 0;
+        int shownIndex = 0;
         int i;
         for (i = 0; i < palmPos.Length; i++)
         {
@@ -349,7 +349,7 @@ public class PalmGenerator : UnityEngine.MonoBehaviour
             // Quad height is scaled by the same uvy factor as its texture V range so the sprite is
             // not stretched.
             up *= uvy[type];
-            int vertexStart = (number * 8);
+            int vertexStart = (shownIndex * 8);
             ver[vertexStart] = (pos + offset0);
             ver[(vertexStart + 1)] = (pos - offset0);
             ver[(vertexStart + 2)] = (pos + offset0 + up);
@@ -373,7 +373,7 @@ public class PalmGenerator : UnityEngine.MonoBehaviour
             uvs[(vertexStart + 5)] = new UnityEngine.Vector2(1, 0.75f);
             uvs[(vertexStart + 6)] = new UnityEngine.Vector2(1, 1);
             uvs[(vertexStart + 7)] = new UnityEngine.Vector2(0.75f, 1);
-            int triangleStart = (number * 12);
+            int triangleStart = (shownIndex * 12);
             tris[triangleStart] = vertexStart;
             tris[(triangleStart + 1)] = vertexStart + 3;
             tris[(triangleStart + 2)] = vertexStart + 1;
@@ -388,7 +388,7 @@ public class PalmGenerator : UnityEngine.MonoBehaviour
             tris[(triangleStart + 3)] = vertexStart + 1;
             tris[(triangleStart + 4)] = vertexStart + 2;
             tris[(triangleStart + 5)] = vertexStart + 3;
-            number++;
+            shownIndex++;
         }
 
         UnityEngine.Mesh mesh = ((UnityEngine.MeshFilter)GetComponent(typeof(UnityEngine.MeshFilter))).mesh;
@@ -427,7 +427,7 @@ public class PalmGenerator : UnityEngine.MonoBehaviour
 
         ((UnityEngine.MeshFilter)GetComponent(typeof(UnityEngine.MeshFilter))).mesh = null;
         UnityEngine.Vector3[] ver = mesh.vertices;
-        int num = 0;
+        int shownIndex = 0;
         int i;
         for (i = 0; i < palmPos.Length; i++)
         {
@@ -442,12 +442,12 @@ public class PalmGenerator : UnityEngine.MonoBehaviour
             UnityEngine.Vector3 up = new UnityEngine.Vector3(0, 1, 0) * palmSI[i].x;
             int type = ((int)palmSI[i].y);
             up *= uvy[type];
-            int vertexStart = (num * 8);
+            int vertexStart = (shownIndex * 8);
             ver[vertexStart] = (pos + offset0);
             ver[(vertexStart + 1)] = (pos - offset0);
             ver[(vertexStart + 2)] = (pos + offset0 + up);
             ver[(vertexStart + 3)] = (pos - offset0 + up);
-            num++;
+            shownIndex++;
         }
 
         mesh.vertices = ver;
