@@ -362,7 +362,7 @@ public class PalmGenerator : UnityEngine.MonoBehaviour
             ver[(vertexStart + 7)] = (pos - offset7);
             // Five types map to a 3×2 atlas grid: type 4 → column 1, row 1, uv origin (0.333,
             // 0.5).
-            float uvx = ((type % 3) / (float)3);
+            float uvx = ((type % 3) / 3f);
             float uvy0 = ((type / 3) * 0.5f);
             uvs[vertexStart] = new UnityEngine.Vector2(uvx, uvy0);
             uvs[(vertexStart + 1)] = new UnityEngine.Vector2((uvx + 0.333f), uvy0);
