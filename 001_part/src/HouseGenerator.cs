@@ -129,27 +129,27 @@ public class HouseGenerator : MonoBehaviour {
  }
 
  public virtual void  AddBase ( Mesh[] m  , Vector3 pos  , Quaternion rot  , float scale  ){
-  GameObject block=(GameObject)Instantiate(blockBase,pos,rot);
-  block.transform.localScale=new Vector3(scale,scaleH,scale);
-  if(root)block.transform.parent=root.transform;
+  GameObject part=(GameObject)Instantiate(blockBase,pos,rot);
+  part.transform.localScale=new Vector3(scale,scaleH,scale);
+  if(root)part.transform.parent=root.transform;
   else{
-   block.transform.parent=transform;
-   root=block;
+   part.transform.parent=transform;
+   root=part;
   }
-  SetMesh(block,M(m));
-  block.SetActive(true);
+  SetMesh(part,M(m));
+  part.SetActive(true);
  }
 
  public virtual void  AddWall ( Mesh m  , Vector3 pos  , Quaternion rot  , float scale  ){
-  GameObject block=(GameObject)Instantiate(blockWall,pos,rot);
-  block.transform.localScale=new Vector3(scale,scaleH,scale);
-  if(root)block.transform.parent=root.transform;
+  GameObject part=(GameObject)Instantiate(blockWall,pos,rot);
+  part.transform.localScale=new Vector3(scale,scaleH,scale);
+  if(root)part.transform.parent=root.transform;
   else{
-   block.transform.parent=transform;
-   root=block;
+   part.transform.parent=transform;
+   root=part;
   }
-  SetMesh(block,m);
-  block.SetActive(true);
+  SetMesh(part,m);
+  part.SetActive(true);
  }
 
  public virtual int R ( int i  ){
