@@ -181,19 +181,19 @@ public class HouseGenerator : MonoBehaviour {
   scaleH=Mathf.Max(1,(scale-1)/2+1);
   var floorH=3;
   AddBase(@base,pos,rotX,scale);
-  float rot;
+  float doorX;
   // Side bits: 1 front, 4 back, 2 right, 8 left; each set bit gives that face a door and windows.
   if((side&1)>0){
-   rot=1.5f;
-   if(R(2)>0)rot*=-1;
-   if(doors)Add(door,pos+scale*new Vector3(rot,0,5),rotX,1);
-   Add(window,pos+new Vector3(scale*-rot,0.9f,scale*5),rotX,1);
+   doorX=1.5f;
+   if(R(2)>0)doorX*=-1;
+   if(doors)Add(door,pos+scale*new Vector3(doorX,0,5),rotX,1);
+   Add(window,pos+new Vector3(scale*-doorX,0.9f,scale*5),rotX,1);
   }
   if((side&4)>0){
-   rot=1.5f;
-   if(R(2)>0)rot*=-1;
-   if(doors)Add(door,pos+scale*new Vector3(rot,0,-5),rotX_,1);
-   Add(window,pos+new Vector3(scale*-rot,0.9f,scale*-5),rotX_,1);
+   doorX=1.5f;
+   if(R(2)>0)doorX*=-1;
+   if(doors)Add(door,pos+scale*new Vector3(doorX,0,-5),rotX_,1);
+   Add(window,pos+new Vector3(scale*-doorX,0.9f,scale*-5),rotX_,1);
   }
   if((side&2)>0){
    if(doors)Add(door,pos+scale*new Vector3(3.5f,0,0),rotZ,1);
@@ -206,14 +206,14 @@ public class HouseGenerator : MonoBehaviour {
    Add(window,pos+new Vector3(scale*-3.5f,0.9f,3),rotZ_,1);
   }
   pos.y+=(h+0.5f)*scaleH;
-  var fC=Random.Range(floorMin,floorMax+1);
-  var f=M(floor);
+  var floorCount=Random.Range(floorMin,floorMax+1);
+  var floorMesh=M(floor);
   var i=0;
-  while(i<fC){
+  while(i<floorCount){
    {
     // The first two floors share one floor mesh; from the third on, each floor picks its own.
-    if(i>1)f=M(floor);
-    AddWall(f,pos,rotX,scale);
+    if(i>1)floorMesh=M(floor);
+    AddWall(floorMesh,pos,rotX,scale);
     if((side&1)>0)MakeFloorShort(floorH,pos,rotX,scale,5);
     if((side&2)>0)MakeFloorLong(floorH,pos,rotZ,scale,3.5f);
     if((side&4)>0)MakeFloorShort(floorH,pos,rotX_,scale,-5);
@@ -225,7 +225,7 @@ public class HouseGenerator : MonoBehaviour {
   int rn=roof.Length;
   // With no floors only the first three roofs are picked from, so at least three roof meshes must
   // exist.
-  if(fC<1)rn=3;
+  if(floorCount<1)rn=3;
   rn=R(rn);
   if(R(2)>0)Add(roof[rn],pos,rotX,scale);
   else Add(roof[rn],pos,rotX_,scale);
