@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using Boo.Lang.Runtime;
 using System;
 
 [System.Serializable]
@@ -78,7 +77,7 @@ public class TownGenerator : MonoBehaviour
 
 	public virtual float R ( float i  )
 	{
-		return UnityEngine.Random.Range(((float) 0), i);
+		return UnityEngine.Random.Range(0f, i);
 	}
 
 	public virtual float R ( float a, float b  )
@@ -186,7 +185,7 @@ public class TownGenerator : MonoBehaviour
 		int num = (int) ((((( w * bankSize) * 1.0f) / ((length + streetWidth)))));
 		// The block length is then worked out again so the blocks fill the quay, leaving 1.2
 		// street widths between them.
-		length = (((( w * bankSize) * 1.0f) / num) - (streetWidth * 1.200000047683716f));
+		length = (((( w * bankSize) * 1.0f) / num) - (streetWidth * 1.2f));
 		Vector3 pos = transform.position;
 		pos.x = pos.x - (bankSize / 2);
 		pos.y = height[0];
@@ -453,7 +452,7 @@ public class TownGenerator : MonoBehaviour
 		// The ray starts at height 200 and points down; with no hit the result is 0.
 		if (! ( Physics.Raycast(pos, - Vector3.up, out hit, 355.0f) ))
 		{
-			return ((float) 0);
+			return 0f;
 		}
 		else
 		{
@@ -467,7 +466,7 @@ public class TownGenerator : MonoBehaviour
 		hit = new RaycastHit();
 		if (! ( Physics.Raycast(new Vector3(0, 6.5f, 70), new Vector3(0, 0, - 1), out hit, 355.0f) ))
 		{
-			return ((float) 0);
+			return 0f;
 		}
 		else
 		{
