@@ -182,10 +182,10 @@ public class TownGenerator : MonoBehaviour
 		float length = R(20.0f, 35.0f);
 		// Number of blocks: the quay width divided by the block length plus the street. Example:
 		// w=5 gives 150, and with length 30 and a street of 25 that is 2 blocks.
-		int num = (int) ((((( w * bankSize) * 1.0f) / ((length + streetWidth)))));
+		int blockCount = (int) ((((( w * bankSize) * 1.0f) / ((length + streetWidth)))));
 		// The block length is then worked out again so the blocks fill the quay, leaving 1.2
 		// street widths between them.
-		length = (((( w * bankSize) * 1.0f) / num) - (streetWidth * 1.2f));
+		length = (((( w * bankSize) * 1.0f) / blockCount) - (streetWidth * 1.2f));
 		Vector3 pos = transform.position;
 		pos.x = pos.x - (bankSize / 2);
 		pos.y = height[0];
@@ -236,16 +236,16 @@ public class TownGenerator : MonoBehaviour
 			}
 		}
 		pos = transform.position;
-		// The church never goes in the first block; num must be 3 or more for the range to be
+		// The church never goes in the first block; blockCount must be 3 or more for the range to be
 		// valid.
-		int buildCorner = 1 + R(num - 2);
+		int churchBlock = 1 + R(blockCount - 2);
 		buildingRow = 0;
-		for (int i = 0; i < num; i++)
+		for (int i = 0; i < blockCount; i++)
 		{
 			pos.x = transform.position.x + (i * (length + streetWidth));
 			pos.y = height[0];
 			pos.z = posZh[0];
-			if (i == buildCorner)
+			if (i == churchBlock)
 			{
 				pos = CreateChurch(pos, length);
 			}
@@ -254,14 +254,14 @@ public class TownGenerator : MonoBehaviour
 				pos = CreateBlock(pos, length, true);
 			}
 		}
-		if (num > 1)
-			num--;
-		length = (((( w * bankSize) * 1.0f) / num) - streetWidth);
+		if (blockCount > 1)
+			blockCount--;
+		length = (((( w * bankSize) * 1.0f) / blockCount) - streetWidth);
 		pos = transform.position;
 		pos.z = posZh[1];
 		pos.y = height[1];
 		buildingRow = 1;
-		for (int i = 0; i < num; i++)
+		for (int i = 0; i < blockCount; i++)
 		{
 			pos.x = transform.position.x + (i * (length + streetWidth));
 			pos = CreateBlock(pos, length, false);
@@ -275,15 +275,15 @@ public class TownGenerator : MonoBehaviour
 			floorMin++;
 			floorMax++;
 			pos.y = height[2];
-			int hm = 0;
-			if (num > 1)
+			int halfLength = 0;
+			if (blockCount > 1)
 			{
-				num--;
-				hm = (int) ((length / 2));
+				blockCount--;
+				halfLength = (int) ((length / 2));
 			}
-			for (int i = 0; i < num; i++)
+			for (int i = 0; i < blockCount; i++)
 			{
-				pos.x = hm + transform.position.x + (i * (length + streetWidth));
+				pos.x = halfLength + transform.position.x + (i * (length + streetWidth));
 				pos = CreateBlock(pos, length, false);
 			}
 		}
