@@ -423,18 +423,17 @@ public class TownGenerator : MonoBehaviour
 		hg.floorMax = Mathf.Min(floorMax, 4);
 		hg.side = side;
 		hg.scale = scale;
-		int r = buildingRow;
-		if (r == 0)
+		if (buildingRow == 0)
 		{
 			hg.balcony = true;
 			hg.doors = true;
 		}
-		else if (r == 1)
+		else if (buildingRow == 1)
 		{
 			hg.balcony = false;
 			hg.doors = true;
 		}
-		else if (r == 2)
+		else if (buildingRow == 2)
 		{
 			hg.balcony = false;
 			hg.doors = false;
