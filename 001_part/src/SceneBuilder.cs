@@ -112,14 +112,14 @@ public class SceneBuilder : MonoBehaviour {
 		// Tints numbered hull and rigging materials from 0 upward, stopping at the first missing
 		// index.
 		for (int i = 0; ; i++) {
-			Material mat1 = Resources.Load("Materials/Hull_" + i) as Material;
-			if (mat1 == null) break;
-			mat1.SetColor("_Color", colorW);
+			Material mat = Resources.Load("Materials/Hull_" + i) as Material;
+			if (mat == null) break;
+			mat.SetColor("_Color", colorW);
 		}
 		for (int i = 0; ; i++) {
-			Material mat1 = Resources.Load("Materials/Wood_rig_" + i) as Material;
-			if (mat1 == null) break;
-			mat1.SetColor("_Color", colorW);
+			Material mat = Resources.Load("Materials/Wood_rig_" + i) as Material;
+			if (mat == null) break;
+			mat.SetColor("_Color", colorW);
 		}
 
 		// Area numbers below 100 use the base sun angle, 100 to 199 the town angle, the rest the
@@ -170,13 +170,13 @@ public class SceneBuilder : MonoBehaviour {
 	}
 
 	public void GenerateClouds() {
-		GameObject o = new GameObject();
+		GameObject cloudRoot = new GameObject();
 		// The cloud root is destroyed almost at once, taking all clouds with it; they only need to
 		// exist for the cubemap render.
-		Destroy(o, 0.01f);
+		Destroy(cloudRoot, 0.01f);
 
 		float groups = Random.Range(cloudsGroups.x, cloudsGroups.y);
-		float num;
+		float cloudCount;
 		GameObject cloud;
 		GameObject group = null;
 		for (int k = 0; k < groups; k++) {
@@ -184,10 +184,10 @@ public class SceneBuilder : MonoBehaviour {
 			Vector3 groupPos = new Vector3(Random.Range(-cloudsGroupPos.x, cloudsGroupPos.x), Random.Range(cloudsGroupPos.y, cloudsGroupPos.y), Random.Range(-cloudsGroupPos.z, cloudsGroupPos.z));
 			group = new GameObject();
 			group.transform.position = cubemap.transform.position + groupPos;
-			group.transform.parent = o.transform;
+			group.transform.parent = cloudRoot.transform;
 
-			num = Random.Range(cloudsNum.x, cloudsNum.y);
-			for (int i = 0; i < num; i++) {
+			cloudCount = Random.Range(cloudsNum.x, cloudsNum.y);
+			for (int i = 0; i < cloudCount; i++) {
 
 				cloud = (GameObject)Instantiate(cloudsPrefab, group.transform.position + new Vector3(Random.Range(-cloudsGroupSize.x, cloudsGroupSize.x), Random.Range(-cloudsGroupSize.y, cloudsGroupSize.y), Random.Range(-cloudsGroupSize.z, cloudsGroupSize.z)), Quaternion.identity);
 				cloud.transform.LookAt(cubemap.transform);
