@@ -16,10 +16,9 @@ public class WaterSpecularMove : MonoBehaviour
 	{
 		yield return null;
 		yield return null;
-		float y = SceneBuilder.sunAngle;
-		var vector3 = transform.eulerAngles;
-		vector3.y = y;
-		transform.eulerAngles = vector3;
+		var angles = transform.eulerAngles;
+		angles.y = SceneBuilder.sunAngle;
+		transform.eulerAngles = angles;
 	}
 
 	/// <summary>
