@@ -410,7 +410,7 @@ public class MultiplayerGame : MonoBehaviour
 		// 0..16 NPC, 16..32 IAS
 		int maxPlayers = MultiplayerConfig.playersCount [MultiplayerConfig.playersCount.Length - 1];
 		for (i = 0; i < maxPlayers; i++)
-			availableParties.Add ((eParty)(16 + i));
+			availableParties.Add (eParty.netPlayer1 + i);
 			
 
 		for (i = 0; i < players.Count; i++) {
@@ -492,9 +492,9 @@ public class MultiplayerGame : MonoBehaviour
 	void Event_playerDisconnected (NetSession session, short playerID, SessionDestroyCause cause)
 	{
 		DevConsole.Log ("Game received Event_playerDisconnected playerID=" + playerID + " cause=" + cause);
-		int num = playerID;
+		int playerNum = playerID;
 		for (int i = 0; i < players.Count; i++)
-			if (players [i].networkNum == num) {
+			if (players [i].networkNum == playerNum) {
 				if (levelLoaded && !Mission_UI.IsVictoryOrDefeatWindowVisible ())
 					Mission_UI.MessageInfo (Trl.GetFormat ("tNetPlayerLeftInGame",players [i].name), 4, true);
 				ShipsManager.RemovePartyShips (players [i].party);
@@ -502,8 +502,8 @@ public class MultiplayerGame : MonoBehaviour
 				break;
 			}
 		if (IsServer ()) {
-			DevConsole.Log ("  sending OnRemovedPlayer " + num);
-			sendStream.ClearWrite (num);
+			DevConsole.Log ("  sending OnRemovedPlayer " + playerNum);
+			sendStream.ClearWrite (playerNum);
 			if (session != null)
 				session.SendR (SendTarget.All, (short)MultiplayerMessages.OnRemovedPlayer, sendStream);
 		}
@@ -1110,12 +1110,12 @@ public class MultiplayerGame : MonoBehaviour
 		SetThrowBarrel (party, multiplayerID, pos, rot, barrelMultiplayerID, oil);
 	}
 
-	public virtual void SetThrowBarrel (int party, int multiplayerID, Vector3 pos, Quaternion rot, int barrelMultiplayerID, object oil)
+	public virtual void SetThrowBarrel (int party, int multiplayerID, Vector3 pos, Quaternion rot, int barrelMultiplayerID, bool oil)
 	{
 		Ship ship = ShipsManager.FindMultiplayerShip ((eParty)party, multiplayerID);
 		if (ship == null)
 			return;
-		ship.OnRemoteThrowBarrel (pos, rot, barrelMultiplayerID, (bool)oil);
+		ship.OnRemoteThrowBarrel (pos, rot, barrelMultiplayerID, oil);
 	}
 
 	public virtual void OnDestroyedShip (Ship ship)

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using Boo.Lang.Runtime;
 using System;
 
 [System.Serializable]
@@ -78,7 +77,7 @@ public class TownGenerator : MonoBehaviour
 
 	public virtual float R ( float i  )
 	{
-		return UnityEngine.Random.Range(((float) 0), i);
+		return UnityEngine.Random.Range(0f, i);
 	}
 
 	public virtual float R ( float a, float b  )
@@ -183,10 +182,10 @@ public class TownGenerator : MonoBehaviour
 		float length = R(20.0f, 35.0f);
 		// Number of blocks: the quay width divided by the block length plus the street. Example:
 		// w=5 gives 150, and with length 30 and a street of 25 that is 2 blocks.
-		int num = (int) ((((( w * bankSize) * 1.0f) / ((length + streetWidth)))));
+		int blockCount = (int) ((((( w * bankSize) * 1.0f) / ((length + streetWidth)))));
 		// The block length is then worked out again so the blocks fill the quay, leaving 1.2
 		// street widths between them.
-		length = (((( w * bankSize) * 1.0f) / num) - (streetWidth * 1.200000047683716f));
+		length = (((( w * bankSize) * 1.0f) / blockCount) - (streetWidth * 1.2f));
 		Vector3 pos = transform.position;
 		pos.x = pos.x - (bankSize / 2);
 		pos.y = height[0];
@@ -237,16 +236,16 @@ public class TownGenerator : MonoBehaviour
 			}
 		}
 		pos = transform.position;
-		// The church never goes in the first block; num must be 3 or more for the range to be
+		// The church never goes in the first block; blockCount must be 3 or more for the range to be
 		// valid.
-		int buildCorner = 1 + R(num - 2);
+		int churchBlock = 1 + R(blockCount - 2);
 		buildingRow = 0;
-		for (int i = 0; i < num; i++)
+		for (int i = 0; i < blockCount; i++)
 		{
 			pos.x = transform.position.x + (i * (length + streetWidth));
 			pos.y = height[0];
 			pos.z = posZh[0];
-			if (i == buildCorner)
+			if (i == churchBlock)
 			{
 				pos = CreateChurch(pos, length);
 			}
@@ -255,14 +254,14 @@ public class TownGenerator : MonoBehaviour
 				pos = CreateBlock(pos, length, true);
 			}
 		}
-		if (num > 1)
-			num--;
-		length = (((( w * bankSize) * 1.0f) / num) - streetWidth);
+		if (blockCount > 1)
+			blockCount--;
+		length = (((( w * bankSize) * 1.0f) / blockCount) - streetWidth);
 		pos = transform.position;
 		pos.z = posZh[1];
 		pos.y = height[1];
 		buildingRow = 1;
-		for (int i = 0; i < num; i++)
+		for (int i = 0; i < blockCount; i++)
 		{
 			pos.x = transform.position.x + (i * (length + streetWidth));
 			pos = CreateBlock(pos, length, false);
@@ -276,15 +275,15 @@ public class TownGenerator : MonoBehaviour
 			floorMin++;
 			floorMax++;
 			pos.y = height[2];
-			int hm = 0;
-			if (num > 1)
+			int halfLength = 0;
+			if (blockCount > 1)
 			{
-				num--;
-				hm = (int) ((length / 2));
+				blockCount--;
+				halfLength = (int) ((length / 2));
 			}
-			for (int i = 0; i < num; i++)
+			for (int i = 0; i < blockCount; i++)
 			{
-				pos.x = hm + transform.position.x + (i * (length + streetWidth));
+				pos.x = halfLength + transform.position.x + (i * (length + streetWidth));
 				pos = CreateBlock(pos, length, false);
 			}
 		}
@@ -424,18 +423,17 @@ public class TownGenerator : MonoBehaviour
 		hg.floorMax = Mathf.Min(floorMax, 4);
 		hg.side = side;
 		hg.scale = scale;
-		int r = buildingRow;
-		if (r == 0)
+		if (buildingRow == 0)
 		{
 			hg.balcony = true;
 			hg.doors = true;
 		}
-		else if (r == 1)
+		else if (buildingRow == 1)
 		{
 			hg.balcony = false;
 			hg.doors = true;
 		}
-		else if (r == 2)
+		else if (buildingRow == 2)
 		{
 			hg.balcony = false;
 			hg.doors = false;
@@ -453,7 +451,7 @@ public class TownGenerator : MonoBehaviour
 		// The ray starts at height 200 and points down; with no hit the result is 0.
 		if (! ( Physics.Raycast(pos, - Vector3.up, out hit, 355.0f) ))
 		{
-			return ((float) 0);
+			return 0f;
 		}
 		else
 		{
@@ -467,7 +465,7 @@ public class TownGenerator : MonoBehaviour
 		hit = new RaycastHit();
 		if (! ( Physics.Raycast(new Vector3(0, 6.5f, 70), new Vector3(0, 0, - 1), out hit, 355.0f) ))
 		{
-			return ((float) 0);
+			return 0f;
 		}
 		else
 		{
