@@ -72,7 +72,7 @@ namespace HomeNet
 
 		// Default session config
 		public static int				defaultSessionGamePort		= 19738;
-		public static bool				defaultSessionOpenUPpP		= true;
+		public static bool				defaultSessionOpenUPnP		= true;
 		public static bool				defaultSessionGetPublicAddress	= true;
 		public static bool				defaultSessionRegisterOnMasterServer = true;
 		public static bool				defaultSessionBroadcastSessionOnLAN = true;
