@@ -312,10 +312,10 @@ public class MUI_InputText:MonoBehaviour
 			textMeshCursor.transform.position = pos;
 		}
 		
-		float parentWidth = GetTextWidth(txt, false);
+		float visibleWidth = GetTextWidth(txt, false);
 		// Trailing characters past the field width are cut off.
-		while(parentWidth > textMeshFieldWidth && txt.Length>0){
-			parentWidth -= GetCharWidth(txt[txt.Length-1], false);
+		while(visibleWidth > textMeshFieldWidth && txt.Length>0){
+			visibleWidth -= GetCharWidth(txt[txt.Length-1], false);
 			txt = txt.Remove(txt.Length-1);
 		}
 		
