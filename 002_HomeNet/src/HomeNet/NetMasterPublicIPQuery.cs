@@ -32,8 +32,8 @@ namespace HomeNet
 				packetType = MasterPacketType.RequestPublicIP;
 				replyPacketType = MasterPacketType.RequestPublicIPReply;
 				sendPacket = new NetByteStream();
-				sendPacket.Write((UInt16)masterPacketSignature);
-				sendPacket.Write((UInt16)masterProtocolVersion);
+				sendPacket.Write(masterPacketSignature);
+				sendPacket.Write(masterProtocolVersion);
 				sendPacket.Write((UInt16)packetType);
 				lastSendTimeMs = -1;
 				startTimeMs = Networking.Instance.GetCurrentTimeInMs();

@@ -154,8 +154,8 @@ namespace HomeNet
 					sendPacket = new NetByteStream();
 
 				sendPacket.Clear();
-				sendPacket.Write((UInt16)masterPacketSignature);
-				sendPacket.Write((UInt16)masterProtocolVersion);
+				sendPacket.Write(masterPacketSignature);
+				sendPacket.Write(masterProtocolVersion);
 				sendPacket.Write((UInt16)packetType);
 
 				if(data != null)
@@ -329,9 +329,7 @@ namespace HomeNet
 			if( socket.Available > 0)
 			{
 				NetEndPoint remoteAddress = new NetEndPoint();
-				byte[] packetBytes = null;
-
-				packetBytes = socket.Receive(ref remoteAddress);
+				byte[] packetBytes = socket.Receive(ref remoteAddress);
 
 				// Packets that arrive after the query has stopped are read from the socket and
 				// discarded, so they do not queue up.
