@@ -7,9 +7,6 @@ public class BuildingsManager : MonoBehaviour {
 	public GameObject[] building;
 	int time;
 	
-	public BuildingsManager() {
-	}
-	
 	public virtual void Update ()
 	{
 		if(time <= Time.time) {

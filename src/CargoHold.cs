@@ -24,10 +24,6 @@ public class CargoHold
 	static GameObject MUICamera;
 	
 	
-	public CargoHold()
-	{		
-	}
-	
 	
 	
 	/// <summary>

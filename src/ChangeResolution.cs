@@ -106,10 +106,4 @@ public class ChangeResolution : MonoBehaviour
 		
 		return "" +width + "x"+height;
 	}
-
-	
-  public new virtual void Main()
-	{
-	}
-	
 }

@@ -38,8 +38,4 @@ public class CheckAppInstalled : MonoBehaviour {
       // A one-shot check: the object removes itself after the callback.
       Destroy(gameObject);
   }
-  
-  public new virtual void Main()
-	{
-	}
 }

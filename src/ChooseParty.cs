@@ -12,8 +12,4 @@ public class ChooseParty : MonoBehaviour
 		Player.SetHomeParty( (eParty)p);
 		Flag.updateFlags = true;
 	}
-	
-	public new virtual void Main()
-	{
-	}
 }

@@ -190,8 +190,4 @@ public class DailyReward : MonoBehaviour
 
         LoadingLevel.LoadLevel("DailyReward", false);
     }
-
-    public new virtual void Main()
-    {
-    }
 }

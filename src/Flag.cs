@@ -91,7 +91,4 @@ public class Flag : MonoBehaviour {
    renderer.material.SetTextureOffset("_AlphaTex",new Vector2(lastState*.25f,-.01f));
   }
  }
-
- public virtual void  Main (){
- }
 }

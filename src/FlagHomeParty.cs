@@ -9,7 +9,4 @@ public class FlagHomeParty : MonoBehaviour {
  public virtual void  OnEnable (){
   renderer.material=Party.GetFlagMaterial(Player.homeParty);
  }
-
- public virtual void  Main (){
- }
 }

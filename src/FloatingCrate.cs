@@ -69,7 +69,4 @@ public class FloatingCrate : MonoBehaviour {
    }
   }
  }
-
- public virtual void  Main (){
- }
 }

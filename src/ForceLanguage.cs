@@ -17,8 +17,4 @@ public class ForceLanguage : MonoBehaviour
 		PlayerPrefs.SetString(GameConfig.languagePlayerProfileKey, language);
 		PlayerPrefs.Save();
 	}
-
-	public virtual void Main ()
-	{
-	}
 }

@@ -79,7 +79,4 @@ public class Fort : MonoBehaviour {
   euler.x=270;
   go.transform.eulerAngles=euler;
  }
-
- public virtual void  Main (){
- }
 }

@@ -32,7 +32,4 @@ public class FortGenerator : MonoBehaviour {
   go.name="Fort";
   go.SetActive(true);
  }
-
- public virtual void  Main (){
- }
 }

@@ -41,7 +41,4 @@ public class Fort_Info : MonoBehaviour {
    if(fort&&!fort.IsAlive())Destroy(gameObject);
   }
  }
-
- public virtual void  Main (){
- }
 }

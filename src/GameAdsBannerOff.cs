@@ -20,8 +20,4 @@ public class GameAdsBannerOff : MonoBehaviour
     {
         GameAdsController.OnLeaveBannerOff();
     }
-
-    public new virtual void Main()
-    {
-    }
 }

@@ -21,7 +21,4 @@ public class Gold : MonoBehaviour {
    gold=Player.gold;
   }
  }
-
- public virtual void  Main (){
- }
 }

@@ -9,7 +9,4 @@ public class HideInBase : MonoBehaviour {
   yield return null;
   if(Player.IsInBase())gameObject.SetActive(false);
  }
-
- public virtual void  Main (){
- }
 }

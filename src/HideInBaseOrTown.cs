@@ -9,7 +9,4 @@ public class HideInBaseOrTown : MonoBehaviour {
   yield return null;
   if(Player.IsInBaseOrTown())gameObject.SetActive(false);
  }
-
- public virtual void  Main (){
- }
 }

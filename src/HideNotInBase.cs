@@ -10,7 +10,4 @@ public class HideNotInBase : MonoBehaviour {
 
  public virtual void  Update (){
  }
-
- public virtual void  Main (){
- }
 }

@@ -7,7 +7,4 @@ public class HideNotInTown : MonoBehaviour {
   // Removed at start from every place that is not a town.
   if(!Player.IsInTown())Destroy(gameObject);
  }
-
- public virtual void  Main (){
- }
 }

@@ -9,7 +9,4 @@ public class HideOnMission : MonoBehaviour {
   // Kept only in a base or town, checked one frame after start.
   if(!Player.IsInBaseOrTown())Destroy(gameObject);
  }
-
- public virtual void  Main (){
- }
 }

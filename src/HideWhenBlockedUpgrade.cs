@@ -9,7 +9,4 @@ public class HideWhenBlockedUpgrade : MonoBehaviour {
   Manifest mf=ShipControl.GetShip().manifest;
   renderer.enabled=!ShipData.Get(mf.typeID).HasBlockedUpgrade(upgrade);
  }
-
- public virtual void  Main (){
- }
 }

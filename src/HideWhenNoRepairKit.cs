@@ -9,7 +9,4 @@ public class HideWhenNoRepairKit : MonoBehaviour {
   // Removed from bases and towns, checked one frame after start.
   if(Player.IsInBaseOrTown())Destroy(gameObject);
  }
-
- public virtual void  Main (){
- }
 }

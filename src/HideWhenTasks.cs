@@ -32,7 +32,4 @@ public class HideWhenTasks : MonoBehaviour {
    if(box)box.enabled=show;
   }
  }
-
- public virtual void  Main (){
- }
 }

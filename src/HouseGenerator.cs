@@ -268,7 +268,4 @@ public class HouseGenerator : MonoBehaviour {
    Add(m,pos+new Vector3(scale*w,0.8f,scale*-3.75f),rot,1);
   }
  }
-
- public virtual void  Main (){
- }
 }

@@ -11,7 +11,4 @@ public class Hull : MonoBehaviour {
 
  public virtual void  Update (){
  }
-
- public virtual void  Main (){
- }
 }

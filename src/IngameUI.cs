@@ -15,7 +15,4 @@ public class IngameUI : MonoBehaviour {
  public static bool IsVisible (){
   return go?go.activeSelf:false;
  }
-
- public virtual void  Main (){
- }
 }

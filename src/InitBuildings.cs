@@ -1,8 +1,6 @@
 [System.Serializable]
 public class InitBuildings : UnityEngine.MonoBehaviour {
     public UnityEngine.GameObject window;
-    public InitBuildings () {
-    }
     public virtual void  Start (){
         window.SetActive(true);
     }
@@ -14,7 +12,5 @@ public class InitBuildings : UnityEngine.MonoBehaviour {
         var pTown = UnityEngine.GameObject.Find("TownCenter");
         if(pTown)
             CameraMovement.town = pTown.transform;
-    }
-    public virtual void  Main (){
     }
 }

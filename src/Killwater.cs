@@ -7,8 +7,6 @@ public class Killwater : UnityEngine.MonoBehaviour {
     UnityEngine.ParticleSystem left;
     Ship ship;
     int speed;
-    public Killwater () {
-    }
     /// <summary>
     /// Waits one frame before reading the parent's Ship; if the parent has none, this wake object
     /// destroys itself.
@@ -57,7 +55,5 @@ public class Killwater : UnityEngine.MonoBehaviour {
         // left.
         right.startSpeed = v / 32;
         left.startSpeed = -v / 32;
-    }
-    public virtual void  Main (){
     }
 }

@@ -1,8 +1,6 @@
 [System.Serializable]
 public class LOD : UnityEngine.MonoBehaviour {
     bool hidden;
-    public LOD () {
-    }
     public virtual void  HideChilds (){
         hidden = true;
         this.renderer.enabled = false;
@@ -20,7 +18,5 @@ public class LOD : UnityEngine.MonoBehaviour {
         if(!hidden)
             if(CameraMovement.LOD2(this.transform.position))
                 HideChilds();
-    }
-    public virtual void  Main (){
     }
 }

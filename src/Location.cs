@@ -318,6 +318,4 @@ public class Location : UnityEngine.MonoBehaviour {
         if(fPrefab)
             fPrefab = ((UnityEngine.GameObject)(UnityEngine.Object.Instantiate(fPrefab, UnityEngine.Vector3.zero, UnityEngine.Quaternion.identity)));
     }
-    public virtual void  Main (){
-    }
 }

@@ -1,7 +1,5 @@
 [System.Serializable]
 public class LocationNameGenerator : UnityEngine.MonoBehaviour {
-    public LocationNameGenerator () {
-    }
     [System.NonSerialized]
     public static string[] prefixes = new string[]{"Dark", "Pirate's", "Cursed", "Smuggler's", "Dead", "King's", "Shark's", "Mermaid's", "Corsair's", "Buccaneer", "Privateers'", "Dead Man's", "Jolly Roger's", "Devil's", "Crimson", "Bloody", "Cutthroats'", "Turtle", "Davy Jones's", "Prince's", "Crooked", "Blue", "Lucifer", "Angel", "St. Mary's", "Dolphin's", "St. Bartholomew's", "Barracuda", "Tortoise", "Hammerhead's", "Marlin", "Hangman's", "Orca", "Saber"};
     [System.NonSerialized]
@@ -16,7 +14,5 @@ public class LocationNameGenerator : UnityEngine.MonoBehaviour {
         a = i % prefixes.Length;
         b = i % places.Length;
         return prefixes[a] + " " + places[b];
-    }
-    public virtual void  Main (){
     }
 }

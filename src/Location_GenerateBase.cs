@@ -7,8 +7,6 @@ public class Location_GenerateBase : UnityEngine.MonoBehaviour {
     public UnityEngine.Texture[] hmap;
     [System.NonSerialized]
     public static UnityEngine.GameObject floatingCrate;
-    public Location_GenerateBase () {
-    }
     public virtual void  Awake (){
         // The island is seeded from the area before the random seed is reset by time, so terrain
         // repeats per area while start points vary.
@@ -63,7 +61,5 @@ public class Location_GenerateBase : UnityEngine.MonoBehaviour {
             }
         }
         return fpos;
-    }
-    public virtual void  Main (){
     }
 }

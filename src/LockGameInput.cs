@@ -21,10 +21,6 @@ public class LockGameInput : MonoBehaviour
 		lockCamera = true;
 	}
 	
-	static   LockGameInput()
-	{
-	}
-	
 	public static bool IsLockedInputKeys() 
 	{
 		return lockedInputKeysCounter > 0;

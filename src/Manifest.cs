@@ -38,10 +38,6 @@ public class Manifest
 
 	static int lastUid;
 
-	public Manifest()
-	{
-	}
-
 	public virtual void Init(eManifest t, int id)
 	{
 		type = t;

@@ -4,10 +4,6 @@ using UnityEngine;
 [Serializable]
 public class MirrorX : MonoBehaviour
 {
-	public MirrorX()
-	{
-	}
-	
 	public virtual void Awake()
 	{
 		// The static flag is cleared while instantiating so the copy's own Awake makes no further

@@ -21,10 +21,6 @@ public class Mission
 	/// </summary>
 	static int[] militaryColor = {0, 1, 3, 4, 5, 6, 9, 9, 9, 9, 9, 9, 9, 9, 9, 7, 0, 0, 0, 0, 0, 8};
 
-	public Mission()
-	{
-	}
-
 	public virtual void Generate(int inArea, eMission t)
 	{
 		area = inArea;

@@ -119,6 +119,4 @@ public class Mission_Multiplayer : MonoBehaviour
 			}
 		}
 	}
-
-	public void Main(){}
 }

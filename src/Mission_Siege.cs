@@ -50,7 +50,4 @@ public class Mission_Siege : MonoBehaviour
 				Mission_UI.DisableMap();
 		}
 	}
-
-	public void Main (){}
-
 }

@@ -215,7 +215,4 @@ public class Mission_Smuggler : MonoBehaviour
 		}
 		return pos;
 	}
-
-	public void Main (){}
-
 }

@@ -8,8 +8,6 @@ public class Mission_UI : MonoBehaviour {
 	public GameObject noMapButton;
 	public GameObject VictoryWindow;
 	public TextMesh victoryText;
-	public Mission_UI() {
-	}
 
 	public GameObject DefeatWindow;
 	public GameObject MultiplayerVictoryWindow;
@@ -323,8 +321,5 @@ public class Mission_UI : MonoBehaviour {
 		if (ingameMessageCanBeSkipped) {
 			inst.IngameMessageWindow.SetActive(false);
 		}
-	}
-
-	public virtual void Main() {
 	}
 }

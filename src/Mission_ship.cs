@@ -3,9 +3,6 @@ using UnityEngine;
 
 [System.Serializable]
 public class Mission_ship : MonoBehaviour {
-	public Mission_ship() {
-	}
-
 	public virtual void Awake() {
 	}
 
@@ -33,8 +30,5 @@ public class Mission_ship : MonoBehaviour {
 				}
 			}
 		}
-	}
-
-	public virtual void Main() {
 	}
 }

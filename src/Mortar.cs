@@ -12,8 +12,6 @@ public class Mortar : MonoBehaviour {
 	[System.NonSerialized]
 	public static int fired;
 	private int time;
-	public Mortar() {
-	}
 
 	static Mortar() {
 		Mortar.ammoPrefab = null;
@@ -97,8 +95,5 @@ public class Mortar : MonoBehaviour {
 	public virtual void DestroyNow() {
 		gameObject.SetActive(false);
 		Destroy(gameObject);
-	}
-
-	public virtual void Main() {
 	}
 }

@@ -1207,8 +1207,4 @@ public class MultiplayerGame : MonoBehaviour
 			return;
 		ship.OnRemoteMoveMortar (angle);
 	}
-
-	public virtual void Main ()
-	{
-	}
 }

@@ -31,7 +31,4 @@ public class MultiplayerInfoScreen : MonoBehaviour {
 	public virtual void OnBack() {
 		session.OnBackFromInfoScreen();
 	}
-	
-	public void Main() {
-	}
 }

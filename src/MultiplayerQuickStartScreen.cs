@@ -272,7 +272,4 @@ public class MultiplayerQuickStartScreen : MonoBehaviour {
 	public virtual void OnBack() {
 		session.OnBackFromQuickStartScreen();
 	}
-	
-	public void Main() {
-	}
 }

@@ -6,10 +6,6 @@ public class NameStructure
 {
 	public int[] index;
 
-	public NameStructure()
-	{
-	}
-
 	/// <summary>
 	/// Parses a pattern such as "1+3" into list indices; any non-numeric part throws.
 	/// </summary>
@@ -31,14 +27,6 @@ public class NameGenerator : MonoBehaviour
 	private static NameStructure[] data;
 	[NonSerialized]
 	private static bool initialized;
-
-	public NameGenerator()
-	{
-	}
-
-	static NameGenerator()
-	{
-	}
 
 	public static string Get()
 	{
@@ -113,9 +101,5 @@ public class NameGenerator : MonoBehaviour
 		index = 0;
 		for (; index < count; index++)
 			data[index] = patterns[index];
-	}
-
-	public virtual void Main()
-	{
 	}
 }

@@ -41,9 +41,6 @@ public class ShipControl : MonoBehaviour
     public bool hasMortar;
     Ship enemy;
     Transform looker;
-    public ShipControl()
-    {
-    }
     public virtual void  ClearSavegame()
     {
         Player.ClearSavegame();

@@ -94,7 +94,4 @@ using UnityEngine;
 		UpdateText();
 	}		
 		
-
-	public void Main () {
-	}
 }

@@ -503,9 +503,4 @@ static public  void RemoveBarrel(BarrelTrap barrel) {
 		i--;
 	}
 }
-
-
-	public void Main () {
-	}
-	
 }

@@ -233,7 +233,4 @@ using System.Collections.Generic;
 			}
 		}
 	}
-	
-	public void Main () {
-	}
 }

@@ -3,13 +3,7 @@ using UnityEngine;
 [System.Serializable()]
 	public class ShowHint : MonoBehaviour {
 	
-	public ShowHint () {
-	}
-	
 	public  void Awake () {
 		((TextMesh)GetComponent(typeof(TextMesh))).text = Trl.Get("tHint" + Random.Range(0, 13));
-	}
-
-	public void Main () {
 	}
 }

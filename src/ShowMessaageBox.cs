@@ -28,7 +28,4 @@ using System.Collections;
 		
 		Mission_UI.MessageBox(text, false, null);
 	}
-	
-	public void Main () {
-	}
 }

@@ -4,9 +4,6 @@ using UnityEngine;
 	public class ShowWhenSkillPoints : MonoBehaviour {
 
 	public float time;
-	
-	public ShowWhenSkillPoints () {
-	}
 
 	public  void Awake () {
 	
@@ -25,8 +22,5 @@ using UnityEngine;
 		// set visibility
 		if(!Player.IsInBaseOrTown() || Player.GetSkillPoints()<1)
 			renderer.enabled=false; else renderer.enabled=true;
-	}
-
-	public void Main () {
 	}
 }

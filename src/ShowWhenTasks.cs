@@ -59,7 +59,4 @@ using UnityEngine;
 		// pulse object
 		transform.localScale = scale * (1.1f + 0.2f * Mathf.Sin(timer) );
 	}
-
-	public void Main () {
-	}
 }

@@ -11,10 +11,6 @@ public class Special
 	
 	private int[] u;
 
-	public Special()
-	{
-	}
-
 	public virtual void Init ()
 	{
 		u = new int[6];

@@ -6,10 +6,6 @@
 	{
 		public Ship ship;
 
-		public Steer()
-		{
-		}
-
 		/// <summary>
 		/// The loop walks up the parents until one has a Ship; with none found the component
 		/// removes itself.
@@ -42,9 +38,5 @@
 			Vector3 angles = transform.localEulerAngles;
 			angles.y = - ship.stern;
 			transform.localEulerAngles = angles;
-		}
-
-		public virtual void Main ()
-		{
 		}
 	}

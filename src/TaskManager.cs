@@ -25,14 +25,6 @@ public class TaskManager : MonoBehaviour
 	public GameObject[] objectToHide;
 	private int time;
 
-	public TaskManager()
-	{
-	}
-
-	static TaskManager ()
-	{
-	}
-
 	public virtual void Awake ()
 	{
 		inst = this;
@@ -509,9 +501,5 @@ public class TaskManager : MonoBehaviour
 		Ship ship = ShipControl.GetShip();
 		// The ship counts as ready with 50 or more cannonballs.
 		return ship && ship.manifest.hold.GetCount(eCargo.ball) > 49;
-	}
-
-	public virtual void Main ()
-	{
 	}
 }

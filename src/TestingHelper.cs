@@ -59,8 +59,6 @@ public class TestingHelper : MonoBehaviour {
 		adding = false;
 	}
 	
-
-	public virtual void Main(){}
 }
 
 [Serializable]
@@ -69,8 +67,4 @@ public class TestingShipInfo
 	public string name;
 	public int typeID;
 	public bool add;
-
-	public TestingShipInfo()
-	{
-	}
 }

@@ -9,10 +9,6 @@ public class TimeManager : MonoBehaviour
 	public Material x2;
 	public Material x0;
 
-	public TimeManager()
-	{
-	}
-
 	public virtual IEnumerator Start ()
 	{
 		// Game speed is not changed in multiplayer, so this object is removed there.
@@ -95,9 +91,5 @@ public class TimeManager : MonoBehaviour
 				renderer.material = x1;
 			}
 		}
-	}
-
-	public virtual void Main ()
-	{
 	}
 }

@@ -472,8 +472,4 @@ public class TownGenerator : MonoBehaviour
 			return hit.point.z;
 		}
 	}
-
-	public virtual void Main ()
-	{
-	}
 }

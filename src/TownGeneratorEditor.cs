@@ -6,12 +6,4 @@ using UnityEngine;
 [System.Serializable]
 public class TownGeneratorEditor : MonoBehaviour
 {
-	
-	public TownGeneratorEditor()
-	{
-	}
-
-	public virtual void Main ()
-	{
-	}
 }

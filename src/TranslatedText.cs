@@ -36,8 +36,4 @@ public class TranslatedText : MonoBehaviour
 		originalText = textMesh.text;
 		Translate();
 	}
-
-	public virtual void Main()
-	{
-	}
 }

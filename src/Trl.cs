@@ -16,10 +16,6 @@ public partial class Trl : MonoBehaviour
 	[NonSerialized]
 	private static string current = string.Empty;
 
-	public Trl()
-	{
-	}
-
 	public static string GetSystemLanguageID()
 	{
 		var systemLanguage = Application.systemLanguage;
@@ -310,9 +306,5 @@ public partial class Trl : MonoBehaviour
 		else
 			result = key;
 		return result;
-	}
-
-	public virtual void Main()
-	{
 	}
 }

@@ -6,10 +6,6 @@ public class Upgrade
 {
 	public bool[] u;
 
-	public Upgrade()
-	{
-	}
-
 	public virtual void Init()
 	{
 		u = new bool[32];

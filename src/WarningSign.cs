@@ -4,10 +4,6 @@ using UnityEngine;
 [Serializable]
 public class WarningSign : MonoBehaviour
 {
-	public WarningSign()
-	{
-	}
-
 	/// <summary>
 	/// Moves the sign to its parent's origin, then raises it 4 world units with no world rotation;
 	/// detaching first makes the offset and rotation world-space regardless of parent scale or
@@ -23,9 +19,5 @@ public class WarningSign : MonoBehaviour
 		transform.position = pos;
 		transform.rotation = Quaternion.identity;
 		transform.parent = parent;
-	}
-
-	public virtual void Main()
-	{
 	}
 }

@@ -5,10 +5,6 @@ using UnityEngine;
 [Serializable]
 public class WaterSpecularMove : MonoBehaviour
 {
-	public WaterSpecularMove()
-	{
-	}
-
 	/// <summary>
 	/// Waits two frames, presumably so SceneBuilder.sunAngle is set before it is read.
 	/// </summary>
@@ -29,9 +25,5 @@ public class WaterSpecularMove : MonoBehaviour
 		var position = CameraMovement.t.position;
 		position.y = 0;
 		transform.position = position;
-	}
-
-	public virtual void Main()
-	{
 	}
 }

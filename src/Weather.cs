@@ -135,8 +135,4 @@ public class Weather : MonoBehaviour
 			windAngle = transform.eulerAngles.y;
 		}
 	}
-
-	public virtual void Main()
-	{
-	}
 }

@@ -4,10 +4,6 @@ using UnityEngine;
 [Serializable]
 public class Wind_Arrow : MonoBehaviour
 {
-	public Wind_Arrow()
-	{
-	}
-
 	public virtual void Update()
 	{
 		if (ShipControl.GetShip())
@@ -18,9 +14,5 @@ public class Wind_Arrow : MonoBehaviour
 			angles.z = -Weather.windAngle + ShipControl.GetShip().transform.eulerAngles.y + 180;
 			transform.localEulerAngles = angles;
 		}
-	}
-
-	public virtual void Main()
-	{
 	}
 }

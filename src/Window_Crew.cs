@@ -7,10 +7,6 @@ public class Window_Crew : MonoBehaviour
 	public TextMesh text;
 	public Ship ship;
 
-	public Window_Crew()
-	{
-	}
-
 	public virtual void OnEnable()
 	{
 		ship = ShipControl.GetShip();
@@ -47,9 +43,5 @@ public class Window_Crew : MonoBehaviour
 				i = -1;
 		}
 		UpdateText();
-	}
-
-	public virtual void Main()
-	{
 	}
 }

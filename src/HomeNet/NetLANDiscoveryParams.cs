@@ -6,9 +6,5 @@ namespace HomeNet
 		public int		port1 = NetConfig.defaultSessionLanBroadcastPort1;
 		public int		port2 = NetConfig.defaultSessionLanBroadcastPort2;
 		public string	multicastGroup2 = NetConfig.defaultSessionLanBroadcastMulticastGroup2;
-
-		public NetLANDiscoveryParams()
-		{
-		}
 	};
 }

@@ -75,10 +75,6 @@ namespace HomeNet
 		protected bool					destroyed;
 		#endregion
 
-		public NetMasterQuery()
-		{
-		}
-
 		public bool Create(MasterPacketType _packetType, NetByteStream data)
 		{
 			if(Networking.Instance == null)
